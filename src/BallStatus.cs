@@ -1,0 +1,20 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace ZennoNor
+{
+    /// <summary>
+    /// Life stage of a cannonball; bombs stop updating only when dead.
+    /// </summary>
+    public enum BallStatus
+    {
+        dead,
+        flying,
+        sinking
+    }
+}

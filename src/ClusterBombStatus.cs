@@ -1,0 +1,19 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace ZennoNor
+{
+    /// <summary>
+    /// Cluster bomb phases: in flight, then split apart.
+    /// </summary>
+    public enum ClusterBombStatus
+    {
+        launch,
+        deployed
+    }
+}

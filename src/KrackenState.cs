@@ -1,0 +1,23 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace ZennoNor
+{
+    /// <summary>
+    /// Sea monster stages from absent through marked, arrival and attack to dead.
+    /// </summary>
+    public enum KrackenState
+    {
+        NONE,
+        Marked,
+        Arrived,
+        Attack,
+        Dead
+    }
+
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+namespace ZennoNor
+{
+    /// <summary>
+    /// Precomputed lookup from a world position to the nearest island; the grid and its sizes are
+    /// static and shared by all instances.
+    /// </summary>
+    public class LandGrid
+    {
+        //Collider-Attributes
+        static GameCollisionObject[,] GridIsland;
+        static int Maxresolution;
+        static int resolution;
+        static float delta;
+
+        /// <summary>
+        /// Must run first; the constructor's resolution must not exceed MaxResolution.
+        /// </summary>
+        public static void LoadContent(int MaxResolution)
+        {
+            Maxresolution = MaxResolution;
+            GridIsland = new GameCollisionObject[Maxresolution, Maxresolution];
+            for (int i = 0; i < Maxresolution; i++)
+            {
+                for (int j = 0; j < Maxresolution; j++)
+                {
+                    GridIsland[i, j] = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Each cell of the -Size to Size area stores the island whose bounding-sphere centre is
+        /// nearest its centre; the island height counts in the distance.
+        /// </summary>
+        public LandGrid(int Resolution, int Size, SortedList<string, GameCollisionObject> Islands)
+        {
+            resolution = Resolution;
+
+            delta = (2 * Size) / (float)resolution;
+            for (int i = 0; i < resolution; i++)
+            {
+                for (int j = 0; j < resolution; j++)
+                {
+                    float tPosx = (i + 0.5f) * delta - resolution / 2 * delta;
+                    float tPosy = (j + 0.5f) * delta - resolution / 2 * delta;
+                    GameCollisionObject closestIsland = null;
+                    double distance = Double.PositiveInfinity;
+
+                    for (int idx = 0; idx < Islands.Count; idx++)
+                    {
+                        GameCollisionObject island = Islands.Values[idx];
+                        // Needs the collision model's Tag to hold a dictionary with a
+                        // "BoundingSphere" entry; a missing dictionary throws here.
+                        Dictionary<String, Object> modelInformation = (Dictionary<String, Object>)island.Collisionmodel.Tag;
+                        if (modelInformation == null)
+                        {
+                            throw new InvalidOperationException("Island.Tag is not set correctly. Make sure the model was built using the custom CollisionProcessor.");
+                        }
+                        BoundingSphere centerPos = (BoundingSphere)modelInformation["BoundingSphere"];
+                        Vector3 pientity = Vector3.Add(island.position, centerPos.Center);
+
+                        double temp_distance;
+                        Vector3 tVec = Vector3.Zero;
+                        tVec.X = pientity.X - tPosx;
+                        tVec.Y = pientity.Y;
+                        tVec.Z = pientity.Z - tPosy;
+                        temp_distance = tVec.Length();
+
+                        if (temp_distance < distance)
+                        {
+                            closestIsland = island;
+                            distance = temp_distance;
+                        }
+                    }
+                    GridIsland[i, j] = closestIsland;
+                }
+            }
+        }
+
+        //Collider
+        public GameCollisionObject GetClosestIsland(Vector3 Pos)
+        {
+            {
+                // Same cell mapping as SpawnGrid; positions outside the grid return null.
+                int x = (int)(Math.Ceiling((Pos.X - 0.5f + resolution / 2 * delta) / delta));
+                int y = (int)(Math.Ceiling((Pos.Z - 0.5f + resolution / 2 * delta) / delta));
+
+                if (x >= 0 && x < resolution && y >= 0 && y < resolution)
+                {
+                    return GridIsland[x, y];
+                }
+                else
+                {
+                    return null;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace ZennoNor
+{
+    /// <summary>
+    /// Ship sail states, including reversed steering and stopped.
+    /// </summary>
+    public enum SailStatus
+    {
+        normal,
+        stering_reversed,
+        stopped
+
+    }
+}

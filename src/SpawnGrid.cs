@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace ZennoNor
+{
+    /// <summary>
+    /// Precomputed lookup from a world position to the nearest spawn point; the grid and its sizes
+    /// are static, so building a new instance replaces them for all instances.
+    /// </summary>
+    public class SpawnGrid
+    {
+
+        //Collider-Attributes
+        static Vector2?[,] GridPoints;
+        static int Maxresolution;
+        static int resolution;
+        static float delta;
+
+        /// <summary>
+        /// Must run first; resolution passed to the constructor has to be no larger than
+        /// MaxResolution or the grid indexing fails.
+        /// </summary>
+        public static void LoadContent(int MaxResolution)
+        {
+            Maxresolution = MaxResolution;
+            GridPoints = new Vector2?[Maxresolution, Maxresolution];
+            for (int i = 0; i < Maxresolution; i++)
+            {
+                for (int j = 0; j < Maxresolution; j++)
+                {
+                    GridPoints[i, j] = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Cell size is 2*Size/resolution, covering -Size to Size; each cell stores the nearest
+        /// point to its centre, or null when Points is empty.
+        /// </summary>
+        public SpawnGrid(int Resolution, int Size, List<Vector2> Points)
+        {
+            resolution = Resolution;
+
+            delta = (2 * Size) / (float)resolution;
+            for (int i = 0; i < resolution; i++)
+            {
+                for (int j = 0; j < resolution; j++)
+                {
+                    float tPosx = (i + 0.5f) * delta - resolution / 2 * delta;
+                    float tPosy = (j + 0.5f) * delta - resolution / 2 * delta;
+                    Vector2? globalpoint = null;
+                    double distance = Double.PositiveInfinity;
+
+                    for (int idx = 0; idx < Points.Count; idx++)
+                    {
+                        double temp_distance;
+                        Vector2 tVec = Points[idx];
+                        Vector2 tVec2 = Vector2.Zero;
+                        tVec2.X = tVec.X - tPosx;
+                        tVec2.Y = tVec.Y - tPosy;
+
+                        temp_distance = tVec2.Length();
+
+                        if (temp_distance < distance)
+                        {
+                            globalpoint = tVec;
+                            distance = temp_distance;
+                        }
+                    }
+                    GridPoints[i, j] = globalpoint;
+                }
+            }
+        }
+
+        //Collider
+        public Vector2? GetClosestPoint(Vector3 Pos)
+        {
+            {
+                // Maps a world X back to a cell column; positions outside the grid give null.
+                int x = (int)(Math.Ceiling((Pos.X - 0.5f + resolution / 2 * delta) / delta));
+                int y = (int)(Math.Ceiling((Pos.Z - 0.5f + resolution / 2 * delta) / delta));
+
+                if (x >= 0 && x < resolution && y >= 0 && y < resolution)
+                {
+                    return GridPoints[x, y];
+                }
+                else
+                {
+                    return null;
+                }
+            }
+        }
+    }
+}
