@@ -26,7 +26,7 @@ namespace ZennoNor
         public static Matrix[] RocketTransforms;
         private static Model MarkerModelCollision;
         private static Model RocketModelCollision;
-        public AirStrikeStatus status2nd = AirStrikeStatus.marker;
+        public AirStrikeStatus status2nd = AirStrikeStatus.launch;
         public Trigger Strike = Trigger.Zero;
         private bool AddSmoke = false;
         private float GenerateSmokeTime = 0f;
@@ -63,7 +63,7 @@ namespace ZennoNor
             // Check which state is being weaponed
             status = BallStatus.flying;
             status2nd = StrikeState;
-            if (status2nd == AirStrikeStatus.marker)
+            if (status2nd == AirStrikeStatus.launch)
             {
                 model = MarkerModel;
                 Collisionmodel = MarkerModelCollision;
@@ -86,7 +86,7 @@ namespace ZennoNor
             alpha = 1;
             time = 0;
             R = inR;
-            if (status2nd == AirStrikeStatus.marker)
+            if (status2nd == AirStrikeStatus.launch)
             {
                 // Only markers tumble: each axis spins at -0.33..0.33 rad per ms.
                 rotation.X = R.Next(-100, 100) / 300.0f;
@@ -122,7 +122,7 @@ namespace ZennoNor
 
                 switch (status2nd)
                 {
-                    case AirStrikeStatus.marker:
+                    case AirStrikeStatus.launch:
                         // Marker flying
                         // Update position
                         if (position.Y > -0.2f)
@@ -151,7 +151,7 @@ namespace ZennoNor
                                 status = BallStatus.dead;
                         }
                         break;
-                    case AirStrikeStatus.rocket:
+                    case AirStrikeStatus.strike:
                         // Rocket flying
                         yawPitchRoll = SetYawPitchRoll(initialDirection);
 

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 namespace ZennoNor
@@ -27,12 +26,11 @@ namespace ZennoNor
         public int current_key; //Keeps track of what key position is being used
 
         /// <summary>
-        /// Real time in ms, with hours dropped: it wraps to 0 every 60 minutes. Across a wrap, the
-        /// time differences below turn negative and the animation stalls until they catch up.
+        /// Game time in ms since the start; it keeps counting.
         /// </summary>
         public static float GetTime(GameTime t) //Gets actual time in milliseconds
         {
-            return t.TotalRealTime.Minutes * 60000 + t.TotalRealTime.Seconds * 1000 + t.TotalRealTime.Milliseconds;
+            return (float)t.TotalGameTime.TotalMilliseconds;
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace ZennoNor
     {
         dead,
         flying,
-        sinking
+        sinking,
+        none,
+        landed
     }
 }

@@ -39,7 +39,7 @@ namespace ZennoNor
             faces[i++] = new VertexPositionTexture(Pos, new Vector2(1, 1));
             faces[i++] = new VertexPositionTexture(Pos, new Vector2(0, 1));
 
-            VertexBuffer vertexBuffer = new VertexBuffer(device, faces.Length * VertexPositionTexture.SizeInBytes, BufferUsage.WriteOnly);
+            VertexBuffer vertexBuffer = new VertexBuffer(device, typeof(VertexPositionTexture), faces.Length, BufferUsage.WriteOnly);
             vertexBuffer.SetData(faces);
 
             return vertexBuffer;
@@ -49,7 +49,7 @@ namespace ZennoNor
         {
             //Create a VertexBuffer
             VertexBuffer = CreateBillboardVertices(Device, Vector3.Zero);
-            VertexDeclaration = new VertexDeclaration(Device, VertexPositionTexture.VertexElements);
+            VertexDeclaration = VertexPositionTexture.VertexDeclaration;
             BillboardEffect = Content.Load<Effect>("BillboardBasic");
             device = Device;
             //Load a texture for the Billboard
@@ -61,7 +61,7 @@ namespace ZennoNor
         {
             //Create a buffer
             VertexBuffer = CreateBillboardVertices(Device, Vector3.Zero);
-            VertexDeclaration = new VertexDeclaration(Device, VertexPositionTexture.VertexElements);
+            VertexDeclaration = VertexPositionTexture.VertexDeclaration;
             BillboardEffect = Content.Load<Effect>("BillboardBasic");
             device = Device;
             //Load a texture for the billboard
@@ -90,28 +90,23 @@ namespace ZennoNor
             BillboardEffect.Parameters["Height"].SetValue((float)0.7f * scale); //Given value..
             BillboardEffect.Parameters["Width"].SetValue((float)1.0f * scale);
 
-            BillboardEffect.Begin();
             foreach (EffectPass pass in BillboardEffect.CurrentTechnique.Passes)
             {
 
-                pass.Begin();
-                device.Vertices[0].SetSource(VertexBuffer,0,VertexPositionTexture.SizeInBytes);
-                 device.VertexDeclaration = VertexDeclaration;
+                pass.Apply();
+                device.SetVertexBuffer(VertexBuffer);
                 // Six vertices make two triangles.
-                int size = VertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
+                int size = VertexBuffer.VertexCount;
                 int Faces = size / 3;
                 device.DrawPrimitives(PrimitiveType.TriangleList, 0, Faces);
 
-                pass.End();
             }
-            BillboardEffect.End();
 
             // Restores these render states after the billboard pass whatever the effect set, so
             // later draws start from known state.
-            device.RenderState.AlphaBlendEnable = false;
-            device.RenderState.AlphaTestEnable = false;
-            device.RenderState.DepthBufferWriteEnable = true;
-            device.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            device.BlendState = BlendState.Opaque;
+            device.DepthStencilState = DepthStencilState.Default;
+            device.RasterizerState = RasterizerState.CullCounterClockwise;
 
         }
 

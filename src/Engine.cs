@@ -1,4 +1,5 @@
 using System;
+using GamePlayMode = ZennoNor.ZennoNor.GamePlayMode;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -703,7 +704,7 @@ namespace ZennoNor
                                                     {
                                                     if (ball.Owner != null)
                                                         {
-                                                        if (PiratePlayMode == GamePlayMode.DeathMatch)
+                                                        if (PiratePlayMode == GamePlayMode.OpenSea)
                                                             ball.Owner.ShowScores.Event();
 
                                                         if (ball.Owner != Ships[i])
@@ -715,13 +716,13 @@ namespace ZennoNor
                                                             // overwrites it with 100.
                                                             ScoreMatrix[whohit, scoreIndex] = ball.points;
                                                             
-                                                            if (PiratePlayMode == GamePlayMode.DeathMatch)
+                                                            if (PiratePlayMode == GamePlayMode.OpenSea)
                                                                 ball.Owner.score += ball.points;
                                                             
                                                             Ships[i].ShipHitUs = ball.Owner;
                                                             }
                                                         else
-                                                            if (PiratePlayMode == GamePlayMode.DeathMatch)
+                                                            if (PiratePlayMode == GamePlayMode.OpenSea)
                                                                 ball.Owner.score -= ball.points;
                                                         }
                                                     
@@ -766,7 +767,7 @@ namespace ZennoNor
                                                     {
                                                     if (ball.Owner != null)
                                                         {
-                                                        if (PiratePlayMode == GamePlayMode.DeathMatch)
+                                                        if (PiratePlayMode == GamePlayMode.OpenSea)
                                                             ball.Owner.ShowScores.Event();
 
                                                         if (ball.Owner != Ships[i])
@@ -777,14 +778,14 @@ namespace ZennoNor
                                                             ball.Owner.Kills++;
                                                             Ships[i].Deaths++;
 
-                                                            if (PiratePlayMode == GamePlayMode.DeathMatch)
+                                                            if (PiratePlayMode == GamePlayMode.OpenSea)
                                                                 ball.Owner.score += 100;
                                                             
                                                             Ships[i].ShipHitUs = ball.Owner;
                                                             }
                                                         else
                                                             {
-                                                            if (PiratePlayMode == GamePlayMode.DeathMatch)
+                                                            if (PiratePlayMode == GamePlayMode.OpenSea)
                                                                 ball.Owner.score -= 50;
                                                             }
                                                         }
@@ -932,7 +933,7 @@ namespace ZennoNor
                     #endregion
 
                     // Seagul generatation
-                    float GlobalTime = (t.TotalRealTime.Minutes * 60 + t.TotalRealTime.Seconds);
+                    float GlobalTime = (int)t.TotalGameTime.TotalSeconds;
                     if (GlobalTime - SeagulGenerationTime > 0)
                         {
                         SeagulGenerationTime = GlobalTime + R.Next(5, 12);
@@ -1368,7 +1369,7 @@ namespace ZennoNor
                     foreach (Ship S in Ships)
                         {
                         // respawn ships
-                        if (PiratePlayMode == GamePlayMode.DeathMatch)
+                        if (PiratePlayMode == GamePlayMode.OpenSea)
                             if (S.TimeToRespawn == true)
                                 {
                                 Respawn(S, centerPosition);

@@ -47,7 +47,7 @@ namespace ZennoNor
                 RespawnTimer = s.RespawnTimer;
                 // Eliminated when the Kracken mark is present and the respawn timer is under 5, or
                 // the mark is Dead.
-                if ((s.KrackenMark != KrackenState.Absent && RespawnTimer < 5f) || s.KrackenMark==KrackenState.Dead)
+                if ((s.KrackenMark != KrackenState.NONE && RespawnTimer < 5f) || s.KrackenMark==KrackenState.Dead)
                     Eliminated = true;
                 else
                     Eliminated = false;

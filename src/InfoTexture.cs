@@ -1,4 +1,5 @@
 using System;
+using GamePlayMode = ZennoNor.ZennoNor.GamePlayMode;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;

@@ -1,4 +1,5 @@
 using System;
+using GamePlayMode = ZennoNor.ZennoNor.GamePlayMode;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;

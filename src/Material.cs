@@ -32,7 +32,7 @@ namespace ZennoNor
                         // because the Effect type doesn't have a public parameterless constructor,
                         // so there is no way for subclasses like SkinnedEffect to define public
                         // copy constructors.
-                        Effect newEffect = replacementEffect.Clone(replacementEffect.GraphicsDevice);
+                        Effect newEffect = replacementEffect.Clone();
 
                         // The replacement effect must expose Texture and TextureEnabled
                         // parameters, or the indexer yields null and SetValue fails.

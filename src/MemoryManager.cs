@@ -17,7 +17,7 @@ namespace ZennoNor
         /// </summary>
         public int count;
 
-        public MemoryManager(int minimum)
+        public MemoryManager(int minimum = 0)
         { 
             count = minimum;
             DataPool = new Stack<DataElement>(minimum);

@@ -154,10 +154,9 @@ namespace ZennoNor
             // SpriteBatch changes render state, so depth, blending and culling are set again here
             // for the 3D drawing that follows.
             spriteBatch.End();
-            graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            graphics.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            graphics.GraphicsDevice.RenderState.AlphaTestEnable = false;
-            graphics.GraphicsDevice.RenderState.CullMode = CullMode.None;
+            graphics.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            graphics.GraphicsDevice.BlendState = BlendState.Opaque;
+            graphics.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
         }
     }
 

@@ -14,7 +14,7 @@ namespace ZennoNor
     /// Pooled shark that drifts around its spawn point, flees the nearest living ship and sinks
     /// away once it has dived deep enough, been out too long or strayed too far.
     /// </summary>
-    public class Shark : ZennoNor.TreasureChest
+    public class Shark : TreasureChest
     {
         /// <summary>
         /// Pool that Free returns this instance to; Init, not the constructor, readies a reused

@@ -1769,20 +1769,20 @@ namespace ZennoNor
         public void StearPC(float dt)
         {
             LeftStick = Vector2.Zero;
-            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.LeftArrow))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Left))
             {
                 // Left turns positive here, matching the pad layouts where stick X is subtracted.
                 LeftStick.X = 0.003f;
             }
-            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.RightArrow))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Right))
             {
                 LeftStick.X = -0.003f;
             }
-            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.UpArrow))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Up))
             {
                 LeftStick.Y = 0.01f;
             }
-            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.DownArrow))
+            if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Down))
             {
                 LeftStick.Y = -0.01f;
             }
@@ -4236,10 +4236,9 @@ namespace ZennoNor
                 }
 
                 // Sail is two-sided cloth, so culling is off for it.
-                device.RenderState.AlphaBlendEnable = false;
-                device.RenderState.AlphaTestEnable = false;
-                device.RenderState.DepthBufferWriteEnable = true;
-                device.RenderState.CullMode = CullMode.None;
+                device.BlendState = BlendState.Opaque;
+                device.DepthStencilState = DepthStencilState.Default;
+                device.RasterizerState = RasterizerState.CullNone;
 
                 modell = SailPlayerOne;
                 // Marked ships always draw the squid sail; otherwise flagModelNumber indexes

@@ -48,7 +48,7 @@ namespace ZennoNor
 
             PresentationParameters pp = device.PresentationParameters;
 
-            reflectionRenderTarget = new RenderTarget2D(device, pp.BackBufferWidth, pp.BackBufferHeight, 1, device.DisplayMode.Format);
+            reflectionRenderTarget = new RenderTarget2D(device, pp.BackBufferWidth, pp.BackBufferHeight, false, device.DisplayMode.Format, pp.DepthStencilFormat);
 
             Sky = Content.Load<Model>("Models\\Sky");
             SkyTransforms = new Matrix[Sky.Bones.Count];
@@ -135,11 +135,8 @@ namespace ZennoNor
             // clipped out of the reflection. The plane must use this same reflected view.
             Plane waterPlane = CreatePlane(aspectRatio, WaterHeight, new Vector3(0, -1, 0), reflectionViewMatrix, true);
 
-            device.ClipPlanes[0].Plane = waterPlane;
-            device.ClipPlanes[0].IsEnabled = true;
-            // Everything drawn until DrawWater goes into the reflection texture with clipping on.
-            // DrawWater turns both off again.
-            device.SetRenderTarget(0, reflectionRenderTarget);
+            // Everything drawn until DrawWater goes into the reflection texture.
+            device.SetRenderTarget(reflectionRenderTarget);
 
             device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.Indigo, 1.0f, 0);
 
@@ -167,12 +164,11 @@ namespace ZennoNor
 
         public void DrawWater(Vector3 cameraPosition, Vector3 cameraTarget, float aspectRatio)
         {
-            device.ClipPlanes[0].IsEnabled = false;
 
 
-            device.SetRenderTarget(0, null);
+            device.SetRenderTarget(null);
             // The texture can only be read after the render target is unbound.
-            reflectionMap = reflectionRenderTarget.GetTexture();
+            reflectionMap = reflectionRenderTarget;
 
             device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.CornflowerBlue, 1.0f, 0);
 

@@ -61,7 +61,7 @@ namespace ZennoNor
         /// Reload time in the same units as the values below. A human player with no rapid fire
         /// gets 750; an easy computer firing rapid fire with ammo left gets 160 + 1200 = 1360.
         /// </summary>
-        public float ReloadTime(AIType? AILevel)
+        public float ReloadTime(AIType? AILevel = null)
         {
             float ReloadTime = 750f;
 

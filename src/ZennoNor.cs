@@ -2443,10 +2443,9 @@ namespace ZennoNor
                 spriteBatch.Draw(CutlasMarker, new Vector2(xA, yA - CutlasMarker.Height / 2f), new Color((byte)255, (byte)255, (byte)255, (byte)250));
                 // SpriteBatch changes device render states. They are set back to what the 3D
                 // drawing expects.
-                GraphicsDevice.RenderState.DepthBufferEnable = true;
-                GraphicsDevice.RenderState.AlphaBlendEnable = false;
-                GraphicsDevice.RenderState.AlphaTestEnable = false;
-                GraphicsDevice.RenderState.CullMode = CullMode.None;
+                GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                GraphicsDevice.BlendState = BlendState.Opaque;
+                GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                 spriteBatch.End();
             }
@@ -2481,13 +2480,13 @@ namespace ZennoNor
             #endregion
 
             #region Draw GUI
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(GuiInterface, new Vector2(0, 0), Color.White);
             // The title image sits over everything until the fade finishes. Its alpha comes from
             // fade, which runs from 255 down to 0.
             if (DisplayGame != MasteGameState.go)
             {
-                spriteBatch.Draw(TitleScreen, new Vector2(0, 0), new Color(255, 255, 255, fade));
+                spriteBatch.Draw(TitleScreen, new Vector2(0, 0), new Color((byte)255, (byte)255, (byte)255, fade));
             }
             spriteBatch.End();
             #endregion
@@ -2505,10 +2504,9 @@ namespace ZennoNor
            
             // Device states are restored after the sprite passes, so the next frame's 3D and water
             // passes start from depth on, no blending and no culling.
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            GraphicsDevice.RenderState.AlphaTestEnable = false;
-            GraphicsDevice.RenderState.CullMode = CullMode.None;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            GraphicsDevice.BlendState = BlendState.Opaque;
+            GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
             base.Draw(gameTime);
         }
