@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace ZennoNor.Tests
+{
+    [Collection("Game")]
+    public class StartTests
+    {
+        [Fact]
+        public void GameOpensAtTheTitleWithTheHighScoresLoaded()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "zennonor-start-" + Guid.NewGuid().ToString("N")));
+            GameDriver driver = GameDriver.Run(d =>
+                d.State == "Main" && HighScore.HighScoreStorage.LoadPerformed && d.Field<object>("DisplayGame").ToString() == "go"
+                && d.Frame > 120, 600);
+            Assert.True(driver.Finished, "the title was not reached; state " + driver.State);
+        }
+    }
+}
