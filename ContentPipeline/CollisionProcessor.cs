@@ -24,10 +24,21 @@ namespace ZennoNor.ContentPipeline
             ModelContent model = base.Process(input, context);
 
             Dictionary<string, object> tag = new Dictionary<string, object>();
-            tag.Add("BoundingSphere", allPoints.Count > 0 ? BoundingSphere.CreateFromPoints(allPoints) : new BoundingSphere());
+            tag.Add("BoundingSphere", allPoints.Count > 0 ? Enclose(allPoints) : new BoundingSphere());
             tag.Add("CollisionSpheres", spheres);
             model.Tag = tag;
             return model;
+        }
+
+        /// <summary>The sphere round the points' bounding box centre that reaches the farthest point.</summary>
+        static BoundingSphere Enclose(List<Vector3> points)
+        {
+            BoundingBox box = BoundingBox.CreateFromPoints(points);
+            Vector3 centre = (box.Min + box.Max) / 2;
+            float radius = 0;
+            foreach (Vector3 point in points)
+                radius = System.Math.Max(radius, Vector3.Distance(centre, point));
+            return new BoundingSphere(centre, radius);
         }
 
         static void CollectSpheres(NodeContent node, List<BoundingSphere> spheres, List<Vector3> allPoints)
@@ -39,7 +50,7 @@ namespace ZennoNor.ContentPipeline
                 List<Vector3> points = new List<Vector3>();
                 foreach (Vector3 position in mesh.Positions)
                     points.Add(Vector3.Transform(position, absolute));
-                spheres.Add(BoundingSphere.CreateFromPoints(points));
+                spheres.Add(Enclose(points));
                 allPoints.AddRange(points);
             }
             foreach (NodeContent child in node.Children)

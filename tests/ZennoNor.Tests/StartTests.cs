@@ -10,6 +10,11 @@ namespace ZennoNor.Tests
         [Fact]
         public void GameOpensAtTheTitleWithTheHighScoresLoaded()
         {
+            GameDriver.InOwnProcess<StartTests>(nameof(TitleScenario));
+        }
+
+        public static void TitleScenario()
+        {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "zennonor-start-" + Guid.NewGuid().ToString("N")));
             GameDriver driver = GameDriver.Run(d =>
                 d.State == "Main" && HighScore.HighScoreStorage.LoadPerformed && d.Field<object>("DisplayGame").ToString() == "go"

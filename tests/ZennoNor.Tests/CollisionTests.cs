@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+namespace ZennoNor.Tests
+{
+    /// <summary>The built collision models (CollisionProcessor's Tag) and Collision on them.</summary>
+    [Collection("Game")]
+    public class CollisionTests
+    {
+        static Model ship, island, ball;
+
+        [Fact]
+        public void ProcessorStoresOneSphereAMeshInsideTheWholeModelsSphere()
+        {
+            GameDriver.InOwnProcess<CollisionTests>(nameof(SpheresScenario));
+        }
+
+        [Fact]
+        public void ShipsAndBallsCollideByTheirSpheres()
+        {
+            GameDriver.InOwnProcess<CollisionTests>(nameof(CollisionScenario));
+        }
+
+        static void LoadModels()
+        {
+            GameDriver.Run(d =>
+            {
+                ship = d.TheGame.Content.Load<Model>("Models\\PirateShip_Collision");
+                island = d.TheGame.Content.Load<Model>("Models\\IslandA_collision");
+                ball = d.TheGame.Content.Load<Model>("Models\\CannonBalls\\cannonball");
+                return true;
+            }, 10);
+        }
+
+        static Dictionary<string, object> Tag(Model m) { return (Dictionary<string, object>)m.Tag; }
+
+        public static void SpheresScenario()
+        {
+            LoadModels();
+            List<BoundingSphere> spheres = (List<BoundingSphere>)Tag(ship)["CollisionSpheres"];
+            BoundingSphere whole = (BoundingSphere)Tag(ship)["BoundingSphere"];
+            Assert.Equal(ship.Meshes.Count, spheres.Count);
+            Assert.True(spheres.Count >= 3, spheres.Count + " spheres");
+            foreach (BoundingSphere s in spheres)
+                Assert.Equal(ContainmentType.Contains, whole.Contains(s.Center));
+            Assert.True(spheres[0].Center.Z > spheres[2].Center.Z || spheres[0].Center.Z < spheres[2].Center.Z, "bow and stern apart");
+
+            BoundingSphere islandSphere = (BoundingSphere)Tag(island)["BoundingSphere"];
+            Assert.True(islandSphere.Radius > 0.45f && islandSphere.Radius < 0.6f, "island radius " + islandSphere.Radius + " centre " + islandSphere.Center);
+        }
+
+        public static void CollisionScenario()
+        {
+            LoadModels();
+            ShipsCollideSideBySideButNotOneLengthApart();
+            BallHitsAnIslandOnlyWithinItsRadius();
+            ModelWithoutCollisionTagIsRefused();
+        }
+
+        static void ShipsCollideSideBySideButNotOneLengthApart()
+        {
+            Collision c = new Collision();
+            GameCollisionObject a = new GameCollisionObject(ship, ship, Vector3.Zero, Vector3.Zero, 0.5f);
+            GameCollisionObject b = new GameCollisionObject(ship, ship, new Vector3(0.25f, 0, 0), Vector3.Zero, 0.5f);
+            c.DoCollision(a, b);
+            Assert.True(c.overlap);
+            Assert.True(c.collision);
+            Assert.True(c.Deformation < 0);
+
+            b.position = new Vector3(0, 0, 1.6f);
+            c.DoCollision(a, b);
+            Assert.False(c.collision);
+
+            // Turned across the first ship's bow, the second one's spheres reach it.
+            b.position = new Vector3(0, 0, 0.6f);
+            b.yawPitchRoll = new Vector3(MathHelper.PiOver2, 0, 0);
+            c.DoCollision(a, b);
+            Assert.True(c.collision);
+        }
+
+        static void BallHitsAnIslandOnlyWithinItsRadius()
+        {
+            Collision c = new Collision();
+            GameCollisionObject land = new GameCollisionObject(island, island, Vector3.Zero, Vector3.Zero, 0.5f);
+            GameCollisionObject shot = new GameCollisionObject(ball, ball, new Vector3(0.4f, 0.05f, 0), Vector3.Zero, 0.05f);
+            c.DoCollision(shot, land);
+            Assert.True(c.collision);
+            shot.position = new Vector3(0.8f, 0.05f, 0);
+            c.DoCollision(shot, land);
+            Assert.False(c.collision);
+        }
+
+        static void ModelWithoutCollisionTagIsRefused()
+        {
+            GameCollisionObject a = new GameCollisionObject(ship, ship, Vector3.Zero, Vector3.Zero, 0.5f);
+            GameCollisionObject b = new GameCollisionObject(ship, ship, Vector3.Zero, Vector3.Zero, 0.5f);
+            object saved = ship.Tag;
+            Model bare = island;
+            object islandTag = bare.Tag;
+            try
+            {
+                bare.Tag = null;
+                b.Collisionmodel = bare;
+                Assert.Throws<InvalidOperationException>(() => new Collision().DoCollision(a, b));
+            }
+            finally { bare.Tag = islandTag; }
+        }
+    }
+}
