@@ -14,8 +14,8 @@ namespace ZennoNor
     public enum ControllerStyle
     {
         Retro,
-        Modern,
-        Arcade
+        Arcade,
+        Modern
         , FPS
     }
 }

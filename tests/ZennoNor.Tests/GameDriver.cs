@@ -24,6 +24,8 @@ namespace ZennoNor.Tests
         readonly int maxFrames;
         public int Frame;
         public bool Finished;
+        public string LastState;
+        public VirtualPad[] Pads = new VirtualPad[0];
 
         GameDriver(ZennoNor game, Func<GameDriver, bool> step, int maxFrames) : base(game)
         {
@@ -36,22 +38,35 @@ namespace ZennoNor.Tests
         /// <summary>Runs the game in this process; only for a scenario's own process.</summary>
         public static GameDriver Run(Func<GameDriver, bool> step, int maxFrames = 3000)
         {
+            return Run(0, pads => new Script().Until(step), maxFrames);
+        }
+
+        /// <summary>Attaches the virtual pads, then runs the script that is made with them.</summary>
+        public static GameDriver Run(int pads, Func<VirtualPad[], Script> script, int maxFrames = 3000)
+        {
             using (ZennoNor game = new ZennoNor())
             {
-                GameDriver driver = new GameDriver(game, step, maxFrames);
+                VirtualPad[] attached = new VirtualPad[pads];
+                for (int i = 0; i < pads; i++) attached[i] = new VirtualPad();
+                GameDriver driver = new GameDriver(game, script(attached).Step, maxFrames);
+                driver.Pads = attached;
                 game.Components.Add(driver);
                 game.Run();
                 return driver;
             }
         }
 
-        /// <summary>Runs T.scenario() in a new process and fails with its output if it fails.</summary>
-        public static void InOwnProcess<T>(string scenario)
+        /// <summary>
+        /// Runs T.scenario() in a new process and fails with its output if it fails. The storage
+        /// stand-in keeps its files under dataHome (a new folder unless given).
+        /// </summary>
+        public static void InOwnProcess<T>(string scenario, string dataHome = null)
         {
             ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
             start.ArgumentList.Add(typeof(GameDriver).Assembly.Location);
             start.ArgumentList.Add(typeof(T).FullName);
             start.ArgumentList.Add(scenario);
+            start.Environment["XDG_DATA_HOME"] = dataHome ?? NewDataHome();
             start.RedirectStandardOutput = true;
             start.RedirectStandardError = true;
             using (Process process = Process.Start(start))
@@ -61,6 +76,11 @@ namespace ZennoNor.Tests
                 if (!process.WaitForExit(180000)) { process.Kill(true); Assert.Fail(scenario + " did not end"); }
                 Assert.True(process.ExitCode == 0, scenario + " failed:\n" + errors + output.Result);
             }
+        }
+
+        public static string NewDataHome()
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zennonor-tests-" + Guid.NewGuid().ToString("N"));
         }
 
         public static int Main(string[] args)
@@ -81,6 +101,7 @@ namespace ZennoNor.Tests
         public override void Update(GameTime gameTime)
         {
             Frame++;
+            LastState = State;
             if (step(this)) { Finished = true; TheGame.Exit(); }
             else if (Frame >= maxFrames) TheGame.Exit();
         }
@@ -88,10 +109,16 @@ namespace ZennoNor.Tests
         /// <summary>Reads one of the game's private fields (its state machine is private).</summary>
         public T Field<T>(string name)
         {
-            return (T)typeof(ZennoNor).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public)
+            return (T)typeof(ZennoNor).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static)
                 .GetValue(TheGame);
         }
 
         public string State { get { return Field<object>("KrudtState").ToString(); } }
+
+        /// <summary>A step that waits for the game to be in the named state.</summary>
+        public static Func<GameDriver, bool> In(string state) { return d => d.State == state; }
+
+        /// <summary>Waits for the title, after the load fade, when menus take input.</summary>
+        public static Func<GameDriver, bool> AtTitle { get { return d => d.State == "Main" && d.Field<object>("DisplayGame").ToString() == "go"; } }
     }
 }

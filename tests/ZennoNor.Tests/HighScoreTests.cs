@@ -12,8 +12,7 @@ namespace ZennoNor.Tests
         public HighScoreTests()
         {
             // The storage stand-in keeps its containers under the user's data folder.
-            string home = Path.Combine(Path.GetTempPath(), "zennonor-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", GameDriver.NewDataHome());
         }
 
         static HighScoreElement Entry(string name, int score)

@@ -15,7 +15,6 @@ namespace ZennoNor.Tests
 
         public static void TitleScenario()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "zennonor-start-" + Guid.NewGuid().ToString("N")));
             GameDriver driver = GameDriver.Run(d =>
                 d.State == "Main" && HighScore.HighScoreStorage.LoadPerformed && d.Field<object>("DisplayGame").ToString() == "go"
                 && d.Frame > 120, 600);
