@@ -21,8 +21,7 @@ namespace ZennoNor
         private float GenerateSmokeTime = 0f;
 
         /// <summary>
-        /// Init multiplies this field in place, so it is only correct for a pooled object if it is
-        /// reset before each reuse.
+        /// Init sets it to this base speed times power.
         /// </summary>
         private float RocketSpeed = 0.005f;
         private Random R;
@@ -61,7 +60,7 @@ namespace ZennoNor
             time = 0;
             R = inR;
             rotation = Vector3.Zero;
-            RocketSpeed *= power;
+            RocketSpeed = 0.005f * power;
             valid = true;
 
             // the others parameters
@@ -105,6 +104,7 @@ namespace ZennoNor
                 if (AnimationObject.GetTime(t) - GenerateSmokeTime > generateSmokeDuration)
                 {
                     GenerateSmokeTime = AnimationObject.GetTime(t);
+                    AddSmoke = true;
                 }
             }
         } // End void Update

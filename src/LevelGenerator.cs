@@ -184,10 +184,10 @@ namespace ZennoNor
             int mapSizeZ = SizeZ - boundaryoffset;
 
             Level.Islands = new SortedList<string, GameCollisionObject>();
-            // Ship and treasure spawn lists are rebuilt here. SharkSpawnPoints is not reset, so
-            // new shark points are appended to the existing list.
+            // The ship, treasure and shark spawn lists are rebuilt here.
             ShipSpawnPoints = new List<Vector2>();
             TreasureSpawnPoints = new List<Vector2>();
+            SharkSpawnPoints = new List<Vector2>();
 
             Blocked = new SortedList<string, BoundingSphere>();
 

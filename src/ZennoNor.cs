@@ -1507,6 +1507,7 @@ namespace ZennoNor
                     // trial game" and "later trial games".
                     Round++;
                     justPlayed = true;
+                    ((LevelGenerator)TheLevel).CreateLevel(6, 9);
                     CurrentGameStatistics = false;
 
                     Players = new List<Player>();

@@ -58,6 +58,22 @@ namespace ZennoNor.Tests
             ShipsCollideSideBySideButNotOneLengthApart();
             BallHitsAnIslandOnlyWithinItsRadius();
             ModelWithoutCollisionTagIsRefused();
+            PointOnAnIslandFindsThatIsland();
+        }
+
+        static void PointOnAnIslandFindsThatIsland()
+        {
+            SortedList<string, GameCollisionObject> islands = new SortedList<string, GameCollisionObject>();
+            GameCollisionObject a = new GameCollisionObject(island, island, Vector3.Zero, Vector3.Zero, 0.5f);
+            GameCollisionObject b = new GameCollisionObject(island, island, new Vector3(-1.2f, 0, 0), Vector3.Zero, 0.5f);
+            islands.Add("A", a);
+            islands.Add("B", b);
+            LandGrid.LoadContent(300);
+            LandGrid grid = new LandGrid(300, 9, islands);
+            Assert.Same(a, grid.GetClosestIsland(new Vector3(-0.45f, 0, 0)));
+            Assert.Same(a, grid.GetClosestIsland(new Vector3(0, 0, -0.45f)));
+            Assert.Same(b, grid.GetClosestIsland(new Vector3(-0.8f, 0, 0)));
+            Assert.Null(grid.GetClosestIsland(new Vector3(0, 0, 9.5f)));
         }
 
         static void ShipsCollideSideBySideButNotOneLengthApart()
