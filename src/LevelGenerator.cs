@@ -184,10 +184,12 @@ namespace ZennoNor
             int mapSizeZ = SizeZ - boundaryoffset;
 
             Level.Islands = new SortedList<string, GameCollisionObject>();
-            // The ship, treasure and shark spawn lists are rebuilt here.
+            // Ship and treasure spawn lists are rebuilt here. The shark list keeps the four fixed
+            // points the constructor gives it (sharks rarely fit between the treasure separators
+            // below) and drops the points of the previous map.
             ShipSpawnPoints = new List<Vector2>();
             TreasureSpawnPoints = new List<Vector2>();
-            SharkSpawnPoints = new List<Vector2>();
+            SharkSpawnPoints.RemoveRange(4, SharkSpawnPoints.Count - 4);
 
             Blocked = new SortedList<string, BoundingSphere>();
 

@@ -12,12 +12,12 @@ namespace ZennoNor.Tests
 
     /// <summary>
     /// Runs the real game class through Game.Run with a component that calls a step function every
-    /// frame (after the game's own Update) until it returns true or the frame budget runs out.
+    /// frame (after the game's own Update and Draw) until it returns true or the frame budget runs out.
     /// MonoGame cannot start a second Game in one process, so each test runs its scenario (a public
     /// static method) in a process of its own: this test assembly, started again with the
     /// scenario's type and method names.
     /// </summary>
-    public class GameDriver : GameComponent
+    public class GameDriver : DrawableGameComponent
     {
         public readonly ZennoNor TheGame;
         readonly Func<GameDriver, bool> step;
@@ -26,13 +26,15 @@ namespace ZennoNor.Tests
         public bool Finished;
         public string LastState;
         public VirtualPad[] Pads = new VirtualPad[0];
+        Script script;
+        int tracedStep = -1;
 
         GameDriver(ZennoNor game, Func<GameDriver, bool> step, int maxFrames) : base(game)
         {
             TheGame = game;
             this.step = step;
             this.maxFrames = maxFrames;
-            UpdateOrder = int.MaxValue;
+            DrawOrder = int.MaxValue;
         }
 
         /// <summary>Runs the game in this process; only for a scenario's own process.</summary>
@@ -48,7 +50,9 @@ namespace ZennoNor.Tests
             {
                 VirtualPad[] attached = new VirtualPad[pads];
                 for (int i = 0; i < pads; i++) attached[i] = new VirtualPad();
-                GameDriver driver = new GameDriver(game, script(attached).Step, maxFrames);
+                Script made = script(attached);
+                GameDriver driver = new GameDriver(game, made.Step, maxFrames);
+                driver.script = made;
                 driver.Pads = attached;
                 game.Components.Add(driver);
                 game.Run();
@@ -98,10 +102,16 @@ namespace ZennoNor.Tests
             }
         }
 
-        public override void Update(GameTime gameTime)
+        /// <summary>
+        /// Steps once a drawn frame, so that each step follows one pass of SDL's event loop (a
+        /// slow frame may run several updates on one pass).
+        /// </summary>
+        public override void Draw(GameTime gameTime)
         {
             Frame++;
+            if (Environment.GetEnvironmentVariable("TRACE") != null && (State != LastState || Frame % 600 == 0 || (script != null && script.Done != tracedStep))) Console.WriteLine(Frame + " " + State + " step " + (script == null ? -1 : script.Done));
             LastState = State;
+            if (script != null) tracedStep = script.Done;
             if (step(this)) { Finished = true; TheGame.Exit(); }
             else if (Frame >= maxFrames) TheGame.Exit();
         }
