@@ -3123,7 +3123,8 @@ namespace ZennoNor
             float change = 0;
             float drunk_change = 0;
 
-            // Trims the memory list on a random 10 000..30 000 ms schedule.
+            // Remembers the position and trims the memory list on a random 10 000..30 000 ms
+            // schedule.
             if (TimePositionMemory < t)
             {
                 TimePositionMemory = t + R.Next(100, 300) * 100;
@@ -3131,6 +3132,7 @@ namespace ZennoNor
 
                 int XX = R.Next(-10, 10) / 30;
                 int YY = R.Next(-10, 10) / 30;
+                PositionMemory.Add(new Vector3(temp.X + XX, temp.Y, temp.Z + YY));
                 if (PositionMemory.Count > memorysize)
                 {
                     PositionMemory.RemoveAt(0);

@@ -35,6 +35,7 @@ namespace ZennoNor.Tests
             this.step = step;
             this.maxFrames = maxFrames;
             DrawOrder = int.MaxValue;
+            UpdateOrder = int.MaxValue;
         }
 
         /// <summary>Runs the game in this process; only for a scenario's own process.</summary>
@@ -100,6 +101,11 @@ namespace ZennoNor.Tests
                 Console.Error.WriteLine(e.InnerException);
                 return 1;
             }
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            if (script != null) script.Updated(this);
         }
 
         /// <summary>

@@ -42,18 +42,20 @@ namespace ZennoNor.Tests
         {
             Script s = new Script().Until(GameDriver.AtTitle).Press(one, Buttons.A).Until(GameDriver.In("GameAndPlayers"));
             for (int i = 0; i < 3; i++)
-                s.Then(d => d.Field<ControllerStyle>("PlayerOneController") == style || Pressed(d, one, Buttons.X));
+                s.Then(d => pressFrame < 0 && d.Field<ControllerStyle>("PlayerOneController") == style || Pressed(d, one, Buttons.X));
             return s.Until(d => d.Field<ControllerStyle>("PlayerOneController") == style)
                 .Press(one, Buttons.A).Until(GameDriver.In("GameBots"))
                 .Press(one, Buttons.A).Until(GameDriver.In("TrialSetup"))
                 .Press(one, Buttons.A).Until(GameDriver.In("Playing")).Wait(20);
         }
 
+        /// <summary>A press spread over frames; a step that uses it is done only between presses.</summary>
         static int pressFrame = -1;
+        static Buttons pressed;
         static bool Pressed(GameDriver d, VirtualPad pad, Buttons button)
         {
-            if (pressFrame < 0) { pressFrame = d.Frame; pad.Set(button, true); }
-            if (d.Frame == pressFrame + 3) pad.Set(button, false);
+            if (pressFrame < 0) { pressFrame = d.Frame; pressed = button; pad.Set(button, true); }
+            if (d.Frame == pressFrame + 3) pad.Set(pressed, false);
             if (d.Frame < pressFrame + 6) return false;
             pressFrame = -1;
             return true;
@@ -63,18 +65,26 @@ namespace ZennoNor.Tests
         /// A full game (the test's own call turns the trial off): every pad joins, the first one
         /// starts with the given bot count in Open Seas.
         /// </summary>
-        internal static Script FullRound(VirtualPad[] pads, int bots, Script s = null)
+        internal static Script FullRound(VirtualPad[] pads, int bots, Script s = null, ZennoNor.GamePlayMode mode = ZennoNor.GamePlayMode.OpenSea, AIType[] difficulty = null)
         {
             Guide.SimulateTrialMode = false;
             s = (s ?? new Script()).Until(GameDriver.AtTitle).Press(pads[0], Buttons.A).Until(GameDriver.In("GameAndPlayers"));
             foreach (VirtualPad pad in pads.Skip(1)) s.Press(pad, Buttons.Start);
-            s.Press(pads[0], Buttons.A).Until(GameDriver.In("GameBots"))
+            s.Press(pads[0], Buttons.A).Until(GameDriver.In("GameBots"));
+            for (int i = 0; i < (int)mode; i++) s.Press(pads[0], Buttons.DPadRight);
+            s.Until(d => ZennoNor.KrudtMode == mode)
                 .Press(pads[0], Buttons.DPadDown).Press(pads[0], Buttons.DPadDown).Press(pads[0], Buttons.DPadDown)
                 .Until(d => d.Field<int>("Bot_Selector") == 3);
             for (int i = 0; i < 6; i++)
-                s.Then(d => d.Field<int>("botcount") == bots || Pressed(d, pads[0], d.Field<int>("botcount") < bots ? Buttons.DPadRight : Buttons.DPadLeft));
-            return s.Until(d => d.Field<int>("botcount") == bots)
-                .Press(pads[0], Buttons.A).Until(GameDriver.In("Playing")).Wait(20);
+                s.Then(d => pressFrame < 0 && d.Field<int>("botcount") == bots || Pressed(d, pads[0], d.Field<int>("botcount") < bots ? Buttons.DPadRight : Buttons.DPadLeft));
+            s.Until(d => d.Field<int>("botcount") == bots);
+            // Each bot's row: right steps its difficulty up from easy.
+            for (int i = 0; difficulty != null && i < bots; i++)
+            {
+                s.Press(pads[0], Buttons.DPadDown);
+                for (int k = 0; k < (int)difficulty[i]; k++) s.Press(pads[0], Buttons.DPadRight);
+            }
+            return s.Press(pads[0], Buttons.A).Until(GameDriver.In("Playing")).Wait(20);
         }
 
         internal static Script Fire(Script s, VirtualPad pad, Axis trigger)
@@ -128,10 +138,13 @@ namespace ZennoNor.Tests
             Ship ship = null;
             CannonBall fired = null;
             float lowest = 0, depth = 0;
+            bool bombs = false, bombSmoke = false, rocketSmoke = false, bounced = false;
             Script s = null;
             GameDriver d = GameDriver.Run(1, p =>
             {
-                s = FullRound(p, 1).Do(d => ship = ShipOf(PlayerIndex.One));
+                // The bot is only a target for the homing rocket: it is kept out of range.
+                s = FullRound(p, 1).Do(d => ship = ShipOf(PlayerIndex.One))
+                    .Always(d => { foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8); });
                 Shoot(s, p[0], () => ship, WeaponType.Basic, typeof(CannonBall), b => fired = b);
                 Shoot(s, p[0], () => ship, WeaponType.BigBomb, typeof(BigBomb), b => fired = b)
                     .Do(d => Assert.True(fired.damage > 20 && fired.explotionsize > 1));
@@ -147,17 +160,20 @@ namespace ZennoNor.Tests
                     .Do(d => Assert.True(fired.status != BallStatus.dead && Math.Abs(fired.position.Y + 0.25f) < 0.1f, "mine at " + fired.position));
                 // The rocket locks on to the bot and leaves a smoke trail.
                 Shoot(s, p[0], () => ship, WeaponType.HomingRocket, typeof(HomingRocket), b => fired = b)
-                    .Until(d => d.Field<Engine>("engine").SimpleObjects.OfType<CloudSmoke>().Any());
+                    .Always(d => rocketSmoke |= (fired as HomingRocket)?.AddSmoke == true || d.Field<Engine>("engine").SimpleObjects.OfType<CloudSmoke>().Any())
+                    .Until(d => rocketSmoke);
                 // Rapid fire reloads in a fraction of the usual time.
                 Shoot(s, p[0], () => ship, WeaponType.RapidFire, typeof(RapidFire), b => fired = b)
                     .Do(d => Assert.True(ship.weapon.ReloadTime() < 200));
                 // The monkey bomb skips: it rises again after touching the water.
                 Shoot(s, p[0], () => ship, WeaponType.MonkeyBomb, typeof(BouncingBomb), b => { fired = b; lowest = 1; })
-                    .Until(d => { lowest = Math.Min(lowest, fired.position.Y); return lowest < 0.02f && fired.position.Y > lowest + 0.02f; });
+                    .Always(d => { lowest = Math.Min(lowest, fired.position.Y); bounced |= lowest < 0.02f && fired.position.Y > lowest + 0.02f; })
+                    .Until(d => bounced);
                 // The air strike's marker lands, then bombs fall with a smoke trail.
                 Shoot(s, p[0], () => ship, WeaponType.AirStrike, typeof(AirStrike), b => fired = b)
-                    .Until(d => Engine.CannonBalls.OfType<AirStrike2>().Any(b => b.Owner == ship))
-                    .Until(d => Engine.CannonBalls.OfType<AirStrike2>().Any(b => b.AddSmoke) || d.Field<Engine>("engine").SimpleObjects.OfType<CloudSmoke>().Count() > 3);
+                    .Always(d => { bombs |= Engine.CannonBalls.OfType<AirStrike2>().Any(b => b.Owner == ship);
+                                   bombSmoke |= Engine.CannonBalls.OfType<AirStrike2>().Any(b => b.AddSmoke); })
+                    .Until(d => bombs && bombSmoke);
                 return s;
             }, 6000);
             Finish(d, s);
@@ -212,7 +228,7 @@ namespace ZennoNor.Tests
         }
 
         /// <summary>Puts a ball of the owner's chosen weapon on the target, for the engine to collide.</summary>
-        static bool HitWith(Ship owner, Ship target, WeaponType weapon)
+        internal static bool HitWith(Ship owner, Ship target, WeaponType weapon)
         {
             owner.weapon.Add(weapon, 1);
             owner.weapon.CurrentWeapond = weapon;

@@ -69,6 +69,17 @@ namespace ZennoNor.Tests
             return Do(d => pad.Set(button, true)).Wait(3).Do(d => pad.Set(button, false)).Wait(3);
         }
 
+        Action<GameDriver> always = d => { };
+
+        /// <summary>
+        /// Runs the action after every update of the game from now on (a slow frame may run several
+        /// updates between two steps): for keeping things in place, and for seeing what lives
+        /// only a few updates.
+        /// </summary>
+        public Script Always(Action<GameDriver> action) { return Do(d => always += action); }
+
+        public void Updated(GameDriver driver) { always(driver); }
+
         public bool Step(GameDriver driver)
         {
             while (index < steps.Count && steps[index](driver)) index++;
