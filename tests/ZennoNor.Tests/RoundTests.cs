@@ -172,7 +172,8 @@ namespace ZennoNor.Tests
                 // The air strike's marker lands, then bombs fall with a smoke trail.
                 Shoot(s, p[0], () => ship, WeaponType.AirStrike, typeof(AirStrike), b => fired = b)
                     .Always(d => { bombs |= Engine.CannonBalls.OfType<AirStrike2>().Any(b => b.Owner == ship);
-                                   bombSmoke |= Engine.CannonBalls.OfType<AirStrike2>().Any(b => b.AddSmoke); })
+                                   bombSmoke |= d.Field<Engine>("engine").SimpleObjects.OfType<CloudSmoke>().Any(c =>
+                                       Engine.CannonBalls.OfType<AirStrike2>().Any(b => Vector3.Distance(b.position, c.position) < 0.5f)); })
                     .Until(d => bombs && bombSmoke);
                 return s;
             }, 6000);
