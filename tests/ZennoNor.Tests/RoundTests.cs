@@ -222,7 +222,9 @@ namespace ZennoNor.Tests
                     .Until(d => two.health == 100)
                     .Do(d => Assert.True(one.score >= 15 + 10 + 100, "score " + one.score))
                     // Holding Y shows the scores.
-                    .Do(d => p[0].Set(Buttons.Y, true)).Until(d => d.Field<Engine>("engine").ShowCurrentScores).Do(d => p[0].Set(Buttons.Y, false));
+                    .Do(d => p[0].Set(Buttons.Y, true)).Until(d => d.Field<Engine>("engine").ShowCurrentScores)
+                    // and the HUD's health and weapon panels.
+                    .Do(d => Assert.True(one.HealthInfo && one.WeaponInfo && one.ScoresInfo)).Do(d => p[0].Set(Buttons.Y, false));
                 return s;
             }, 9000);
             Finish(d, s);
@@ -338,7 +340,9 @@ namespace ZennoNor.Tests
                 })
                 .Press(p[0], Buttons.A).Until(GameDriver.In("HighScore"))
                 .Until(d => HighScore.HighScoreStorage.Data.Any(e => e.Score == 777))
-                .Press(p[0], Buttons.A).Until(GameDriver.AtTitle), 4000);
+                .Press(p[0], Buttons.A).Until(GameDriver.AtTitle)
+                // After a finished round, Y on the title shows that round's statistics.
+                .Press(p[0], Buttons.Y).Until(GameDriver.In("HighScoreStatistics")), 4000);
             Finish(d, s);
         }
 
