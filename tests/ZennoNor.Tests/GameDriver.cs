@@ -27,7 +27,6 @@ namespace ZennoNor.Tests
         public string LastState;
         public VirtualPad[] Pads = new VirtualPad[0];
         Script script;
-        int tracedStep = -1;
 
         GameDriver(ZennoNor game, Func<GameDriver, bool> step, int maxFrames) : base(game)
         {
@@ -115,9 +114,7 @@ namespace ZennoNor.Tests
         public override void Draw(GameTime gameTime)
         {
             Frame++;
-            if (Environment.GetEnvironmentVariable("TRACE") != null && (State != LastState || Frame % 600 == 0 || (script != null && script.Done != tracedStep))) Console.WriteLine(Frame + " " + State + " step " + (script == null ? -1 : script.Done));
             LastState = State;
-            if (script != null) tracedStep = script.Done;
             if (step(this)) { Finished = true; TheGame.Exit(); }
             else if (Frame >= maxFrames) TheGame.Exit();
         }
