@@ -78,9 +78,13 @@ namespace ZennoNor.Tests
                 var output = process.StandardOutput.ReadToEndAsync();
                 string errors = process.StandardError.ReadToEnd();
                 if (!process.WaitForExit(180000)) { process.Kill(true); Assert.Fail(scenario + " did not end"); }
-                Assert.True(process.ExitCode == 0, scenario + " failed:\n" + errors + output.Result);
+                // The verdict is the scenario's own line; native teardown after it (SDL, GL, OpenAL
+                // under Xvfb) has been seen, rarely, to end the process with a signal.
+                Assert.True(output.Result.Contains(Passed), scenario + " failed (exit " + process.ExitCode + "):\n" + errors + output.Result);
             }
         }
+
+        const string Passed = "scenario passed";
 
         public static string NewDataHome()
         {
@@ -93,6 +97,8 @@ namespace ZennoNor.Tests
             {
                 Type type = typeof(GameDriver).Assembly.GetType(args[0], true);
                 type.GetMethod(args[1], BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+                Console.WriteLine(Passed);
+                Console.Out.Flush();
                 return 0;
             }
             catch (TargetInvocationException e)
