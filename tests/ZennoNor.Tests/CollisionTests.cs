@@ -112,17 +112,14 @@ namespace ZennoNor.Tests
         static void ModelWithoutCollisionTagIsRefused()
         {
             GameCollisionObject a = new GameCollisionObject(ship, ship, Vector3.Zero, Vector3.Zero, 0.5f);
-            GameCollisionObject b = new GameCollisionObject(ship, ship, Vector3.Zero, Vector3.Zero, 0.5f);
-            object saved = ship.Tag;
-            Model bare = island;
-            object islandTag = bare.Tag;
+            GameCollisionObject b = new GameCollisionObject(ship, island, Vector3.Zero, Vector3.Zero, 0.5f);
+            object islandTag = island.Tag;
             try
             {
-                bare.Tag = null;
-                b.Collisionmodel = bare;
+                island.Tag = null;
                 Assert.Throws<InvalidOperationException>(() => new Collision().DoCollision(a, b));
             }
-            finally { bare.Tag = islandTag; }
+            finally { island.Tag = islandTag; }
         }
     }
 }

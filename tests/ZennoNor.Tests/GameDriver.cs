@@ -25,7 +25,6 @@ namespace ZennoNor.Tests
         public int Frame;
         public bool Finished;
         public string LastState;
-        public VirtualPad[] Pads = new VirtualPad[0];
         Script script;
 
         GameDriver(ZennoNor game, Func<GameDriver, bool> step, int maxFrames) : base(game)
@@ -53,7 +52,6 @@ namespace ZennoNor.Tests
                 Script made = script(attached);
                 GameDriver driver = new GameDriver(game, made.Step, maxFrames);
                 driver.script = made;
-                driver.Pads = attached;
                 game.Components.Add(driver);
                 game.Run();
                 return driver;

@@ -16,11 +16,6 @@ namespace ZennoNor.Tests
         [Fact] public void TrialGameAndItsPrompts() { GameDriver.InOwnProcess<MenuTests>(nameof(TrialScenario)); }
         [Fact] public void PauseResumeAndEndARound() { GameDriver.InOwnProcess<MenuTests>(nameof(PauseScenario)); }
 
-        static void Check(GameDriver d, int steps, Script script)
-        {
-            Assert.True(d.Finished, "stopped at step " + script.Done + " of " + steps + " in state " + d.LastState);
-        }
-
         static T F<T>(GameDriver d, string field) { return d.Field<T>(field); }
 
         /// <summary>From the title, pad One's A joins it and opens the players screen.</summary>
@@ -73,7 +68,7 @@ namespace ZennoNor.Tests
                 .Press(p[0], Buttons.Start).Until(GameDriver.In("Main"))
                 .Press(p[0], Buttons.A).Until(GameDriver.In("GameAndPlayers"))
                 .Press(p[0], Buttons.A).Until(GameDriver.In("GameBots")), 3000);
-            Check(d, 0, s);
+            RoundTests.Finish(d, s);
         }
 
         public static void SettingsScenario()
@@ -96,7 +91,7 @@ namespace ZennoNor.Tests
                 .Press(p[0], Buttons.X).Until(d => AllBots(d, AIType.medium))
                 .Press(p[0], Buttons.X).Until(d => AllBots(d, AIType.hard))
                 .Press(p[0], Buttons.B).Until(GameDriver.In("GameAndPlayers")), 3000);
-            Check(d, 0, s);
+            RoundTests.Finish(d, s);
         }
 
         static AIType Bot(GameDriver d, int i)
@@ -109,14 +104,6 @@ namespace ZennoNor.Tests
         {
             for (int i = 0; i < 6; i++) if (Bot(d, i) != ai) return false;
             return true;
-        }
-
-        /// <summary>Players, settings and the trial's start card to a running round.</summary>
-        static Script ToTrialRound(VirtualPad one)
-        {
-            return ToPlayers(one).Press(one, Buttons.A).Until(GameDriver.In("GameBots"))
-                .Press(one, Buttons.A).Until(GameDriver.In("TrialSetup"))
-                .Press(one, Buttons.A).Until(GameDriver.In("Playing"));
         }
 
         public static void TrialScenario()
@@ -134,18 +121,18 @@ namespace ZennoNor.Tests
                 .Press(p[0], Buttons.A).Until(GameDriver.In("HighScore"))
                 .Press(p[0], Buttons.A).Until(GameDriver.In("Trial"))
                 .Press(p[0], Buttons.A).Until(GameDriver.AtTitle), 4000);
-            Check(d, 0, s);
+            RoundTests.Finish(d, s);
         }
 
         public static void PauseScenario()
         {
             Script s = null;
-            GameDriver d = GameDriver.Run(1, p => s = ToTrialRound(p[0]).Wait(30)
+            GameDriver d = GameDriver.Run(1, p => s = RoundTests.TrialRound(p[0], ControllerStyle.Modern).Wait(30)
                 .Press(p[0], Buttons.Start).Until(d => F<bool>(d, "PauseGame"))
                 .Press(p[0], Buttons.Start).Until(d => !F<bool>(d, "PauseGame") && d.State == "Playing")
                 .Press(p[0], Buttons.Start).Until(d => F<bool>(d, "PauseGame"))
                 .Press(p[0], Buttons.Back).Until(GameDriver.In("Main")), 3000);
-            Check(d, 0, s);
+            RoundTests.Finish(d, s);
         }
     }
 }

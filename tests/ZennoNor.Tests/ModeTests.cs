@@ -94,7 +94,7 @@ namespace ZennoNor.Tests
                     return d.Frame > 2400 || (chestTaken && gullFlew && special && bots.All(b => travelled.GetValueOrDefault(b) > 1)
                         && difficulty.Distinct().All(ai => bots.Where(b => b.AIlevel == ai).Sum(b => b.ShotsFired) > 0));
                 }), 4000);
-            Assert.True(d.Finished, "stopped at step " + s.Done + " in state " + d.LastState);
+            RoundTests.Finish(d, s);
             foreach (Ship b in bots) Assert.True(travelled.GetValueOrDefault(b) > 1, b.AIlevel + " bot sailed " + travelled.GetValueOrDefault(b));
             foreach (AIType ai in difficulty.Distinct()) Assert.True(bots.Where(b => b.AIlevel == ai).Sum(b => b.ShotsFired) > 0, ai + " bots did not fire");
             Assert.True(nearestIsland > 0.4f, "a bot came within " + nearestIsland + " of an island's centre");
