@@ -153,6 +153,7 @@ namespace ZennoNor
                         break;
                     case AirStrikeStatus.strike:
                         // Rocket flying
+                        position += initialDirection * RocketSpeed * dt;
                         yawPitchRoll = SetYawPitchRoll(initialDirection);
 
                         // Start sinking when approaching the sea's surface.

@@ -114,7 +114,7 @@ namespace ZennoNor
                 position.Y = initialPosition.Y + time * initialDirection.Y + time * time * Gravity;
                 if (status == BallStatus.sinking)
                 {
-                    // Once sinking, Y is recomputed from the launch height in a straight line,
+                    // Once sinking, Y follows a straight line down from the impact point,
                     // replacing the arc, while X and Z keep moving.
                     position.Y = initialPosition.Y + time * Gravity_in_water;
                 }
@@ -122,6 +122,9 @@ namespace ZennoNor
                 // landed, so this method keeps updating it.
                 if (position.Y < -0.2f)
                 {
+                    // The line's start height is set once, so that it passes the impact point.
+                    if (status != BallStatus.sinking)
+                        initialPosition.Y = position.Y - time * Gravity_in_water;
                     status = BallStatus.sinking;
                 }
                 yawPitchRoll.X += rotation.X * elapsedTimeMillis;

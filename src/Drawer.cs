@@ -398,8 +398,8 @@ namespace ZennoNor
             TreasureModelCollision = Content.Load<Model>("Models\\TreasureChest_Collision");
         }
         /// <summary>
-        /// Unlike the random overload, this one does not touch fromShip, EndTime or Yoffset, so a
-        /// reused pooled chest keeps those values from its last use.
+        /// A chest placed this way is not one from a ship, so it floats and does not sink, even
+        /// when the pooled chest came from a ship before.
         /// </summary>
         public void Init(Vector3 Position, float direction, float HS_Rotation, Treasure T)
         {
@@ -413,6 +413,8 @@ namespace ZennoNor
             VS_angle = 0;
             HS_rotation = HS_Rotation;
             radius = 0.6f; //Radius of bounding sphere
+            fromShip = false;
+            Yoffset = 0;
             ship_collision = false; //Collision of ship and treasure chest
             valid = true;
             yawPitchRoll.X = HS_angle;
@@ -592,7 +594,7 @@ namespace ZennoNor
                 position.Z += velocity.Z * dtim; //Speed at X and y-axis
 
                 //Updates the waves per time frame. The water rolls to the left
-                double current_time = t.TotalGameTime.Minutes * 1000 * 60 + t.TotalGameTime.Seconds * 1000 + t.TotalGameTime.Milliseconds;
+                double current_time = t.TotalGameTime.TotalMilliseconds;
                 // Adds to roll each frame without resetting first, but roll was set back to
                 // VS_angle above, so this is the wave tilt for this frame only. The tilt phase
                 // runs 1.25 times slower than the bob phase.

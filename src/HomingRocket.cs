@@ -186,7 +186,7 @@ namespace ZennoNor
                 // Bobbing in water
                 if (status == BallStatus.sinking)
                 {
-                    // While sinking, height comes from the launch height and total elapsed time,
+                    // While sinking, height falls in a straight line from the impact point,
                     // overriding any movement above.
                     position.Y = initialPosition.Y + (time * Gravity_in_water);
                 }
@@ -194,6 +194,9 @@ namespace ZennoNor
                 // Start sinking when approaching the sea's surface.
                 if (position.Y < -0.2f)
                 {
+                    // The line's start height is set once, so that it passes the impact point.
+                    if (status != BallStatus.sinking)
+                        initialPosition.Y = position.Y - time * Gravity_in_water;
                     status = BallStatus.sinking;
                 }
 

@@ -118,6 +118,10 @@ namespace ZennoNor
             rotation = Vector3.Zero;
             scale = 1f;
             alpha = 1.0f;
+            // It is on the water already, so it floats from the first update.
+            status = BallStatus.flying;
+            hitwater = true;
+            time = 0;
         }
         /// <summary>
         /// Before hitwater the mine follows a ballistic arc; after it, wind drift and wave bobbing
@@ -159,7 +163,7 @@ namespace ZennoNor
                     {
                         // Snaps height onto the wave surface so the switch to floating does not
                         // jump.
-                        position.Y = level.Wave_height * 0.7f * (float)Math.Sin(level.Wave_frequency * (((double)time) / (2.0 * Math.PI) - level.Wave_length * position.X));
+                        position.Y = -0.25f + level.Wave_height * 0.7f * (float)Math.Sin(level.Wave_frequency * (t.TotalGameTime.TotalMilliseconds / (2.0 * Math.PI) - level.Wave_length * position.X));
                         HS_angle = direction;
                         VS_angle = 0.0f;
                         hitwater = true;
@@ -211,9 +215,8 @@ namespace ZennoNor
                     position.X += velocity.X * delta;
                     position.Z += velocity.Z * delta;
 
-                    // Builds total milliseconds from minutes, seconds and milliseconds; hours are
-                    // not included, so the wave phase repeats each hour.
-                    float elapsedTime = t.TotalGameTime.Minutes * 60.0f * 1000.0f + t.TotalGameTime.Seconds * 1000.0f + t.TotalGameTime.Milliseconds;
+                    // The whole game time in milliseconds drives the wave phase.
+                    float elapsedTime = (float)t.TotalGameTime.TotalMilliseconds;
                     yawPitchRoll.Z += level.Wave_height * (float)(Math.Sin(level.Wave_frequency * (elapsedTime / 7.853981633974483 - level.Wave_length * position.X)));
 
                     // Same wave formula as at landing, lowered by 0.25 so the mine rides partly

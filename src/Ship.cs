@@ -836,7 +836,7 @@ namespace ZennoNor
             // Left trigger 0..1 gives a tilt of 0..0.35.
             firing_range = fire * 0.35f;
             float fire2 = currentState.Triggers.Right;
-            if (firing_range == 1f)
+            if (firing_range == 0f)
             {
                 firing_range = -fire2 * 0.35f;
             }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -58,6 +60,62 @@ namespace ZennoNor.Tests
             w.Add(WeaponType.RapidFire, 1);
             w.CurrentWeapond = WeaponType.RapidFire;
             Assert.Equal(160f + 60f, w.ReloadTime(AIType.hard));
+        }
+    }
+
+    /// <summary>Projectiles, chests and mines as the engine updates them, frame by frame.</summary>
+    public class ProjectileTests
+    {
+        static GameTime Step(int frame)
+        {
+            return new GameTime(TimeSpan.FromMilliseconds(16 * frame), TimeSpan.FromMilliseconds(16));
+        }
+
+        [Fact]
+        public void BallFromAHeightSinksOnDownFromWhereItHitTheWater()
+        {
+            CannonBall ball = new CannonBall();
+            ball.Init(new Vector3(0, 1, 0), new Vector3(1, 0.5f, 0), 1f, null);
+            int frame = 0;
+            while (ball.status != BallStatus.sinking) ball.Update(Step(++frame), null, null);
+            for (float y = ball.position.Y; frame < 200; y = ball.position.Y)
+            {
+                ball.Update(Step(++frame), null, null);
+                Assert.True(ball.position.Y < y, "the ball rose from " + y + " to " + ball.position.Y);
+            }
+        }
+
+        [Fact]
+        public void AirStrikeRocketFliesDownIntoTheSea()
+        {
+            AirStrike rocket = new AirStrike();
+            rocket.Init(new Vector3(0, 0.5f, 0), new Vector3(0.2f, -1, 0), 1f, null, new Random(1), AirStrikeStatus.strike);
+            for (int frame = 1; frame < 2000 && rocket.status != BallStatus.sinking; frame++) rocket.Update(Step(frame), null, null);
+            Assert.Equal(BallStatus.sinking, rocket.status);
+            Assert.True(rocket.position.X > 0.1f, "rocket at " + rocket.position);
+        }
+
+        [Fact]
+        public void PlacedChestAndMinesFloatWhateverTheirLastUse()
+        {
+            Level sea = new Level();
+            TreasureChest chest = new TreasureChest();
+            chest.Init(Vector3.Zero, new Random(1), true, Step(0));
+            chest.Update(new GameTime(TimeSpan.FromSeconds(14), TimeSpan.FromSeconds(2.5)), sea);
+            Assert.False(chest.valid);
+            chest.Init(new Vector3(1, 0, 1), 0.5f, 0f, new Treasure(20));
+            chest.Update(new GameTime(TimeSpan.FromSeconds(14.016), TimeSpan.FromMilliseconds(16)), sea);
+            Assert.True(chest.valid);
+
+            Mine reused = new Mine();
+            reused.Init(Vector3.Zero, Vector3.UnitX, 1f, null, new Random(1));
+            reused.status = BallStatus.dead;
+            foreach (Mine mine in new[] { new Mine(), reused })
+            {
+                mine.SetMine(new Vector3(2, 0, 3), 0.5f, 0f);
+                mine.Update(Step(1), null, sea);
+                Assert.Equal(new Vector3(2, -0.25f, 3), mine.position);
+            }
         }
     }
 
