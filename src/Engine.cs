@@ -944,14 +944,14 @@ namespace ZennoNor
                         }
 
                     // Sharks go into Treasures, so they are collided, updated, drawn and freed
-                    // along with chests. If level is null, the pooled shark from NEW() is never
-                    // added to any list.
+                    // along with chests. If level is null or its map has no shark points, the
+                    // pooled shark from NEW() is never added to any list.
                     if (GlobalTime - SharkGenerationTime > 0)
                         {
                         SharkGenerationTime = GlobalTime + R.Next(6, 20);
 
                         Shark shark = Shark.MEM.NEW();
-                        if (level != null)
+                        if (level != null && level.SharkSpawnPoints.Count > 0)
                             {
                             Vector2 spawn = level.SharkSpawnPoints[R.Next(level.SharkSpawnPoints.Count)];
                             shark.Init(new Vector3(spawn.X, 0, spawn.Y), 15000, t, 4.0f);

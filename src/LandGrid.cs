@@ -85,9 +85,9 @@ namespace ZennoNor
         public GameCollisionObject GetClosestIsland(Vector3 Pos)
         {
             {
-                // The cell whose centre is nearest; positions outside the grid return null.
-                int x = (int)(Math.Ceiling((Pos.X - 0.5f * delta + resolution / 2 * delta) / delta));
-                int y = (int)(Math.Ceiling((Pos.Z - 0.5f * delta + resolution / 2 * delta) / delta));
+                // The cell that holds the position; positions outside the grid return null.
+                int x = (int)(Math.Floor((Pos.X + resolution / 2 * delta) / delta));
+                int y = (int)(Math.Floor((Pos.Z + resolution / 2 * delta) / delta));
 
                 if (x >= 0 && x < resolution && y >= 0 && y < resolution)
                 {

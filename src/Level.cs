@@ -73,9 +73,11 @@ namespace ZennoNor
         public Level(ContentManager Content, GraphicsDeviceManager Graphics, float wind_angle, float wind_strength)
         {
             Islands = new SortedList<string, GameCollisionObject>();
+            Detect = new Collision();
             graphics = Graphics;
             WindStrength = 0;
             WindStrengthMaximum = wind_strength;
+            WindAngle = TargetWindAngle = wind_angle;
             // The indicator is yawed by pi plus the angle, so the arrow faces opposite the
             // yaw-only direction vector.
             WindIndicator = new GameCollisionObject(Content.Load<Model>(@"Models\WindArrow"), new Vector3(0, 3.5f, 0), new Vector3(MathHelper.Pi+wind_angle, 0.0f, 0.0f), 1.0f);
@@ -83,6 +85,7 @@ namespace ZennoNor
             Wave_frequency = 0.007f;
             Wave_length = 0.1f;
             Boundary = new BoundingBox(new Vector3(-5, -1.0f, -5.5f), new Vector3(3, 1.0f, 5.5f));
+            WeaponsBoundary = new BoundingBox(new Vector3(-15, -1.0f, -15.5f), new Vector3(13, 1.0f, 15.5f));
 
 
             Model IslandModel = Content.Load<Model>(@"Models\Island0_small");
@@ -117,6 +120,10 @@ namespace ZennoNor
             TreasureSpawnPoints.Add(new Vector2(0, 2));
             TreasureSpawnPoints.Add(new Vector2(-2, 0));
             TreasureSpawnPoints.Add(new Vector2(0, -2));
+
+            // The island lookup covers the boundary, which reaches 5.5 from the centre.
+            LandGrid.LoadContent(300);
+            SeaIslands = new LandGrid(300, 6, Level.Islands);
         }
 
         public Vector2 DetectCollision(GameCollisionObject CurrentObject)

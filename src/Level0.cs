@@ -19,6 +19,7 @@ namespace ZennoNor
             Level.Islands = new SortedList<string, GameCollisionObject>();
 
             WindStrengthMaximum = wind_strength;
+            WindAngle = TargetWindAngle = wind_angle;
 
             WindIndicator = new GameCollisionObject(Content.Load<Model>("Models\\WindArrow"), new Vector3(0, 3.5f, 0), new Vector3(MathHelper.Pi + wind_angle, 0, 0),
                  1f);

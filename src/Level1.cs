@@ -20,6 +20,7 @@ namespace ZennoNor
             Level.Islands = new SortedList<string, GameCollisionObject>();
 
             WindStrengthMaximum = wind_strength;
+            WindAngle = TargetWindAngle = wind_angle;
 
             // The arrow is turned by pi plus wind_angle, so it points opposite to the raw angle.
             WindIndicator = new GameCollisionObject(Content.Load<Model>("Models\\WindArrow"), new Vector3(0, 3.5f, 0), new Vector3(MathHelper.Pi + wind_angle, 0, 0),

@@ -26,6 +26,7 @@ namespace ZennoNor
             Wave_length = 0.10f;
 
             WindStrengthMaximum = wind_strength;
+            WindAngle = TargetWindAngle = wind_angle;
             WindIndicator = new GameCollisionObject(Content.Load<Model>(@"Models\WindArrow"), new Vector3(0, 3.5f, 0), new Vector3((float)Math.PI + wind_angle, 0f, 0f), 1f);
 
             LoadedIslands = new SortedList<string, GameCollisionObject>();
@@ -184,12 +185,11 @@ namespace ZennoNor
             int mapSizeZ = SizeZ - boundaryoffset;
 
             Level.Islands = new SortedList<string, GameCollisionObject>();
-            // Ship and treasure spawn lists are rebuilt here. The shark list keeps the four fixed
-            // points the constructor gives it (sharks rarely fit between the treasure separators
-            // below) and drops the points of the previous map.
+            // All spawn lists are rebuilt here. Sharks rarely fit between the treasure separators
+            // below, so a map may have no shark points.
             ShipSpawnPoints = new List<Vector2>();
             TreasureSpawnPoints = new List<Vector2>();
-            SharkSpawnPoints.RemoveRange(4, SharkSpawnPoints.Count - 4);
+            SharkSpawnPoints = new List<Vector2>();
 
             Blocked = new SortedList<string, BoundingSphere>();
 

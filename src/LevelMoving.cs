@@ -201,9 +201,9 @@ namespace ZennoNor
                     }
                 }
 
-            // DF is built with both corners set to the same point, so it spans zero area;
+            // DF reaches twice the sphere's radius from its centre on each side;
             // DetectZoomBoundary later pads this frame by 3.5 units in X and 3 in Z on each side.
-            DF = new Frame(new Vector3(rect.Center.X - 2 * rect.Radius, 0, rect.Center.Z - 2 * rect.Radius), new Vector3(rect.Center.X - 2 * rect.Radius, 0, rect.Center.Z - 2 * rect.Radius));
+            DF = new Frame(new Vector3(rect.Center.X - 2 * rect.Radius, 0, rect.Center.Z - 2 * rect.Radius), new Vector3(rect.Center.X + 2 * rect.Radius, 0, rect.Center.Z + 2 * rect.Radius));
 
             // z1 comes from the Z spread and z2 from the X spread, scaled by cos(50°), which is
             // about 0.643. Each has 4 added, so even one ship gives a base of 4, and that is then
@@ -795,6 +795,7 @@ namespace ZennoNor
             graphics = Graphics;
 
             WindStrengthMaximum = wind_strength;
+            WindAngle = TargetWindAngle = wind_angle;
             // The arrow is rotated by pi plus the wind angle, so it points opposite to the raw
             // angle.
             WindIndicator = new GameCollisionObject(Content.Load<Model>(@"Models\WindArrow"), new Vector3(0, 3.5f, 0), new Vector3(MathHelper.Pi + wind_angle, 0, 0), 1);
@@ -855,6 +856,9 @@ namespace ZennoNor
             TreasureSpawnPoints.Add(new Vector2(-2, 1));
             TreasureSpawnPoints.Add(new Vector2(0, -2));
 
+            // The island lookup covers the boundary, which reaches 5.5 from the centre.
+            LandGrid.LoadContent(300);
+            SeaIslands = new LandGrid(300, 6, Level.Islands);
         }
 
 

@@ -126,7 +126,8 @@ namespace ZennoNor
             Matrix view = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio,
                             1.0f, 10000.0f);
             Vector3 ScreenPosition3 = graphics.GraphicsDevice.Viewport.Project(ScenePosition, view,projection,Viewport);
-            // The projected depth is dropped, so text is drawn even for points behind the camera.
+            // A projected depth outside 0..1 means the point is behind the camera or beyond the
+            // near/far range; no text is drawn for it below.
             Vector2 ScreenPosition = new Vector2(ScreenPosition3.X, ScreenPosition3.Y);
             
 
@@ -137,7 +138,7 @@ namespace ZennoNor
 
             spriteBatch.Begin();
 
-            if (text != null)
+            if (text != null && ScreenPosition3.Z >= 0 && ScreenPosition3.Z <= 1)
             {
 
                 if (centralized)

@@ -23,6 +23,7 @@ namespace ZennoNor
         /// One animation player is shared by all gulls, so every gull shows the same wing pose.
         /// </summary>
         static SkinnedModel.AnimationPlayer currentAnimationPlayer;
+        static TimeSpan AnimatedAt;
 
         float TargetHeading;
         float TurnCorrection;
@@ -120,9 +121,12 @@ namespace ZennoNor
                 SoundSystem.PlaySound("Shreek", position);
             }
 
-            // Advanced by every gull's Update, so the shared animation runs faster the more gulls
-            // there are.
-            currentAnimationPlayer.Update(t.ElapsedGameTime, true, Matrix.Identity);
+            // The shared animation is advanced once a frame, however many gulls there are.
+            if (t.TotalGameTime != AnimatedAt)
+            {
+                AnimatedAt = t.TotalGameTime;
+                currentAnimationPlayer.Update(t.ElapsedGameTime, true, Matrix.Identity);
+            }
 
             yawPitchRoll.X = TargetHeading;
             // Banks into the turn in proportion to its strength.

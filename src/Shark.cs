@@ -116,9 +116,8 @@ namespace ZennoNor
             InitialPosition.Y = -0.312f;
 
             position = InitialPosition;
-            // R.Next(1, 360) gives 1..359, so the start heading lies in (0, 1) radians, not a full
-            // circle.
-            TargetHeading = R.Next(1, 360) / 360f;
+            // R.Next(1, 360) gives 1..359 degrees, so the start heading is any direction.
+            TargetHeading = R.Next(1, 360) / 360f * MathHelper.TwoPi;
 
             yawPitchRoll = Vector3.Zero;
             velocity = Vector3.Zero;

@@ -58,7 +58,7 @@ namespace ZennoNor
             float speed = R.Next(4, 10);
 
             // ========= Frame definition - see interpolate.cs ===============
-            int Num = R.Next(0, 5);
+            int Num = R.Next(0, 6);
             switch (Num)
             {
                 // The single frame lasts ts * 100 = 50000 time units, so the model does not change

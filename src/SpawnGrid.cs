@@ -78,9 +78,9 @@ namespace ZennoNor
         public Vector2? GetClosestPoint(Vector3 Pos)
         {
             {
-                // Maps a world X back to a cell column; positions outside the grid give null.
-                int x = (int)(Math.Ceiling((Pos.X - 0.5f + resolution / 2 * delta) / delta));
-                int y = (int)(Math.Ceiling((Pos.Z - 0.5f + resolution / 2 * delta) / delta));
+                // Maps a world X back to the cell that holds it; positions outside the grid give null.
+                int x = (int)(Math.Floor((Pos.X + resolution / 2 * delta) / delta));
+                int y = (int)(Math.Floor((Pos.Z + resolution / 2 * delta) / delta));
 
                 if (x >= 0 && x < resolution && y >= 0 && y < resolution)
                 {

@@ -192,7 +192,7 @@ namespace ZennoNor
                     Matrix.CreateScale(3) *
                     Matrix.CreateTranslation(cameraTarget.X - 5, waterHeight, cameraTarget.Z) *
                     Matrix.Identity *
-                    Matrix.CreateLookAt(reflectionCameraPosition, reflectionCameraTarget, Vector3.Up) *
+                    Matrix.CreateLookAt(reflectionCameraPosition, reflectionCameraTarget, reflectionCameraUpVector) *
                     Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), aspectRatio, 1.0f, 10000.0f));
 
                     current.Parameters["ReflectionMap"].SetValue(reflectionMap);

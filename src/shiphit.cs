@@ -54,7 +54,7 @@ namespace ZennoNor
             float speed = R.Next(2,10)/6f;
 
             // ========= Frame definition - see interpolate.cs ===============
-            int Num = R.Next(0, 5);
+            int Num = R.Next(0, 6);
             switch (Num)
             {
                 case 0: frames.Add(new frame(M0, ts * 100.0f, Vector3.Zero, Vector3.Zero)); break;

@@ -24,6 +24,12 @@ namespace ZennoNor.Tests
             GameDriver.InOwnProcess<CollisionTests>(nameof(CollisionScenario));
         }
 
+        [Fact]
+        public void LevelsFromContentFindTheirIslandsAndKeepSharksOffThem()
+        {
+            GameDriver.InOwnProcess<CollisionTests>(nameof(LevelScenario));
+        }
+
         static void LoadModels()
         {
             GameDriver.Run(d =>
@@ -61,6 +67,31 @@ namespace ZennoNor.Tests
             PointOnAnIslandFindsThatIsland();
         }
 
+        public static void LevelScenario()
+        {
+            GameDriver d = GameDriver.Run(d =>
+            {
+                // The fixed level pushes a ball off its middle island and keeps shots in its area.
+                Level fixedLevel = new Level(d.TheGame.Content, null, 0.5f, 0.1f);
+                Model ball = d.TheGame.Content.Load<Model>("Models\\CannonBalls\\cannonball");
+                Assert.NotEqual(Vector2.Zero, fixedLevel.DetectCollision(new GameCollisionObject(ball, ball, new Vector3(0.15f, 0.05f, 0), Vector3.Zero, 0.05f)));
+                Assert.False(fixedLevel.DetectWeaponsBoundary(new Vector3(2, 0, 3)));
+                Assert.True(fixedLevel.DetectWeaponsBoundary(new Vector3(20, 0, 0)));
+
+                // Each new map has only its own shark points, none on an island.
+                LevelGenerator map = d.Field<LevelGenerator>("TheLevel");
+                for (int i = 0; i < 20; i++)
+                {
+                    map.CreateLevel(6, 9);
+                    foreach (Vector2 p in map.SharkSpawnPoints)
+                        foreach (GameCollisionObject island in Level.Islands.Values)
+                            Assert.True(Vector2.Distance(p, new Vector2(island.position.X, island.position.Z)) > 1f, "shark point " + p + " on island " + island.position);
+                }
+                return true;
+            }, 10);
+            Assert.True(d.Finished);
+        }
+
         static void PointOnAnIslandFindsThatIsland()
         {
             SortedList<string, GameCollisionObject> islands = new SortedList<string, GameCollisionObject>();
@@ -73,6 +104,7 @@ namespace ZennoNor.Tests
             Assert.Same(a, grid.GetClosestIsland(new Vector3(-0.45f, 0, 0)));
             Assert.Same(a, grid.GetClosestIsland(new Vector3(0, 0, -0.45f)));
             Assert.Same(b, grid.GetClosestIsland(new Vector3(-0.8f, 0, 0)));
+            Assert.Same(b, grid.GetClosestIsland(new Vector3(-0.61f, 0, 0)));
             Assert.Null(grid.GetClosestIsland(new Vector3(0, 0, 9.5f)));
         }
 

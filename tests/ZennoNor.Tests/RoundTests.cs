@@ -280,6 +280,8 @@ namespace ZennoNor.Tests
             {
                 s = FullRound(p, 2).Do(d => Assert.Equal(ZoomValues.ZoomPlayers, ZennoNor.AllowZoom)).Wait(60)
                     .Do(d => CameraOver(d, Engine.Ships.Where(sh => !sh.AI)))
+                    // The zoom frame holds the players' ships.
+                    .Do(d => Assert.All(Engine.Ships.Where(sh => !sh.AI), sh => Assert.False(d.Field<LevelMoving>("TheLevel").DetectZoomBoundary(sh.position))))
                     .Do(d => ZennoNor.AllowZoom = ZoomValues.ZoomAll).Wait(90)
                     .Do(d => CameraOver(d, Engine.Ships))
                     // Without zoom the camera keeps one height and still follows the players.

@@ -117,6 +117,15 @@ namespace ZennoNor.Tests
                 Assert.Equal(new Vector3(2, -0.25f, 3), mine.position);
             }
         }
+
+        [Fact]
+        public void SpawnGridGivesThePointNearestTheCellThatHoldsThePosition()
+        {
+            SpawnGrid.LoadContent(10);
+            SpawnGrid grid = new SpawnGrid(10, 5, new List<Vector2> { new Vector2(0.5f, 0.5f), new Vector2(1.6f, 1.6f) });
+            Assert.Equal(new Vector2(0.5f, 0.5f), grid.GetClosestPoint(new Vector3(0.8f, 0, 0.8f)));
+            Assert.Null(grid.GetClosestPoint(new Vector3(-5.2f, 0, 0)));
+        }
     }
 
     public class InputEdgeTests
