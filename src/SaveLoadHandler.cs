@@ -105,12 +105,12 @@ namespace ZennoNor
 
         private void DoLoadData()
         {
-            // All failures are swallowed; LoadPerformed stays false and the file and container may
-            // stay open.
+            // All failures are swallowed and LoadPerformed stays false; the using declarations close
+            // the file and the container either way.
             try
             {
                 // open a storage container
-                StorageContainer Container = DiskDevice.OpenContainer(TitleName);
+                using StorageContainer Container = DiskDevice.OpenContainer(TitleName);
 
                 // get the path of our game save directory
                 string SaveFilename = Path.Combine(Container.Path, FileName);
@@ -119,7 +119,7 @@ namespace ZennoNor
                 if (File.Exists(SaveFilename))
                 {
                     // open the file
-                    FileStream file = File.Open(SaveFilename, FileMode.Open);
+                    using FileStream file = File.Open(SaveFilename, FileMode.Open);
                     XmlSerializer serializer = new XmlSerializer(typeof(List<DataType>));
                     Data = (List<DataType>)serializer.Deserialize(file);     // Read the highscore file
                     // close the file
@@ -160,13 +160,13 @@ namespace ZennoNor
             try
             {
                 // open a storage container
-                StorageContainer Container = DiskDevice.OpenContainer(TitleName);
+                using StorageContainer Container = DiskDevice.OpenContainer(TitleName);
 
                 // get the path of our game save directory
                 string SaveFilename = Path.Combine(Container.Path, FileName);
 
                 // open the file
-                FileStream file = File.Open(SaveFilename, FileMode.Create);
+                using FileStream file = File.Open(SaveFilename, FileMode.Create);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(List<DataType>));
                 serializer.Serialize(file, Data);
@@ -210,7 +210,7 @@ namespace ZennoNor
             try
             {
                 // open a storage container
-                StorageContainer Container = DiskDevice.OpenContainer(TitleName);
+                using StorageContainer Container = DiskDevice.OpenContainer(TitleName);
 
                 // get the path of our game save directory
                 string SaveFilename = Path.Combine(Container.Path, FileName);
@@ -219,7 +219,7 @@ namespace ZennoNor
                 InData = new List<DataType>();
                 if (File.Exists(SaveFilename))
                 {
-                    FileStream file = File.Open(SaveFilename, FileMode.Open);
+                    using FileStream file = File.Open(SaveFilename, FileMode.Open);
                     XmlSerializer serializer = new XmlSerializer(typeof(List<DataType>));
                     InData = (List<DataType>)serializer.Deserialize(file);     // Read the highscore file
                     file.Close();
@@ -232,7 +232,7 @@ namespace ZennoNor
 
                 #region Save the List<DataType>
                 // open the file
-                FileStream fileout = File.Open(SaveFilename, FileMode.Create);
+                using FileStream fileout = File.Open(SaveFilename, FileMode.Create);
                 XmlSerializer serializerout = new XmlSerializer(typeof(List<DataType>));
                 serializerout.Serialize(fileout, Data);
                 // close the file
