@@ -215,8 +215,8 @@ namespace ZennoNor.Tests
             Script s = null;
             GameDriver d = GameDriver.Run(1, p => s = RoundTests.TrialRound(p[0], ControllerStyle.Modern)
                 .Do(d => ship = RoundTests.ShipOf(PlayerIndex.One))
-                // Sharks seldom fit on a new map: this one gets a shark point off the ship's side.
-                .Do(d => d.Field<Level>("TheLevel").SharkSpawnPoints.Add(new Vector2(ship.position.X + 3, ship.position.Z)))
+                // Sharks seldom fit on a new map: this one gets a shark point 3 from the ship, inward.
+                .Do(d => d.Field<Level>("TheLevel").SharkSpawnPoints.Add(new Vector2(ship.position.X - 3 * Math.Sign(ship.position.X), ship.position.Z)))
                 .Until(d => (shark = Engine.Treasures.OfType<Shark>().FirstOrDefault(x => x.valid && x.position.Y > -0.35f)) != null)
                 // A ship within its escape range makes the shark swim away.
                 .Do(d => { ship.position = shark.position + new Vector3(1.5f, 0, 0); ship.velocity = Vector3.Zero;
