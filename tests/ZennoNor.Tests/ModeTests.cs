@@ -215,6 +215,8 @@ namespace ZennoNor.Tests
             Script s = null;
             GameDriver d = GameDriver.Run(1, p => s = RoundTests.TrialRound(p[0], ControllerStyle.Modern)
                 .Do(d => ship = RoundTests.ShipOf(PlayerIndex.One))
+                // The bots are kept away, so that the nearest ship to the shark is this one, afloat.
+                .Always(d => { foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8); })
                 // Sharks seldom fit on a new map: this one gets a shark point 3 from the ship, inward.
                 .Do(d => d.Field<Level>("TheLevel").SharkSpawnPoints.Add(new Vector2(ship.position.X - 3 * Math.Sign(ship.position.X), ship.position.Z)))
                 .Until(d => (shark = Engine.Treasures.OfType<Shark>().FirstOrDefault(x => x.valid && x.position.Y > -0.35f)) != null)

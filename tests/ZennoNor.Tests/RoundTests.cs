@@ -142,8 +142,11 @@ namespace ZennoNor.Tests
             Script s = null;
             GameDriver d = GameDriver.Run(1, p =>
             {
-                // The bot is only a target for the homing rocket: it is kept out of range.
+                // The ship lies at the map's edge with its right broadside to the open sea, past the
+                // islands, so that every shot comes down in the water. The bot is only a target
+                // for the homing rocket: it is kept out of range.
                 s = FullRound(p, 1).Do(d => ship = ShipOf(PlayerIndex.One))
+                    .Do(d => { ship.position = new Vector3(0, 0, 8.5f); ship.Ships_heading = MathHelper.PiOver2; ship.velocity = Vector3.Zero; })
                     .Always(d => { foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8); });
                 Shoot(s, p[0], () => ship, WeaponType.Basic, typeof(CannonBall), b => fired = b);
                 Shoot(s, p[0], () => ship, WeaponType.BigBomb, typeof(BigBomb), b => fired = b)
