@@ -122,8 +122,7 @@ namespace ZennoNor.Tests
                     .Until(d => ship.PirateKing)
                     .Do(d => Assert.False(d.Field<Engine>("engine").NoTreasure))
                     // The king scores and heals while holding the crown (the bots kept out of range).
-                    .Then(d => { foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8);
-                                 return ship.health > 60; })
+                    .Then(d => { RoundTests.KeepBotsAway(ship); return ship.health > 60; })
                     .Do(d => Assert.True(ship.score > score + 5, "score " + score + " -> " + ship.score))
                     .Until(d => bot.safetime <= 0);
                 // Sunk, the king drops the crown; the ship comes back.
@@ -216,7 +215,7 @@ namespace ZennoNor.Tests
             GameDriver d = GameDriver.Run(1, p => s = RoundTests.TrialRound(p[0], ControllerStyle.Modern)
                 .Do(d => ship = RoundTests.ShipOf(PlayerIndex.One))
                 // The bots are kept away, so that the nearest ship to the shark is this one, afloat.
-                .Always(d => { foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8); })
+                .Always(d => RoundTests.KeepBotsAway(ship))
                 // Sharks seldom fit on a new map: this one gets a shark point 3 from the ship, inward.
                 .Do(d => d.Field<Level>("TheLevel").SharkSpawnPoints.Add(new Vector2(ship.position.X - 3 * Math.Sign(ship.position.X), ship.position.Z)))
                 .Until(d => (shark = Engine.Treasures.OfType<Shark>().FirstOrDefault(x => x.valid && x.position.Y > -0.35f)) != null)

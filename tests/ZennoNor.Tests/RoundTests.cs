@@ -32,6 +32,12 @@ namespace ZennoNor.Tests
 
         internal static Ship ShipOf(PlayerIndex pad) { return Engine.Ships.First(s => !s.AI && s.PlayerData.player == pad); }
 
+        /// <summary>Puts every bot 8 from the ship, toward the map's middle, out of its range.</summary>
+        internal static void KeepBotsAway(Ship ship)
+        {
+            foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8);
+        }
+
         internal static void Finish(GameDriver d, Script s)
         {
             Assert.True(d.Finished, "stopped at step " + s.Done + " in state " + d.LastState);
@@ -147,7 +153,7 @@ namespace ZennoNor.Tests
                 // for the homing rocket: it is kept out of range.
                 s = FullRound(p, 1).Do(d => ship = ShipOf(PlayerIndex.One))
                     .Do(d => { ship.position = new Vector3(0, 0, 8.5f); ship.Ships_heading = MathHelper.PiOver2; ship.velocity = Vector3.Zero; })
-                    .Always(d => { foreach (Ship b in Engine.Ships.Where(x => x.AI)) b.position = ship.position + new Vector3(0, 0, ship.position.Z > 0 ? -8 : 8); });
+                    .Always(d => KeepBotsAway(ship));
                 Shoot(s, p[0], () => ship, WeaponType.Basic, typeof(CannonBall), b => fired = b);
                 Shoot(s, p[0], () => ship, WeaponType.BigBomb, typeof(BigBomb), b => fired = b)
                     .Do(d => Assert.True(fired.damage > 20 && fired.explotionsize > 1));
