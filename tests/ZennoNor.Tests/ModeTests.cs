@@ -91,11 +91,12 @@ namespace ZennoNor.Tests
                     chests = Engine.Treasures.Where(c => c.valid && c.GetType() == typeof(TreasureChest)).ToList();
                     if (firstGull == null && Engine.Seaguls.Count > 0) { firstGull = Engine.Seaguls[0]; gull = firstGull.position; }
                     gullFlew |= firstGull != null && Vector3.Distance(gull.Value, firstGull.position) > 0.5f;
-                    return d.Frame > 2400 || (chestTaken && gullFlew && special && bots.All(b => travelled.GetValueOrDefault(b) > 1)
+                    return d.Frame > 2400 || (chestTaken && gullFlew && special && bots.All(b => travelled.GetValueOrDefault(b) > 1 || b.KrackenMark == KrackenState.Dead)
                         && difficulty.Distinct().All(ai => bots.Where(b => b.AIlevel == ai).Sum(b => b.ShotsFired) > 0));
                 }), 4000);
             RoundTests.Finish(d, s);
-            foreach (Ship b in bots) Assert.True(travelled.GetValueOrDefault(b) > 1, b.AIlevel + " bot sailed " + travelled.GetValueOrDefault(b));
+            // A bot that the Kraken took is out for the rest of the round.
+            foreach (Ship b in bots.Where(x => x.KrackenMark != KrackenState.Dead)) Assert.True(travelled.GetValueOrDefault(b) > 1, b.AIlevel + " bot sailed " + travelled.GetValueOrDefault(b));
             foreach (AIType ai in difficulty.Distinct()) Assert.True(bots.Where(b => b.AIlevel == ai).Sum(b => b.ShotsFired) > 0, ai + " bots did not fire");
             Assert.True(nearestIsland > 0.4f, "a bot came within " + nearestIsland + " of an island's centre");
             Assert.True(nearestShip > 0.1f, "two ships came within " + nearestShip);
