@@ -152,7 +152,9 @@ namespace ZennoNor.Tests
                 .Until(d => other.KrackenMark == KrackenState.Marked)
                 .Do(d => Assert.Equal(KrackenState.NONE, marked.KrackenMark))
                 // When the time runs out the kraken rises and takes the marked ship; the others score.
-                .Do(d => { scores = Engine.Ships.ToDictionary(x => x, x => x.score); Engine.KrackenTime = 4; })
+                // The scores are taken after each update before that one, as a bot may take a chest.
+                .Do(d => Engine.KrackenTime = 4)
+                .Always(d => { if (other.KrackenMark != KrackenState.Attack) scores = Engine.Ships.ToDictionary(x => x, x => x.score); })
                 .Until(d => other.KrackenMark == KrackenState.Arrived)
                 .Until(d => other.KrackenMark == KrackenState.Attack)
                 .Do(d => Assert.Equal(0, other.health))
