@@ -130,7 +130,7 @@ namespace ZennoNor
         /// Broadside tilt from the triggers in the Arcade and FPS layouts; the steering methods
         /// multiply it by the side sign to set Ships_angle.
         /// </summary>
-        private float firing_range = 1f;
+        private float broadside_tilt = 1f;
         /// <summary>
         /// Extra range tolerance for AI firing, recomputed from the relative heading of target and
         /// shooter; 0 when moving apart, up to 10 when meeting head-on.
@@ -831,14 +831,13 @@ namespace ZennoNor
             #endregion
 
             #region cannons
-            firing_range = 1f;
             float fire = currentState.Triggers.Left;
             // Left trigger 0..1 gives a tilt of 0..0.35.
-            firing_range = fire * 0.35f;
+            broadside_tilt = fire * 0.35f;
             float fire2 = currentState.Triggers.Right;
-            if (firing_range == 0f)
+            if (broadside_tilt == 0f)
             {
-                firing_range = -fire2 * 0.35f;
+                broadside_tilt = -fire2 * 0.35f;
             }
             //weapon reload
             left_reload_time += dt;
@@ -910,9 +909,8 @@ namespace ZennoNor
             #endregion
 
             #region cannons
-            firing_range = 1f;
-            float turning = currentState.Triggers.Left;
-            firing_range = turning * 0.35f;
+            float tiltTrigger = currentState.Triggers.Left;
+            broadside_tilt = tiltTrigger * 0.35f;
 
             cannon_power = currentState.Triggers.Right;
 
@@ -1190,10 +1188,10 @@ namespace ZennoNor
 
                 // Shortest angle between the two headings, going either way round. Example: 0.1
                 // and 6.2 -> min(6.1, 0.183) = 0.183.
-                var n = MathHelper.Min((float)Math.Abs(turnHeading - Ships_heading),
+                var headingError = MathHelper.Min(Math.Abs(turnHeading - Ships_heading),
                                        (float)((Math.PI * 2) - Math.Abs(turnHeading - Ships_heading)));
                 // Turn at most ShipTurnSpeed radians per call.
-                var heading_change = MathHelper.Clamp(n, 0, ShipTurnSpeed);
+                var heading_change = MathHelper.Clamp(headingError, 0, ShipTurnSpeed);
 
                 var change = turnHeading - Ships_heading;
                 // Tenth-of-turn-speed threshold keeps the rudder centred for tiny corrections.
@@ -1207,7 +1205,7 @@ namespace ZennoNor
                 }
                 // No thrust until within 0.1 rad of the wanted heading, so the ship turns in place
                 // before moving off.
-                if (n > 0.1f)
+                if (headingError > 0.1f)
                 {
                     Ships_thrust = 0;
                 }
@@ -1283,19 +1281,19 @@ namespace ZennoNor
                     Ships_heading += MathHelper.TwoPi;
                 }
 
-                var change1 = MathHelper.Min((float)Math.Abs(turnLeft - Ships_heading),
+                var leftError = MathHelper.Min(Math.Abs(turnLeft - Ships_heading),
                                                (float)((Math.PI * 2) - Math.Abs(turnLeft - Ships_heading)));
-                var change2 = MathHelper.Min((float)Math.Abs(turnRight - Ships_heading),
+                var rightError = MathHelper.Min(Math.Abs(turnRight - Ships_heading),
                                                (float)((Math.PI * 2) - Math.Abs(turnRight - Ships_heading)));
-                float change = change1;
+                float change = leftError;
                 turnHeading = turnLeft;
                 // -1 for the left broadside heading, 1 for the right; used as the tilt sign.
-                var fired = -1f;
-                if (change1 > change2)
+                var side = -1f;
+                if (leftError > rightError)
                 {
-                    change = change2;
+                    change = rightError;
                     turnHeading = turnRight;
-                    fired = 1f;
+                    side = 1f;
                 }
                 var heading_change = MathHelper.Clamp(change, 0, ShipTurnSpeed);
                 change = turnHeading - Ships_heading;
@@ -1320,13 +1318,13 @@ namespace ZennoNor
                 //Firing of cannons
                 if (stickLength > 0.7f)//quick fire the gun!
                 {
-                    change = Math.Abs(MathHelper.Min(change1, change2));
+                    change = Math.Abs(MathHelper.Min(leftError, rightError));
                     if (change > MathHelper.PiOver2) change = MathHelper.Pi - change;
                     // Linear falloff: error 0 -> 1, error Pi/4 -> 0.5, error Pi/2 -> 0.
-                    float sinchange = (float)(1.5707963267948966 - (double)(change)) / (float)1.5707963267948966;
+                    float alignment = (float)(Math.PI / 2 - change) / (float)(Math.PI / 2);
                     // Stick 0.7..1.11 scaled to 0..0.35 tilt. Example: length 0.9, error 0 -> (0.2
                     // / 0.41) * 0.35 ≈ 0.171.
-                    Ships_angle = ((stickLength - 0.7f) / (1.11f - 0.7f)) * 0.35f * fired * sinchange;
+                    Ships_angle = ((stickLength - 0.7f) / (1.11f - 0.7f)) * 0.35f * side * alignment;
                 }
             }
             #endregion
@@ -1399,9 +1397,9 @@ namespace ZennoNor
                     Ships_heading += MathHelper.TwoPi;
                 }
 
-                var n = MathHelper.Min((float)Math.Abs(turnHeading - Ships_heading),
+                var headingError = MathHelper.Min(Math.Abs(turnHeading - Ships_heading),
                                        (float)((Math.PI * 2) - Math.Abs(turnHeading - Ships_heading)));
-                var heading_change = MathHelper.Clamp(n, 0, ShipTurnSpeed);
+                var heading_change = MathHelper.Clamp(headingError, 0, ShipTurnSpeed);
 
                 var change = turnHeading - Ships_heading;
                 if (heading_change * Math.Sign(change) > ShipTurnSpeed / 10f)
@@ -1412,7 +1410,7 @@ namespace ZennoNor
                 {
                     turn_angle = 0.5f;
                 }
-                if (n > 0.1f)
+                if (headingError > 0.1f)
                 {
                     Ships_thrust = 0;
                 }
@@ -1481,18 +1479,18 @@ namespace ZennoNor
                     Ships_heading += MathHelper.TwoPi;
                 }
 
-                var change1 = MathHelper.Min((float)Math.Abs(turnLeft - Ships_heading),
+                var leftError = MathHelper.Min(Math.Abs(turnLeft - Ships_heading),
                                                (float)((Math.PI * 2) - Math.Abs(turnLeft - Ships_heading)));
-                var change2 = MathHelper.Min((float)Math.Abs(turnRight - Ships_heading),
+                var rightError = MathHelper.Min(Math.Abs(turnRight - Ships_heading),
                                                (float)((Math.PI * 2) - Math.Abs(turnRight - Ships_heading)));
-                float change = change1;
+                float change = leftError;
                 turnHeading = turnLeft;
-                var fired = -1f;
-                if (change1 > change2)
+                var side = -1f;
+                if (leftError > rightError)
                 {
-                    change = change2;
+                    change = rightError;
                     turnHeading = turnRight;
-                    fired = 1f;
+                    side = 1f;
                 }
                 var heading_change = MathHelper.Clamp(change, 0, ShipTurnSpeed);
                 change = turnHeading - Ships_heading;
@@ -1528,10 +1526,10 @@ namespace ZennoNor
                 // this gate is always met and the loaded side fires at once.
                 if (heading_change < firingGate)//quick fire the gun!
                 {//center of cannon is in frnt of ship..
-                    // fired > 0 means the right-hand broadside heading was chosen, yet this
+                    // side > 0 means the right-hand broadside heading was chosen, yet this
                     // releases left_cannon; the side pairing must stay consistent with the
                     // turn_angle sign and the broadside direction used elsewhere.
-                    if (fired > 0)
+                    if (side > 0)
                     {
                         if (left_cannon == fire_status.loading)
                         {
@@ -1542,7 +1540,7 @@ namespace ZennoNor
                     {
                         right_cannon = fire_status.fire;//fire righty
                     }
-                    Ships_angle = fired * firing_range;
+                    Ships_angle = side * broadside_tilt;
                 }
             }
             #endregion
@@ -1613,9 +1611,9 @@ namespace ZennoNor
                     Ships_heading += MathHelper.TwoPi;
                 }
 
-                var n = MathHelper.Min((float)Math.Abs(turnHeading - Ships_heading),
+                var headingError = MathHelper.Min(Math.Abs(turnHeading - Ships_heading),
                                        (float)((Math.PI * 2) - Math.Abs(turnHeading - Ships_heading)));
-                var heading_change = MathHelper.Clamp(n, 0, ShipTurnSpeed);
+                var heading_change = MathHelper.Clamp(headingError, 0, ShipTurnSpeed);
 
                 var change = turnHeading - Ships_heading;
                 if (heading_change * Math.Sign(change) > ShipTurnSpeed / 10f)
@@ -1626,7 +1624,7 @@ namespace ZennoNor
                 {
                     turn_angle = 0.5f;
                 }
-                if (n > 0.1f)
+                if (headingError > 0.1f)
                 {
                     Ships_thrust = 0;
                 }
@@ -1695,18 +1693,18 @@ namespace ZennoNor
                     Ships_heading += MathHelper.TwoPi;
                 }
 
-                var change1 = MathHelper.Min((float)Math.Abs(turnLeft - Ships_heading),
+                var leftError = MathHelper.Min(Math.Abs(turnLeft - Ships_heading),
                                                (float)((Math.PI * 2) - Math.Abs(turnLeft - Ships_heading)));
-                var change2 = MathHelper.Min((float)Math.Abs(turnRight - Ships_heading),
+                var rightError = MathHelper.Min(Math.Abs(turnRight - Ships_heading),
                                                (float)((Math.PI * 2) - Math.Abs(turnRight - Ships_heading)));
-                float change = change1;
+                float change = leftError;
                 turnHeading = turnLeft;
-                var fired = -1f;
-                if (change1 > change2)
+                var side = -1f;
+                if (leftError > rightError)
                 {
-                    change = change2;
+                    change = rightError;
                     turnHeading = turnRight;
-                    fired = 1f;
+                    side = 1f;
                 }
                 var heading_change = MathHelper.Clamp(change, 0, ShipTurnSpeed);
                 change = turnHeading - Ships_heading;
@@ -1743,7 +1741,7 @@ namespace ZennoNor
                     // Releasing the right trigger below the charge recorded this frame releases
                     // the shot, as in the trigger layouts.
                     var forpowerup = currentState.Triggers.Right;
-                    if (fired > 0)
+                    if (side > 0)
                     {
                         if (left_cannon == fire_status.loading && forpowerup < cannon_power)
                         {
@@ -1754,7 +1752,7 @@ namespace ZennoNor
                     {
                         right_cannon = fire_status.fire;//fire righty
                     }
-                    Ships_angle = fired * firing_range;
+                    Ships_angle = side * broadside_tilt;
                 }
             }
             #endregion
@@ -1798,22 +1796,22 @@ namespace ZennoNor
                     break;
             }
 
-            Vector2 K = Vector2.Zero;
+            Vector2 leanInput = Vector2.Zero;
 
             if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.Z))
             {
-                K.X = -0.006f;
+                leanInput.X = -0.006f;
             }
             if (Keyboard.GetState(PlayerIndex.One).IsKeyDown(Keys.X))
             {
-                K.X = 0.006f;
+                leanInput.X = 0.006f;
             }
 
             // Overwrites the inherited alpha each call and uses it as a decay rate for the lean.
             alpha = 0.04f;
             // Lean decays by 4% per ms of dt toward 0 and grows by ±0.006 per ms while Z or X is
             // held.
-            Ships_angle += -alpha * Ships_angle * dt + dt * K.X;
+            Ships_angle += -alpha * Ships_angle * dt + dt * leanInput.X;
 
             // Threshold 0.0025 sits just under the 0.003 key value, so the rudder only shows while
             // an arrow key is held.
@@ -1887,7 +1885,7 @@ namespace ZennoNor
         /// AI score for a weapon at a given distance and target speed; 0 means never pick it.
         /// longrange favours the homing, monkey and torpedo weapons and rules out mines.
         /// </summary>
-        public float weaponsofchoice(WeaponType localWeapon, float range, float velocity, bool longrange)
+        public float weaponsofchoice(WeaponType localWeapon, float range, float targetSpeed, bool longrange)
         {
             if (longrange)
             {
@@ -1907,7 +1905,7 @@ namespace ZennoNor
             }
             // Target counts as moving above 0.0001 units per ms; only the weapons listed then
             // score.
-            if (velocity > 0.0001f)
+            if (targetSpeed > 0.0001f)
             {
                 switch (localWeapon)
                 {
@@ -2013,15 +2011,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float x = T.Length(); //true distance
-                            if (x < shortestpath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < shortestpath)
                             {
                                 target_ship = ship;
-                                shortestpath = x;
+                                shortestpath = distance;
                             }
                         }
 
@@ -2029,14 +2027,14 @@ namespace ZennoNor
                         // only if a valid treasure chest exists.
                         if (weapon.SpecialAmmo() < AmmoLevel && shortestpath > AgreesiveRange && !StateChange.Active() && !level.AIDetectBoundary(position))
                         {
-                            var CreateCrate = false;
+                            var treasureAvailable = false;
                             foreach (TreasureChest treasure in Engine.Treasures)
                             {
                                 if (!treasure.valid) continue;
                                 if (!treasure.treasure) continue;
-                                CreateCrate = true;
+                                treasureAvailable = true;
                             }
-                            if (CreateCrate)
+                            if (treasureAvailable)
                             {
                                 AIstatus = AIStatus.Foraging;
                                 StateChange.Event();
@@ -2064,15 +2062,15 @@ namespace ZennoNor
                                 {
                                     if (ship.health <= 0) continue;
                                     if (ship == this) continue;
-                                    Vector3 T = Vector3.Zero;
-                                    T.X = ship.position.X - position.X;
-                                    T.Y = ship.position.Y - position.Y;
-                                    T.Z = ship.position.Z - position.Z;
-                                    float x = T.Length(); //true distance
-                                    if (x < shortestpath1)
+                                    Vector3 offset = Vector3.Zero;
+                                    offset.X = ship.position.X - position.X;
+                                    offset.Y = ship.position.Y - position.Y;
+                                    offset.Z = ship.position.Z - position.Z;
+                                    float distance = offset.Length(); //true distance
+                                    if (distance < shortestpath1)
                                     {
                                         target_ship = ship;
-                                        shortestpath1 = x;
+                                        shortestpath1 = distance;
                                     }
                                 }
                             }
@@ -2088,18 +2086,18 @@ namespace ZennoNor
                         {
                             var weapond = WeaponType.Basic;
                             var delta = Vector3.Subtract(target_ship.position, position);
-                            float shortestpath1 = delta.Length();
-                            var chosen_weapon = weaponsofchoice(WeaponType.Basic, shortestpath1, target_ship.velocity.Length(), false);
+                            float targetDistance = delta.Length();
+                            var bestRating = weaponsofchoice(WeaponType.Basic, targetDistance, target_ship.velocity.Length(), false);
                             // Weapon choice: score * min(ammo, 7) * preference, against Basic's
                             // unscaled score as the baseline. Example: rocket 80 * 3 ammo * 1 =
                             // 240 beats Basic 20.
-                            for (int index = 0; index <= 9; index++)
+                            for (int index = 0; index < WeaponPreference.Length; index++)
                             {
                                 var ammunition = Math.Min(weapon.WeapondAmmo((WeaponType)index), 7);
-                                var master = weaponsofchoice((WeaponType)index, shortestpath1, target_ship.velocity.Length(), false) * ammunition * WeaponPreference[index];
-                                if (master > chosen_weapon)
+                                var rating = weaponsofchoice((WeaponType)index, targetDistance, target_ship.velocity.Length(), false) * ammunition * WeaponPreference[index];
+                                if (rating > bestRating)
                                 {
-                                    chosen_weapon = master;
+                                    bestRating = rating;
                                     weapond = (WeaponType)index;
                                 }
                             }
@@ -2152,15 +2150,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float x = T.Length(); //true distance
-                            if (x < escapepath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < escapepath)
                             {
                                 target_ship = ship;
-                                escapepath = x;
+                                escapepath = distance;
                             }
                         }
                         if (target_ship != null)
@@ -2196,15 +2194,15 @@ namespace ZennoNor
                             {
                                 if (!treasure.valid) continue;
                                 if (!treasure.treasure) continue;
-                                Vector3 T = Vector3.Zero;
-                                T.X = treasure.position.X - position.X;
-                                T.Y = treasure.position.Y - position.Y;
-                                T.Z = treasure.position.Z - position.Z;
-                                float x = T.Length(); //true distance
-                                if (x < treasurepath)
+                                Vector3 offset = Vector3.Zero;
+                                offset.X = treasure.position.X - position.X;
+                                offset.Y = treasure.position.Y - position.Y;
+                                offset.Z = treasure.position.Z - position.Z;
+                                float distance = offset.Length(); //true distance
+                                if (distance < treasurepath)
                                 {
                                     target_treasure = treasure;
-                                    treasurepath = x;
+                                    treasurepath = distance;
                                 }
                             }
                         }
@@ -2222,15 +2220,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float x = T.Length(); //true distance
-                            if (x < shippath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < shippath)
                             {
                                 target_ship = ship;
-                                shippath = x;
+                                shippath = distance;
                             }
                         }
                         if (shippath < AgreesiveRange && !StateChange.Active() && health > HealthPreparedForCombat)
@@ -2412,15 +2410,15 @@ namespace ZennoNor
 
                             var weapond = WeaponType.Basic;
                             var target_delta = Vector3.Subtract(target_ship.position, position);
-                            var long_distance = target_delta.Length();
-                            var chosen_weapon = weaponsofchoice(WeaponType.Basic, long_distance, target_ship.velocity.Length(), LongRanged);
-                            for (int index = 0; index < 10; index++)
+                            var targetDistance = target_delta.Length();
+                            var bestRating = weaponsofchoice(WeaponType.Basic, targetDistance, target_ship.velocity.Length(), LongRanged);
+                            for (int index = 0; index < WeaponPreference.Length; index++)
                             {
                                 var ammunition = Math.Min(weapon.WeapondAmmo((WeaponType)index), 7);
-                                var master = weaponsofchoice((WeaponType)index, long_distance, target_ship.velocity.Length(), LongRanged) * ammunition * WeaponPreference[index];
-                                if (master > chosen_weapon)
+                                var rating = weaponsofchoice((WeaponType)index, targetDistance, target_ship.velocity.Length(), LongRanged) * ammunition * WeaponPreference[index];
+                                if (rating > bestRating)
                                 {
-                                    chosen_weapon = master;
+                                    bestRating = rating;
                                     weapond = (WeaponType)index;
                                 }
                             }
@@ -2465,15 +2463,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float x = T.Length(); //true distance
-                            if (x < escapepath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < escapepath)
                             {
                                 target_ship = ship;
-                                escapepath = x;
+                                escapepath = distance;
                             }
                         }
                         if (target_ship != null)
@@ -2532,15 +2530,15 @@ namespace ZennoNor
                                 {
                                     if (!treasure.valid) continue;
                                     if (!treasure.treasure) continue;
-                                    Vector3 T = Vector3.Zero;
-                                    T.X = treasure.position.X - position.X;
-                                    T.Y = treasure.position.Y - position.Y;
-                                    T.Z = treasure.position.Z - position.Z;
-                                    float x = T.Length(); //true distance
-                                    if (x < treasurepath)
+                                    Vector3 offset = Vector3.Zero;
+                                    offset.X = treasure.position.X - position.X;
+                                    offset.Y = treasure.position.Y - position.Y;
+                                    offset.Z = treasure.position.Z - position.Z;
+                                    float distance = offset.Length(); //true distance
+                                    if (distance < treasurepath)
                                     {
                                         target_treasure = treasure;
-                                        treasurepath = x;
+                                        treasurepath = distance;
                                     }
                                 }
                             }
@@ -2581,15 +2579,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float x = T.Length(); //true distance
-                            if (x < shippath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < shippath)
                             {
                                 target_ship = ship;
-                                shippath = x;
+                                shippath = distance;
                             }
                         }
                         if (shippath < AgreesiveRange / range_divider && !StateChange.Active() && health > HealthPreparedForCombat)
@@ -2649,28 +2647,28 @@ namespace ZennoNor
                         }
                         else if (target_ship != null && Engine.KrackenTime < 25)
                         {
-                            Ship Squid = null;
-                            float squidpath = float.PositiveInfinity;
+                            Ship nearestShip = null;
+                            float nearestDistance = float.PositiveInfinity;
                             foreach (Ship ship in Engine.Ships)
                             {
                                 if (ship.health <= 0) continue;
                                 if (ship == this) continue;
-                                Vector3 T = Vector3.Zero;
-                                T.X = ship.position.X - position.X;
-                                T.Y = ship.position.Y - position.Y;
-                                T.Z = ship.position.Z - position.Z;
+                                Vector3 offset = Vector3.Zero;
+                                offset.X = ship.position.X - position.X;
+                                offset.Y = ship.position.Y - position.Y;
+                                offset.Z = ship.position.Z - position.Z;
 
-                                float T0 = T.Length(); //true distance
-                                if (T0 < squidpath)
+                                float distance = offset.Length(); //true distance
+                                if (distance < nearestDistance)
                                 {
-                                    Squid = ship;
-                                    squidpath = T0;
+                                    nearestShip = ship;
+                                    nearestDistance = distance;
                                 }
                             }
                             // A marked ship switches to any ship within 4 units.
-                            if (squidpath < 4f && Squid != null)
+                            if (nearestDistance < 4f && nearestShip != null)
                             {
-                                target_ship = Squid;
+                                target_ship = nearestShip;
                             }
                         }
 
@@ -2695,16 +2693,16 @@ namespace ZennoNor
                                 {
                                     if (ship.health <= 0) continue;
                                     if (ship == this) continue;
-                                    Vector3 T = Vector3.Zero;
-                                    T.X = ship.position.X - position.X;
-                                    T.Y = ship.position.Y - position.Y;
-                                    T.Z = ship.position.Z - position.Z;
+                                    Vector3 offset = Vector3.Zero;
+                                    offset.X = ship.position.X - position.X;
+                                    offset.Y = ship.position.Y - position.Y;
+                                    offset.Z = ship.position.Z - position.Z;
 
-                                    float T0 = T.Length(); //true distance
-                                    if (T0 < shortestpath)
+                                    float distance = offset.Length(); //true distance
+                                    if (distance < shortestpath)
                                     {
                                         target_ship = ship;
-                                        shortestpath = T0;
+                                        shortestpath = distance;
                                     }
                                 }
                             }
@@ -2734,14 +2732,14 @@ namespace ZennoNor
                             WeaponType weapond = WeaponType.Basic;
                             var target_delta = Vector3.Subtract(target_ship.position, position);
                             float distance = target_delta.Length();
-                            var chosen_weapon = weaponsofchoice(WeaponType.Basic, distance, target_ship.velocity.Length(), LongRanged);
-                            for (int index = 0; index <= 9; index++)
+                            var bestRating = weaponsofchoice(WeaponType.Basic, distance, target_ship.velocity.Length(), LongRanged);
+                            for (int index = 0; index < WeaponPreference.Length; index++)
                             {
                                 var ammunition = Math.Min(weapon.WeapondAmmo((WeaponType)index), 7);
                                 var rating = weaponsofchoice((WeaponType)index, distance, target_ship.velocity.Length(), LongRanged) * ammunition * WeaponPreference[index];
-                                if (rating > chosen_weapon)
+                                if (rating > bestRating)
                                 {
-                                    chosen_weapon = rating;
+                                    bestRating = rating;
                                     weapond = (WeaponType)index;
                                 }
                             }
@@ -2786,15 +2784,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float T0 = T.Length(); //true distance
-                            if (T0 < escapepath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < escapepath)
                             {
                                 target_ship = ship;
-                                escapepath = T0;
+                                escapepath = distance;
                             }
                         }
                         if (target_ship != null)
@@ -2834,15 +2832,15 @@ namespace ZennoNor
                             {
                                 if (!treasure.valid) continue;
                                 if (!treasure.treasure) continue;
-                                Vector3 T = Vector3.Zero;
-                                T.X = treasure.position.X - position.X;
-                                T.Y = treasure.position.Y - position.Y;
-                                T.Z = treasure.position.Z - position.Z;
-                                float T0 = T.Length(); //true distance
-                                if (T0 < treasurepath)
+                                Vector3 offset = Vector3.Zero;
+                                offset.X = treasure.position.X - position.X;
+                                offset.Y = treasure.position.Y - position.Y;
+                                offset.Z = treasure.position.Z - position.Z;
+                                float distance = offset.Length(); //true distance
+                                if (distance < treasurepath)
                                 {
                                     target_treasure = treasure;
-                                    treasurepath = T0;
+                                    treasurepath = distance;
                                 }
                             }
                         }
@@ -2860,15 +2858,15 @@ namespace ZennoNor
                         {
                             if (ship.health <= 0) continue;
                             if (ship == this) continue;
-                            Vector3 T = Vector3.Zero;
-                            T.X = ship.position.X - position.X;
-                            T.Y = ship.position.Y - position.Y;
-                            T.Z = ship.position.Z - position.Z;
-                            float T0 = T.Length(); //true distance
-                            if (T0 < shippath)
+                            Vector3 offset = Vector3.Zero;
+                            offset.X = ship.position.X - position.X;
+                            offset.Y = ship.position.Y - position.Y;
+                            offset.Z = ship.position.Z - position.Z;
+                            float distance = offset.Length(); //true distance
+                            if (distance < shippath)
                             {
                                 target_ship = ship;
-                                shippath = T0;
+                                shippath = distance;
                             }
                         }
                         if (shippath < AgreesiveRange && !StateChange.Active() && health > HealthPreparedForCombat)
@@ -2916,22 +2914,22 @@ namespace ZennoNor
             {
                 var memory = PositionMemory[i];
                 var vector = Vector3.Subtract(position, memory);
-                float DT = vector.Length() + 0.1f;
+                float distance = vector.Length() + 0.1f;
                 vector = Vector3.Normalize(vector);
 
                 // Memories within 0.3 units (0.4 including the +0.1) add nothing, avoiding a huge
                 // push from the ship's own trail.
-                if (DT < 0.4f)
+                if (distance < 0.4f)
                 {
                     vector = Vector3.Zero;
                 }
 
-                var B = memoryrange + 0.01f;//within 100meter distance is memory warning
-                if (B + 0.1f > DT)
+                var warningRange = memoryrange + 0.01f;//within 100meter distance is memory warning
+                if (warningRange + 0.1f > distance)
                 {
                     // Push grows with (range / distance)^2 and only counts while heading toward
                     // the memory.
-                    var CSinusTetha = 0.1f * (B * B) / (DT * DT) * Vector3.Dot(-direction, vector);
+                    var CSinusTetha = 0.1f * (warningRange * warningRange) / (distance * distance) * Vector3.Dot(-direction, vector);
                     if (CSinusTetha > 0)
                     {
                         vector.X = vector.X * CSinusTetha;
@@ -3031,30 +3029,28 @@ namespace ZennoNor
                         "was built using the custom CollisionProcessor.");
             }
 
-            var enemyposition = Vector3.Subtract(position, GCO.position);
-            float enemyposition_length = enemyposition.Length() + 0.1f;
-            if (enemyposition != Vector3.Zero)
+            var awayFromShip = Vector3.Subtract(position, GCO.position);
+            float enemyposition_length = awayFromShip.Length() + 0.1f;
+            if (awayFromShip != Vector3.Zero)
             {
-                enemyposition = Vector3.Normalize(enemyposition);
+                awayFromShip = Vector3.Normalize(awayFromShip);
             }
             float shipspheredistance = A.Radius + ModelBSphere.Radius + 0.01f;
             if (shipspheredistance + 0.1f > enemyposition_length)
             {
-                Vector3 temp = Vector3.Zero;
+                Vector3 otherHeading = Vector3.Zero;
                 if (GCO.velocity.Length() > 0.0001f)
                 {
-                    temp = Vector3.Normalize(GCO.velocity);
+                    otherHeading = Vector3.Normalize(GCO.velocity);
                 }
                 var CSinusTetha = 0.5f * ((shipspheredistance * shipspheredistance) / (enemyposition_length * enemyposition_length))
-                    * (Vector3.Dot(-direction, enemyposition) - Vector3.Dot(direction, temp));
-                float temp_test = 0;
-                temp_test += Math.Sign(CSinusTetha);
+                    * (Vector3.Dot(-direction, awayFromShip) - Vector3.Dot(direction, otherHeading));
                 if (CSinusTetha > 0)
                 {
-                    enemyposition.X = enemyposition.X * CSinusTetha;
-                    enemyposition.Y = enemyposition.Y * CSinusTetha;
-                    enemyposition.Z = enemyposition.Z * CSinusTetha;
-                    return enemyposition;
+                    awayFromShip.X = awayFromShip.X * CSinusTetha;
+                    awayFromShip.Y = awayFromShip.Y * CSinusTetha;
+                    awayFromShip.Z = awayFromShip.Z * CSinusTetha;
+                    return awayFromShip;
                 }
             }
             return Vector3.Zero;
@@ -3076,36 +3072,29 @@ namespace ZennoNor
                         "was built using the custom CollisionProcessor.");
             }
 
-            var enemyposition = Vector3.Subtract(position, GCO.position);
-            float enemyposition_length = enemyposition.Length() + 0.1f;
+            var awayFromShip = Vector3.Subtract(position, GCO.position);
+            float enemyposition_length = awayFromShip.Length() + 0.1f;
             // Zero offset means the ship is compared with itself or an exact overlap; no direction
             // exists, so no push.
             if (enemyposition_length == 0.1f)
             {
                 return Vector3.Zero;
             }
-            if (enemyposition != Vector3.Zero)
+            if (awayFromShip != Vector3.Zero)
             {
-                enemyposition = Vector3.Normalize(enemyposition);
+                awayFromShip = Vector3.Normalize(awayFromShip);
             }
             float shipspheredistance = A.Radius + ModelBSphere.Radius + 0.01f;
             if (shipspheredistance + 0.1f > enemyposition_length)
             {
-                Vector3 temp = Vector3.Zero;
-                if (GCO.velocity.Length() > 0.0001f)
-                {
-                    temp = Vector3.Normalize(GCO.velocity);
-                }
                 var CSinusTetha = 0.5f * ((shipspheredistance * shipspheredistance) / (enemyposition_length * enemyposition_length))
-                    * (Vector3.Dot(-direction, enemyposition));
-                float temp_test = 0;
-                temp_test += Math.Sign(CSinusTetha);
+                    * (Vector3.Dot(-direction, awayFromShip));
                 if (CSinusTetha > 0)
                 {
-                    enemyposition.X = enemyposition.X * CSinusTetha;
-                    enemyposition.Y = enemyposition.Y * CSinusTetha;
-                    enemyposition.Z = enemyposition.Z * CSinusTetha;
-                    return enemyposition;
+                    awayFromShip.X = awayFromShip.X * CSinusTetha;
+                    awayFromShip.Y = awayFromShip.Y * CSinusTetha;
+                    awayFromShip.Z = awayFromShip.Z * CSinusTetha;
+                    return awayFromShip;
                 }
             }
             return Vector3.Zero;
@@ -3128,11 +3117,10 @@ namespace ZennoNor
             if (TimePositionMemory < t)
             {
                 TimePositionMemory = t + R.Next(100, 300) * 100;
-                var temp = position;
 
-                int XX = R.Next(-10, 10) / 30;
-                int YY = R.Next(-10, 10) / 30;
-                PositionMemory.Add(new Vector3(temp.X + XX, temp.Y, temp.Z + YY));
+                int jitterX = R.Next(-10, 10) / 30;
+                int jitterZ = R.Next(-10, 10) / 30;
+                PositionMemory.Add(new Vector3(position.X + jitterX, position.Y, position.Z + jitterZ));
                 if (PositionMemory.Count > memorysize)
                 {
                     PositionMemory.RemoveAt(0);
@@ -3249,7 +3237,6 @@ namespace ZennoNor
                                 {
                                     derivative = Vector3.Normalize(derivative);
                                 }
-                                Vector3 result_vector = Vector3.Zero;
                                 Vector3 position_result = Vector3.Zero;
 
                                 Dictionary<string, Object> ModelATag = (Dictionary<string, Object>)Collisionmodel.Tag;
@@ -3310,9 +3297,9 @@ namespace ZennoNor
                                     Ships_heading += MathHelper.TwoPi;
                                 }
 
-                                var n = MathHelper.Min((float)Math.Abs(heading - Ships_heading),
+                                var headingError = MathHelper.Min(Math.Abs(heading - Ships_heading),
                                                        (float)((Math.PI * 2) - Math.Abs(heading - Ships_heading)));
-                                if (n > 0.1f)
+                                if (headingError > 0.1f)
                                 {
                                     Ships_thrust = 0;
                                 }
@@ -3322,7 +3309,7 @@ namespace ZennoNor
                                     // Update is what limits it.
                                     Ships_thrust = 1;
                                 }
-                                turnpower = MathHelper.Clamp(n, 0, ShipTurnSpeed);
+                                turnpower = MathHelper.Clamp(headingError, 0, ShipTurnSpeed);
 
                                 var change2 = heading - Ships_heading;
                                 if (Math.Abs(change2) < Math.PI)
@@ -3356,7 +3343,6 @@ namespace ZennoNor
                             if (target_position != null)
                             {
                                 Vector3 derivative = Vector3.Subtract((Vector3)target_position, position);
-                                float distance = derivative.Length();
                                 Vector3 result_vector = Vector3.UnitX;
                                 if (derivative != Vector3.Zero)
                                 {
@@ -3453,9 +3439,9 @@ namespace ZennoNor
                                     Ships_heading += MathHelper.TwoPi;
                                 }
 
-                                var n = MathHelper.Min((float)Math.Abs(heading - Ships_heading),
+                                var headingError = MathHelper.Min(Math.Abs(heading - Ships_heading),
                                                        (float)((Math.PI * 2) - Math.Abs(heading - Ships_heading)));
-                                if (n > 0.1f)
+                                if (headingError > 0.1f)
                                 {
                                     Ships_thrust = 0;
                                 }
@@ -3463,7 +3449,7 @@ namespace ZennoNor
                                 {
                                     Ships_thrust = 1;
                                 }
-                                turnpower = MathHelper.Clamp(n, 0, ShipTurnSpeed);
+                                turnpower = MathHelper.Clamp(headingError, 0, ShipTurnSpeed);
 
                                 change = heading - Ships_heading;
                                 if (Math.Abs(change) < Math.PI)
@@ -3514,25 +3500,25 @@ namespace ZennoNor
                                 {
                                     result_vector = Vector3.Normalize(derivative);
                                 }
-                                float Hacking = 0;
+                                float modeRangePenalty = 0;
                                 // In The Mark, a marked ship narrows its firing band by 1 and
                                 // widens the lower tolerance; non-king ships in Pirate Lord do the
                                 // same.
                                 if (KrackenMarked() && ZennoNor.KrudtMode == ZennoNor.GamePlayMode.TheMark)
                                 {
-                                    Hacking = 1f;
+                                    modeRangePenalty = 1f;
                                     weapon_discrepancy_modifier = weapon_discrepancy_modifier + 1;
                                 }
                                 if (!PirateKing && ZennoNor.KrudtMode == ZennoNor.GamePlayMode.PirateLord)
                                 {
-                                    Hacking = 1f;
+                                    modeRangePenalty = 1f;
                                     weapon_discrepancy_modifier = weapon_discrepancy_modifier + 1;
                                 }
 
                                 // Fire when inside range ± tolerance (or at the boundary), or when
                                 // already committed to aiming.
-                                if ((distance_ship > current_weapon_range - current_weapon_discrepancy - weapon_discrepancy_modifier - Hacking || level.AIDetectBoundary(position))
-                                    && distance_ship < current_weapon_range + current_weapon_discrepancy - Hacking || FireFireFire)
+                                if ((distance_ship > current_weapon_range - current_weapon_discrepancy - weapon_discrepancy_modifier - modeRangePenalty || level.AIDetectBoundary(position))
+                                    && distance_ship < current_weapon_range + current_weapon_discrepancy - modeRangePenalty || FireFireFire)
                                 {
                                     FireFireFire = true;
                                     var angle_calc = GameObject.SetYawPitchRoll(result_vector).X;
@@ -3548,26 +3534,26 @@ namespace ZennoNor
                                             break;
                                     }
 
-                                    float angle1 = angle_calc;
+                                    float aimHeading = angle_calc;
                                     // The two broadside headings are a half turn apart; the ship
                                     // turns to the closer one.
-                                    float angle2 = angle_calc + MathHelper.Pi;
-                                    if (angle2 > MathHelper.TwoPi)
+                                    float oppositeHeading = angle_calc + MathHelper.Pi;
+                                    if (oppositeHeading > MathHelper.TwoPi)
                                     {
-                                        angle2 -= MathHelper.TwoPi;
+                                        oppositeHeading -= MathHelper.TwoPi;
                                     }
-                                    if (angle2 < 0)
+                                    if (oppositeHeading < 0)
                                     {
-                                        angle2 += MathHelper.TwoPi;
+                                        oppositeHeading += MathHelper.TwoPi;
                                     }
 
-                                    if (angle1 > MathHelper.TwoPi)
+                                    if (aimHeading > MathHelper.TwoPi)
                                     {
-                                        angle1 -= MathHelper.TwoPi;
+                                        aimHeading -= MathHelper.TwoPi;
                                     }
-                                    if (angle1 < 0)
+                                    if (aimHeading < 0)
                                     {
-                                        angle1 += MathHelper.TwoPi;
+                                        aimHeading += MathHelper.TwoPi;
                                     }
                                     if (Ships_heading > MathHelper.TwoPi)
                                     {
@@ -3578,21 +3564,21 @@ namespace ZennoNor
                                         Ships_heading += MathHelper.TwoPi;
                                     }
 
-                                    var n1 = MathHelper.Min((float)Math.Abs(angle2 - Ships_heading),
-                                                           (float)((Math.PI * 2) - Math.Abs(angle2 - Ships_heading)));
-                                    var n2 = MathHelper.Min((float)Math.Abs(angle1 - Ships_heading),
-                                                           (float)((Math.PI * 2) - Math.Abs(angle1 - Ships_heading)));
+                                    var oppositeError = MathHelper.Min(Math.Abs(oppositeHeading - Ships_heading),
+                                                           (float)((Math.PI * 2) - Math.Abs(oppositeHeading - Ships_heading)));
+                                    var aimError = MathHelper.Min(Math.Abs(aimHeading - Ships_heading),
+                                                           (float)((Math.PI * 2) - Math.Abs(aimHeading - Ships_heading)));
                                     turnpower = 0;
                                     change = 0;
-                                    if (n1 < n2)
+                                    if (oppositeError < aimError)
                                     {
-                                        turnpower = MathHelper.Clamp(n1, 0, ShipTurnSpeed);
-                                        change = angle2 - Ships_heading;
+                                        turnpower = MathHelper.Clamp(oppositeError, 0, ShipTurnSpeed);
+                                        change = oppositeHeading - Ships_heading;
                                     }
                                     else
                                     {
-                                        turnpower = MathHelper.Clamp(n2, 0, ShipTurnSpeed);
-                                        change = angle1 - Ships_heading;
+                                        turnpower = MathHelper.Clamp(aimError, 0, ShipTurnSpeed);
+                                        change = aimHeading - Ships_heading;
                                     }
                                     if (Math.Abs(change) < Math.PI)
                                     {
@@ -3611,7 +3597,7 @@ namespace ZennoNor
                                     {
                                         FireFireFire = false;
                                         bool wait_up = false;
-                                        if (n1 > n2)//Shooting tha portside cannons!
+                                        if (oppositeError > aimError)//Shooting tha portside cannons!
                                         {
                                             if (left_cannon == fire_status.idle && left_reload_time > weapon.ReloadTime(AIlevel))
                                             {
@@ -3649,7 +3635,7 @@ namespace ZennoNor
                                 {
                                     // Too close for the weapon: back away with course wobble;
                                     // otherwise close in.
-                                    if (distance_ship < current_weapon_range - Hacking)
+                                    if (distance_ship < current_weapon_range - modeRangePenalty)
                                     {
                                         result_vector = -result_vector;
                                         result_vector.X = result_vector.X + CourseCorrection.X;
@@ -3722,9 +3708,9 @@ namespace ZennoNor
                                         Ships_heading += MathHelper.TwoPi;
                                     }
 
-                                    var n = MathHelper.Min((float)Math.Abs(heading2 - Ships_heading),
+                                    var headingError = MathHelper.Min(Math.Abs(heading2 - Ships_heading),
                                                            (float)((Math.PI * 2) - Math.Abs(heading2 - Ships_heading)));
-                                    if (n > 0.1f)
+                                    if (headingError > 0.1f)
                                     {
                                         Ships_thrust = 0;
                                     }
@@ -3732,7 +3718,7 @@ namespace ZennoNor
                                     {
                                         Ships_thrust = 1;
                                     }
-                                    turnpower = MathHelper.Clamp(n, 0, ShipTurnSpeed);
+                                    turnpower = MathHelper.Clamp(headingError, 0, ShipTurnSpeed);
 
                                     change = heading2 - Ships_heading;
                                     if (Math.Abs(change) < Math.PI)
@@ -3853,12 +3839,12 @@ namespace ZennoNor
             if (position.Y > Sinking_deepth)//actualy keep moving towards respawn
             {
                 // Wake every 150..2500 ms while moving, 5000..10000 ms when nearly stopped.
-                float random = R.Next(150, 2500);//Ship time to time generates "whake"_effect
+                float wakeInterval = R.Next(150, 2500);//Ship time to time generates "whake"_effect
                 if (velocity.Length() < 0.0001f)
                 {
-                    random = R.Next(5000, 10000);
+                    wakeInterval = R.Next(5000, 10000);
                 }
-                if (AnimationObject.GetTime(t) - GenerateWakeTime > random)
+                if (AnimationObject.GetTime(t) - GenerateWakeTime > wakeInterval)
                 {
                     GenerateWakeTime = AnimationObject.GetTime(t);
                     GenerateWake = true;
@@ -3998,7 +3984,7 @@ namespace ZennoNor
 
                 float current_speed = velocity.Length();
 
-                float acceleration_time = 0.5f;
+                float speedBlend = 0.5f;
                 float Sailing_inertia = 0.75f;
                 Vector3 wind_shift = Vector3.Zero;
 
@@ -4020,8 +4006,8 @@ namespace ZennoNor
                     // 75% of last velocity is kept and 25% steers toward the facing, at a speed
                     // halfway between current and target speed. Example: current 0.001, speed
                     // 0.0012 -> 0.0011 blended in.
-                    velocity.X = Sailing_inertia * velocity.X + (1f - Sailing_inertia) * directionOfTravel.X * (acceleration_time * current_speed + (1f - acceleration_time) * (speed));
-                    velocity.Z = Sailing_inertia * velocity.Z + (1f - Sailing_inertia) * directionOfTravel.Z * (acceleration_time * current_speed + (1f - acceleration_time) * (speed));
+                    velocity.X = Sailing_inertia * velocity.X + (1f - Sailing_inertia) * directionOfTravel.X * (speedBlend * current_speed + (1f - speedBlend) * (speed));
+                    velocity.Z = Sailing_inertia * velocity.Z + (1f - Sailing_inertia) * directionOfTravel.Z * (speedBlend * current_speed + (1f - speedBlend) * (speed));
                 }
                 velocity.Y = 0;
 
@@ -4182,8 +4168,8 @@ namespace ZennoNor
             {
                 // Spawn blink: safetime * 50 steps every 0.02 s, and mod 10 < 5 lights the ship
                 // for 0.1 s of every 0.2 s.
-                var math = (int)Math.Round(safetime * 50);
-                if (math % 10 < 5)
+                var blinkStep = (int)Math.Round(safetime * 50);
+                if (blinkStep % 10 < 5)
                 {
                     ambientLightForObjectsOnScreen = new Vector4(0.65f, 0.65f, 0.65f, 1);
                     ambientLightOntheBoat = new Vector4(0.65f, 0.65f, 0.65f, 1);
@@ -4268,8 +4254,7 @@ namespace ZennoNor
                             currentEffect.Parameters["WorldCameraViewProjection"].SetValue(world * view * projection);
                             currentEffect.Parameters["CameraPosition"].SetValue(cameraPosition);
                             // Sail light comes from the mirrored X side of the hull light.
-                            var DirectionToLight1 = new Vector3(0.1f, 0.5f, 0.5f);
-                            currentEffect.Parameters["directionToLight"].SetValue(DirectionToLight1);
+                            currentEffect.Parameters["directionToLight"].SetValue(new Vector3(0.1f, 0.5f, 0.5f));
                             currentEffect.Parameters["ambientLightColor"].SetValue(ambientLightOntheBoat);
                             currentEffect.Parameters["diffuseLightColor"].SetValue(diffuseLightOntheBoat);
                             currentEffect.Parameters["specularLightColor"].SetValue(new Vector4(0.25f, 0.25f, 0.25f, 1));
@@ -4285,12 +4270,12 @@ namespace ZennoNor
 
 
                 Matrix offsetmatrix = Matrix.CreateScale(scale) * Matrix.CreateFromYawPitchRoll(yawPitchRoll.X, yawPitchRoll.Y, yawPitchRoll.Z);
-                Vector3 offset1 = Vector3.Transform(offset, offsetmatrix);
-                offset1 = Vector3.Add(offset1, position);
+                Vector3 rudderPosition = Vector3.Transform(offset, offsetmatrix);
+                rudderPosition = Vector3.Add(rudderPosition, position);
                 // Rudder swing is 1.3 times turn_angle about its own axis.
                 Vector3 animation = new Vector3(1.3f * turn_angle, 0, 0);
 
-                GameObject.Draw(rudder, rudderTransforms, offset1, animation, yawPitchRoll, scale, 1.0f, cameraPosition, cameraDirection, aspectRatio);
+                GameObject.Draw(rudder, rudderTransforms, rudderPosition, animation, yawPitchRoll, scale, 1.0f, cameraPosition, cameraDirection, aspectRatio);
                 #endregion
             }
         }
