@@ -328,7 +328,7 @@ namespace ZennoNor
 
         public void Update(GameTime t, PlayStyle play, Vector3 centerPosition)
             {
-            float ms = AnimationObject.GetTime(t);
+            float now = AnimationObject.GetTime(t);
 
             // Check input
             float milliseconds = (float)t.ElapsedGameTime.TotalMilliseconds;
@@ -384,7 +384,7 @@ namespace ZennoNor
                                     // Damage scales with speed and with push-out depth. The
                                     // factors 1500 and 5000 fit the very small per-frame velocity
                                     // values in use.
-                                    Ships[i].health -= ((float)level.Collision_damage * ((Ships[i].velocity.Length() * 1500) + ((Ships[i].collision.Length()) * 5000)));
+                                    Ships[i].health -= (level.Collision_damage * ((Ships[i].velocity.Length() * 1500) + ((Ships[i].collision.Length()) * 5000)));
                                     }
 
                                 // The OldHealth and shipwrek checks make sure a land death costs
@@ -403,7 +403,7 @@ namespace ZennoNor
                                 if (Ships[i].collision != Vector2.Zero)
                                     {
                                     if (!Ships[i].AI)
-                                        VibrationSystem.AddLandscapeCollision(Ships[i].PlayerData.player, ms);
+                                        VibrationSystem.AddLandscapeCollision(Ships[i].PlayerData.player, now);
                                     }
 
                             // Uses health >= 0, so a ship at exactly zero health still plays the
@@ -424,7 +424,7 @@ namespace ZennoNor
                                     {
                                     if (!Ships[i].AI)
                                         if (play == PlayStyle.Play)
-                                            VibrationSystem.AddLevelCollision(Ships[i].PlayerData.player, ms);
+                                            VibrationSystem.AddLevelCollision(Ships[i].PlayerData.player, now);
                                     }
                                 }
 
@@ -461,11 +461,11 @@ namespace ZennoNor
 
                                         float BalanceFactor = 0.5f;
 
-                                        float cflo = (Detect.distance_vector.X*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.X);
+                                        float pushX = (Detect.distance_vector.X*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.X);
 
-                                        float cfhi = (Detect.distance_vector.Z*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.Z);
+                                        float pushZ = (Detect.distance_vector.Z*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.Z);
 
-                                        Vector2 NewVec = new Vector2(cflo * d, cfhi * d);
+                                        Vector2 NewVec = new Vector2(pushX * d, pushZ * d);
 
                                         // This replaces any land or boundary collision set earlier
                                         // in the frame. For a ship touching several ships, only
@@ -474,10 +474,10 @@ namespace ZennoNor
                                         Ships[j].collision = -NewVec;
 
                                         if (!Ships[i].AI)
-                                            VibrationSystem.AddShipCollision(Ships[i].PlayerData.player, ms);
+                                            VibrationSystem.AddShipCollision(Ships[i].PlayerData.player, now);
 
                                         if (!Ships[j].AI)
-                                            VibrationSystem.AddShipCollision(Ships[j].PlayerData.player, ms);
+                                            VibrationSystem.AddShipCollision(Ships[j].PlayerData.player, now);
                                         }
                                     }
 
@@ -500,7 +500,7 @@ namespace ZennoNor
 				                Matrix WorldMatrix = Matrix.CreateFromYawPitchRoll(Ships[i].yawPitchRoll.X, Ships[i].yawPitchRoll.Y, Ships[i].yawPitchRoll.Z);
 
 				                Vector3 tranformedLeftCannon = Vector3.Transform(LeftCannon, WorldMatrix);
-				                Vector3 SmokeDim = Ships[i].position + tranformedLeftCannon;
+				                Vector3 muzzlePosition = Ships[i].position + tranformedLeftCannon;
 
 				                Vector3 tranformedLeftCannonDirection = Vector3.Transform(LeftCannonDirection, WorldMatrix);
 				                // The ship's velocity is scaled by 400 before it is added, so the
@@ -518,11 +518,11 @@ namespace ZennoNor
                                 // 0.575 extra power at a clamped roll of 0.5. The right side uses
                                 // negative roll.
                                 if (Ships[i].yawPitchRoll.Z > 0)
-                                    rollPower = 1.15f * (float)MathHelper.Clamp(Ships[i].yawPitchRoll.Z, 0, 0.5f);
+                                    rollPower = 1.15f * MathHelper.Clamp(Ships[i].yawPitchRoll.Z, 0, 0.5f);
 
                                 // A null return means the shot was not produced. No ball, recoil
                                 // or smoke follows, only the reload sound.
-                                CannonBall ball = Ships[i].weapon.FireWeapond( SmokeDim, vel, 1 + rollPower, Ships[i], R);
+                                CannonBall ball = Ships[i].weapon.FireWeapond( muzzlePosition, vel, 1 + rollPower, Ships[i], R);
 
                                 if (Ships[i].weapon.CurrentWeapond != WeaponType.Basic)
                                     Ships[i].ShowWeapon.Event();
@@ -534,7 +534,7 @@ namespace ZennoNor
                                     CannonBalls.Add(ball);
 
                                     CannonFire animation = CannonFire.MEM.NEW();
-                                    animation.Init(SmokeDim, Ships[i].yawPitchRoll, t);
+                                    animation.Init(muzzlePosition, Ships[i].yawPitchRoll, t);
                                     Animations.Add(animation);
 
                                     if (PlayAudio)
@@ -546,7 +546,7 @@ namespace ZennoNor
 
                                     // Fire rumble is requested even for AI ships, unlike the other
                                     // rumble calls, which are guarded by !AI.
-                                    VibrationSystem.AddCannonFire(Ships[i].PlayerData.player, ms);
+                                    VibrationSystem.AddCannonFire(Ships[i].PlayerData.player, now);
                                     }
                                 else
                                     {
@@ -566,18 +566,18 @@ namespace ZennoNor
                                 Matrix WorldMatrix = Matrix.CreateFromYawPitchRoll(Ships[i].yawPitchRoll.X, Ships[i].yawPitchRoll.Y, Ships[i].yawPitchRoll.Z);
 
                                 Vector3 tranformedRightCannon = Vector3.Transform(RightCannon, WorldMatrix);
-                                Vector3 SmokeDim = Ships[i].position + tranformedRightCannon;
+                                Vector3 muzzlePosition = Ships[i].position + tranformedRightCannon;
 
-                                Vector3 tranformedLeftCannonDirection = Vector3.Transform(RightCannonDirection, WorldMatrix);
-                                Vector3 vel = Vector3.Add(tranformedLeftCannonDirection, Vector3.Multiply(Ships[i].velocity, 400));
+                                Vector3 tranformedRightCannonDirection = Vector3.Transform(RightCannonDirection, WorldMatrix);
+                                Vector3 vel = Vector3.Add(tranformedRightCannonDirection, Vector3.Multiply(Ships[i].velocity, 400));
 
-                                Vector3 Recoil = Vector3.Multiply(tranformedLeftCannonDirection, -0.0001f);
+                                Vector3 Recoil = Vector3.Multiply(tranformedRightCannonDirection, -0.0001f);
 
                                 float rollPower = 0;
                                 if (Ships[i].yawPitchRoll.Z < 0)
-                                    rollPower = 1.15f * (float)MathHelper.Clamp(-Ships[i].yawPitchRoll.Z, 0, 0.5f);
+                                    rollPower = 1.15f * MathHelper.Clamp(-Ships[i].yawPitchRoll.Z, 0, 0.5f);
 
-                                CannonBall ball = Ships[i].weapon.FireWeapond( SmokeDim, vel, 1 + rollPower, Ships[i], R);
+                                CannonBall ball = Ships[i].weapon.FireWeapond( muzzlePosition, vel, 1 + rollPower, Ships[i], R);
 
                                 if (Ships[i].weapon.CurrentWeapond != WeaponType.Basic)
                                     Ships[i].ShowWeapon.Event();
@@ -589,10 +589,10 @@ namespace ZennoNor
 
                                     // The right cannon's smoke is turned by an extra π/4 of pitch.
                                     // The left cannon uses the ship orientation as it is.
-                                    Vector3 DIM = new Vector3(Ships[i].yawPitchRoll.X, Ships[i].yawPitchRoll.Y + ((float)Math.PI / 4f), Ships[i].yawPitchRoll.Z);
+                                    Vector3 smokeRotation = new Vector3(Ships[i].yawPitchRoll.X, Ships[i].yawPitchRoll.Y + ((float)Math.PI / 4f), Ships[i].yawPitchRoll.Z);
 
                                     CannonFire animation = CannonFire.MEM.NEW();
-                                    animation.Init(SmokeDim, DIM, t);
+                                    animation.Init(muzzlePosition, smokeRotation, t);
                                     Animations.Add(animation);
 
                                     if (PlayAudio)
@@ -602,7 +602,7 @@ namespace ZennoNor
                                             SoundSystem.PlaySound("PlaneDive", Ships[i].position);
                                         }
 
-                                    VibrationSystem.AddCannonFire(Ships[i].PlayerData.player, ms);
+                                    VibrationSystem.AddCannonFire(Ships[i].PlayerData.player, now);
                                     }
                                 else
                                     {
@@ -635,7 +635,7 @@ namespace ZennoNor
                                         Detect.DoCollision(Ships[i], ball);
                                         if (Detect.collision)
                                             {
-                                            bool Pickup = true;
+                                            bool explode = true;
 
                                             // A mine that has not yet hit the water is picked up
                                             // instead of exploding. Its owner, or any ship that
@@ -644,27 +644,27 @@ namespace ZennoNor
                                             if (ball.weapond == WeaponType.FloatingMine)
                                                 if (((Mine)ball).hitwater == false)
                                                 {
-                                                Pickup = false;
+                                                explode = false;
                                                 Ships[i].weapon.Add(WeaponType.FloatingMine, 1);
-                                                Vector3 DIM = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
+                                                Vector3 pickupPosition = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
                                                 PickUpTreasure Replenish = PickUpTreasure.MEM.NEW();
-                                                Replenish.Init(Mine.MineModel, Mine.MineTransforms, DIM, 1.5f, t);
+                                                Replenish.Init(Mine.MineModel, Mine.MineTransforms, pickupPosition, 1.5f, t);
                                                 SimpleObjects.Add(Replenish);
 
                                                 if (PlayAudio)
                                                     SoundSystem.PlaySound("coin", Ships[i].position);
                                                 }
 
-                                            if (Pickup)
+                                            if (explode)
                                                 {
                                                 float d = -Detect.Deformation * 0.2f;
 
                                                 float BalanceFactor = 0.5f;
 
-                                                float cflo = (Detect.distance_vector.X*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.X);
-                                                float cfhi = (Detect.distance_vector.Z*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.Z);
+                                                float pushX = (Detect.distance_vector.X*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.X);
+                                                float pushZ = (Detect.distance_vector.Z*BalanceFactor + (1-BalanceFactor)*Detect.center_distance_vector.Z);
 
-                                                Ships[i].collision = new Vector2(cflo * d, cfhi * d);
+                                                Ships[i].collision = new Vector2(pushX * d, pushZ * d);
 
                                                 if (ball.Owner != null)
                                                     {
@@ -744,9 +744,9 @@ namespace ZennoNor
                                                         }
                                                     }
 
-                                                Explotion BN = Explotion.MEM.NEW();
-                                                BN.Init(ball.position, t, ball.explotionsize);
-                                                Animations.Add(BN);
+                                                Explotion explosion = Explotion.MEM.NEW();
+                                                explosion.Init(ball.position, t, ball.explotionsize);
+                                                Animations.Add(explosion);
 
                             #region cannon_hit_ship
                                                 Shiphit animate = Shiphit.MEM.NEW();
@@ -761,7 +761,7 @@ namespace ZennoNor
                                                     SoundSystem.PlaySound("Explotion", Ships[i].position);
 
                                                 if (!Ships[i].AI)
-                                                    VibrationSystem.AddCannonHit(Ships[i].PlayerData.player, ms);
+                                                    VibrationSystem.AddCannonHit(Ships[i].PlayerData.player, now);
 
                                                 if (Ships[i].health <= 0 )
                                                     {
@@ -801,7 +801,7 @@ namespace ZennoNor
                                                         SoundSystem.PlaySound("ShipSinking", Ships[i].position);
 
                                                     if (!Ships[i].AI)
-                                                        VibrationSystem.AddShipSink(Ships[i].PlayerData.player, ms);
+                                                        VibrationSystem.AddShipSink(Ships[i].PlayerData.player, now);
                                                     }
                                                 #endregion
                                                 }
@@ -832,19 +832,19 @@ namespace ZennoNor
 
                                 LandhitExplotion animation = LandhitExplotion.MEM.NEW();
                                 animation.Init(ball.position, t);
-                                Animations.Add((AnimationObject)animation);
+                                Animations.Add(animation);
 
                                 Landhit animation2 = Landhit.MEM.NEW();
                                 animation2.Init(ball.position, R, t);
-                                Animations.Add((AnimationObject)animation2);
+                                Animations.Add(animation2);
 
                                 animation2 = Landhit.MEM.NEW();
                                 animation2.Init(ball.position, R, t);
-                                Animations.Add((AnimationObject)animation2);
+                                Animations.Add(animation2);
 
                                 animation2 = Landhit.MEM.NEW();
                                 animation2.Init(ball.position, R, t);
-                                Animations.Add((AnimationObject)animation2);
+                                Animations.Add(animation2);
 
 
                                 if (PlayAudio)
@@ -870,10 +870,10 @@ namespace ZennoNor
                                 ball.Owner.LastShootHitLand = 0;
 
                             ball.status = BallStatus.dead;
-                            Vector3 PIK = new Vector3(ball.position.X, -0.02f, ball.position.Z);
-                            Splash BO = Splash.MEM.NEW();
-                            BO.Init(PIK, t);
-                            Animations.Add((AnimationObject)BO);
+                            Vector3 splashPosition = new Vector3(ball.position.X, -0.02f, ball.position.Z);
+                            Splash splash = Splash.MEM.NEW();
+                            splash.Init(splashPosition, t);
+                            Animations.Add(splash);
 
                             if (PlayAudio)
                                 SoundSystem.PlaySound("wateresplashshort", ball.position);
@@ -884,28 +884,28 @@ namespace ZennoNor
                         if (ball.weapond == WeaponType.MonkeyBomb && ((BouncingBomb)ball).AddBounceAnim)
                             {
                             ((BouncingBomb)ball).AddBounceAnim = false;
-                            Vector3 DIM = new Vector3(ball.position.X, -0.09f, ball.position.Z);
+                            Vector3 wakePosition = new Vector3(ball.position.X, -0.09f, ball.position.Z);
                             WaterWake wake = WaterWake.MEM.NEW();
-                            wake.Init(DIM, t, 0.5f, 350);
+                            wake.Init(wakePosition, t, 0.5f, 350);
                             SimpleObjects.Add(wake);
                             }
 
                         if (ball.weapond == WeaponType.Torpedo && ((Torpedo)ball).AddWakeAnim == Trigger.Event)
                             {
                             ((Torpedo)ball).AddWakeAnim = Trigger.One;
-                            Vector3 DIM = new Vector3(ball.position.X, -0.09f, ball.position.Z);
+                            Vector3 wakePosition = new Vector3(ball.position.X, -0.09f, ball.position.Z);
                             WaterWake wake = WaterWake.MEM.NEW();
-                            wake.Init(DIM, t, 0.25f, 350);
+                            wake.Init(wakePosition, t, 0.25f, 350);
                             SimpleObjects.Add(wake);
                             }
 
                          if (ball.weapond == WeaponType.AirStrike && ((AirStrike)ball).Strike == Trigger.Event)
                             {
                             ((AirStrike)ball).Strike = Trigger.One;
-                            Vector3 Dim = new Vector3(ball.position.X, -0.02f, ball.position.Z);
+                            Vector3 splashPosition = new Vector3(ball.position.X, -0.02f, ball.position.Z);
                             Splash water = Splash.MEM.NEW();
-                            water.Init(Dim, t);
-                            Animations.Add((AnimationObject)water);
+                            water.Init(splashPosition, t);
+                            Animations.Add(water);
 
                             if (PlayAudio)
                                 {
@@ -918,13 +918,13 @@ namespace ZennoNor
                                 // Each fragment starts up to StrikeRange/2 from the target on X
                                 // and Z, at height 5 above the ball, with small random drift and
                                 // speed 0.98–1.09.
-                                Vector3 vel = new Vector3(AirStrike.StrikeRange * R.Next(-100, 100) / 200f, 5, AirStrike.StrikeRange * R.Next(-100, 100) / 200f);
-                                vel += ball.position;
+                                Vector3 strikePosition = new Vector3(AirStrike.StrikeRange * R.Next(-100, 100) / 200f, 5, AirStrike.StrikeRange * R.Next(-100, 100) / 200f);
+                                strikePosition += ball.position;
                                 Vector3 perturbation = new Vector3( AirStrike.StrikePerturbation * R.Next(-100, 100) / 200f, -1, AirStrike.StrikePerturbation * R.Next(-100, 100) / 200f);
 
                                 AirStrike2 air = AirStrike2.MEM.NEW();
 
-                                air.Init(vel, perturbation, R.Next(98, 110)/100.0f, ball.Owner, R);
+                                air.Init(strikePosition, perturbation, R.Next(98, 110)/100.0f, ball.Owner, R);
                                 CannonBalls.Add(air);
                                 }
                            }
@@ -968,10 +968,10 @@ namespace ZennoNor
                         if ((GlobalTime - TreasureGenerationTime > (Treasures.Count * 3) + 1) || KingsTreasure)
                             {
                             TreasureGenerationTime = GlobalTime;
-                            Vector2 index = level.TreasureSpawnPoints[R.Next(level.TreasureSpawnPoints.Count)];
+                            Vector2 spawnPoint = level.TreasureSpawnPoints[R.Next(level.TreasureSpawnPoints.Count)];
                             TreasureChest tr = TreasureChest.MEM.NEW();
 
-                            tr.Init(new Vector3(index.X, 0.02f, index.Y), R , false, t);
+                            tr.Init(new Vector3(spawnPoint.X, 0.02f, spawnPoint.Y), R , false, t);
 
                             // Only one crown exists at a time. KingsTreasure is cleared once a
                             // crown chest is placed and set again when one is freed.
@@ -1024,9 +1024,9 @@ namespace ZennoNor
                                                     case TreasureInsideContent.Gold:
                                                         {
                                                         Ships[i].score += tchest.TreasureContent.amount;
-                                                        Vector3 DIMG = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
+                                                        Vector3 coinPosition = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
                                                         PickUpTreasure ReplenishG = PickUpTreasure.MEM.NEW();
-                                                        ReplenishG.Init(CoinModel, CoinTransforms, DIMG, 0.6f * real_size, t);
+                                                        ReplenishG.Init(CoinModel, CoinTransforms, coinPosition, 0.6f * real_size, t);
                                                         SimpleObjects.Add(ReplenishG);
 
                                                         Ships[i].ShowScores.Event();
@@ -1046,40 +1046,40 @@ namespace ZennoNor
                                                             Ships[i].WeaponToShow = ((AmmoTreasure)tchest.TreasureContent).ammo;
                                                             }
 
-                                                        Vector3 DIM = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
+                                                        Vector3 pickupPosition = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
                                                         PickUpTreasure Replenish = PickUpTreasure.MEM.NEW();
 
                                                         switch (((AmmoTreasure)tchest.TreasureContent).ammo)
                                                             {
                                                             case (WeaponType.BigBomb):
-                                                                Replenish.Init(BigBomb.BigBombModel, BigBomb.BigBombTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(BigBomb.BigBombModel, BigBomb.BigBombTransforms, pickupPosition, 1.5f, t);
                                                                 break;
                                                             case (WeaponType.BottleOfRum):
-                                                                Replenish.Init(BottleOfRum.BottleOfRumModel, BottleOfRum.BottleOfRumTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(BottleOfRum.BottleOfRumModel, BottleOfRum.BottleOfRumTransforms, pickupPosition, 1.5f, t);
                                                                 break;
 
                                                             case (WeaponType.HomingRocket):
-                                                                Replenish.Init(HomingRocket.RocketModel, HomingRocket.RocketTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(HomingRocket.RocketModel, HomingRocket.RocketTransforms, pickupPosition, 1.5f, t);
                                                                 break;
 
                                                             case (WeaponType.RapidFire):
-                                                                Replenish.Init(RapidFire.RapidFireModel, RapidFire.RapidFireTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(RapidFire.RapidFireModel, RapidFire.RapidFireTransforms, pickupPosition, 1.5f, t);
                                                                 break;
 
                                                             case (WeaponType.MonkeyBomb):
-                                                                Replenish.Init(BouncingBomb.BounceModel, BouncingBomb.BounceTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(BouncingBomb.BounceModel, BouncingBomb.BounceTransforms, pickupPosition, 1.5f, t);
                                                                 break;
 
                                                             case (WeaponType.AirStrike):
-                                                                Replenish.Init(AirStrike2.RocketModel, AirStrike2.RocketTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(AirStrike2.RocketModel, AirStrike2.RocketTransforms, pickupPosition, 1.5f, t);
                                                                 break;
 
                                                             case (WeaponType.FloatingMine):
-                                                                Replenish.Init(Mine.MineModel, Mine.MineTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(Mine.MineModel, Mine.MineTransforms, pickupPosition, 1.5f, t);
                                                                 break;
 
                                                             case (WeaponType.Torpedo):
-                                                                Replenish.Init(Torpedo.TorpedoModel, Torpedo.TorpedoTransforms, DIM, 1.5f, t);
+                                                                Replenish.Init(Torpedo.TorpedoModel, Torpedo.TorpedoTransforms, pickupPosition, 1.5f, t);
                                                                 break;
                                                             }
                                                         // Replenish is always set here. An ammo type with no
@@ -1102,9 +1102,9 @@ namespace ZennoNor
 
                                                         Ships[i].ShowHealth.Event();
 
-                                                        Vector3 DIM = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
+                                                        Vector3 pickupPosition = new Vector3(Ships[i].position.X, Ships[i].position.Y + 0.5f, Ships[i].position.Z);
                                                         PickUpTreasure Replenish = PickUpTreasure.MEM.NEW();
-                                                        Replenish.Init(HealthHearthBigModel, HealthHearthTransforms, DIM, 0.8f, t);
+                                                        Replenish.Init(HealthHearthBigModel, HealthHearthTransforms, pickupPosition, 0.8f, t);
                                                         SimpleObjects.Add(Replenish);
 
                                                         if (PlayAudio)
@@ -1248,9 +1248,9 @@ namespace ZennoNor
 
                             if( ((HomingRocket)ball).Detonate == Trigger.Event )
                                 {
-                                Explotion BN = Explotion.MEM.NEW();
-                                BN.Init(ball.position, t, ball.explotionsize);
-                                Animations.Add(BN);
+                                Explotion explosion = Explotion.MEM.NEW();
+                                explosion.Init(ball.position, t, ball.explotionsize);
+                                Animations.Add(explosion);
 
                                 if (PlayAudio)
                                     SoundSystem.PlaySound("Explotion", ball.position);
@@ -1277,10 +1277,10 @@ namespace ZennoNor
                                 {
                                 ((Mine)ball).AddSplash = Trigger.One;
 
-                                Vector3 Dim = new Vector3(ball.position.X, -0.02f, ball.position.Z);
+                                Vector3 splashPosition = new Vector3(ball.position.X, -0.02f, ball.position.Z);
                                 Splash water = Splash.MEM.NEW();
-                                water.Init(Dim, t);
-                                Animations.Add((AnimationObject)water);
+                                water.Init(splashPosition, t);
+                                Animations.Add(water);
 
                                 if (PlayAudio)
                                     SoundSystem.PlaySound("wateresplashshort", ball.position);
@@ -1351,15 +1351,15 @@ namespace ZennoNor
                              float z = R.Next(-10, 10) / 200f;
 
 
-                             Vector3 DIM = new Vector3(S.position.X + x, -0.09f, S.position.Z + z);
+                             Vector3 wakePosition = new Vector3(S.position.X + x, -0.09f, S.position.Z + z);
 
-                             // Wake size falls as speed rises. At rest 400/0.07 ≈ 5714, and at
+                             // Wake lifetime falls as speed rises. At rest 400/0.07 ≈ 5714, and at
                              // |v|=0.01 400/1.07 ≈ 374. The 0.07 keeps the division away from
                              // zero.
-                             float Multiply = 400.0f / (100.0f * S.velocity.Length() + 0.07f);
+                             float wakeTime = 400.0f / (100.0f * S.velocity.Length() + 0.07f);
 
                              WaterWake wake = WaterWake.MEM.NEW();
-                             wake.Init(DIM, t, 1.00f, Multiply);
+                             wake.Init(wakePosition, t, 1.00f, wakeTime);
                              SimpleObjects.Add(wake);
 
                              S.GenerateWake = false;
@@ -1375,7 +1375,7 @@ namespace ZennoNor
                                 Respawn(S, centerPosition);
 
                                 if ( !S.AI)
-                                    VibrationSystem.AddCannonHit(S.PlayerData.player, ms);
+                                    VibrationSystem.AddCannonHit(S.PlayerData.player, now);
                                 }
 
                         // treasure collected	
@@ -1438,7 +1438,7 @@ namespace ZennoNor
                                     S.KrackenMark = KrackenState.Attack;
 
                                     if( S.health > 0)
-                                        VibrationSystem.AddShipSink(S.PlayerData.player, ms);
+                                        VibrationSystem.AddShipSink(S.PlayerData.player, now);
 
                                     S.health = 0;
 
@@ -1548,7 +1548,7 @@ namespace ZennoNor
                     break;
                 }
 
-            VibrationSystem.Update(ms, true, true, true, true);
+            VibrationSystem.Update(now, true, true, true, true);
 
             // Rumble stops whenever play is not Play or time is up.
             if( LevelTime <= 0 || play != PlayStyle.Play)
@@ -1640,7 +1640,7 @@ namespace ZennoNor
             {
             respawncount++;
 
-            int cp1 = 0;
+            int inViewCount = 0;
             for (int i = 0; i < level.ShipSpawnPoints.Count; i++)
                 {
 
@@ -1655,13 +1655,13 @@ namespace ZennoNor
                 if (validSpawn)
                     {
                     ValidRespawn1[i] = true;
-                    cp1++;
+                    inViewCount++;
                     }
                 else
                     ValidRespawn1[i] = false;
                 }
 
-            int cp2 = 0;
+            int clearOfShipsCount = 0;
             for (int i = 0; i < level.ShipSpawnPoints.Count; i++)
                 if (ValidRespawn1[i])
                     {
@@ -1682,15 +1682,15 @@ namespace ZennoNor
                     if (validSpawn)
                         {
                         ValidRespawn2[i] = true;
-                        cp2++;
+                        clearOfShipsCount++;
                         }
                     else
                         ValidRespawn2[i] = false;
                     }
 
-            if (cp2 > 0)
+            if (clearOfShipsCount > 0)
                 {
-                int index = R.Next(0, cp2);
+                int index = R.Next(0, clearOfShipsCount);
                 int pickout = 0;
 
                 for (int i = 0; i < level.ShipSpawnPoints.Count; i++)
@@ -1708,9 +1708,9 @@ namespace ZennoNor
                 S.Respawn(spawnPoint, R.Next(0, 30) / 30f * 2 * (float)Math.PI, 100);
                 }
             else
-                if (cp1 > 0)
+                if (inViewCount > 0)
                     {
-                    int index = R.Next(0, cp1);   // No valid respawn location
+                    int index = R.Next(0, inViewCount);   // No valid respawn location
                     int pickout = 0;
 
                     for (int i = 0; i < level.ShipSpawnPoints.Count; i++)
@@ -1734,8 +1734,7 @@ namespace ZennoNor
         /// </summary>
         private float heartsize(int health)
             {
-            float r = health / 100f;
-            return (float)Math.Sqrt(r);
+            return (float)Math.Sqrt(health / 100f);
             }
 
         #region Draw stuff
@@ -2004,7 +2003,7 @@ namespace ZennoNor
                         {
                         foreach (TreasureChest tchest in Treasures)
                             if (tchest.crown && PiratePlayMode == GamePlayMode.PirateLord)
-                                TreasureInfo.Draw(new Vector3(tchest.position.X, tchest.position.Y, tchest.position.Z),cameraPosition, cameraDirection, aspectRatio);
+                                TreasureInfo.Draw(tchest.position,cameraPosition, cameraDirection, aspectRatio);
                         }
 
 

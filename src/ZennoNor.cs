@@ -27,7 +27,7 @@ namespace ZennoNor
         /// </summary>
         private enum MasteGameState { black, loading, go }//used to fade in game after the load.
         MasteGameState DisplayGame = MasteGameState.black;
-        float LoadSeconds = 0;
+        float LoadMilliseconds = 0;
         byte fade;
 
         bool PlayAudio = true;
@@ -136,8 +136,8 @@ namespace ZennoNor
 
         Model TitleMap;
         Matrix[] TitleMapTransforms;
-        Model TitleMapA;
-        Matrix[] TitleMapATransforms;
+        Model TitleMapTrial;
+        Matrix[] TitleMapTrialTransforms;
         Model ExitGame;
         Matrix[] ExitGameTransforms;
         Model ExitBuy;
@@ -249,8 +249,8 @@ namespace ZennoNor
             GS = graphics;
 
             Content.RootDirectory = "Content";
-            graphics.PreferredBackBufferWidth = (int)1280;
-            graphics.PreferredBackBufferHeight = (int)720;
+            graphics.PreferredBackBufferWidth = 1280;
+            graphics.PreferredBackBufferHeight = 720;
             
             Components.Add(new Microsoft.Xna.Framework.GamerServices.GamerServicesComponent(this));
 
@@ -339,9 +339,9 @@ namespace ZennoNor
             TitleMapTransforms = new Matrix[TitleMap.Bones.Count];
             TitleMap.CopyAbsoluteBoneTransformsTo(TitleMapTransforms);
 
-            TitleMapA = Content.Load<Model>("Models\\TitleMapTrial");
-            TitleMapATransforms = new Matrix[TitleMapA.Bones.Count];
-            TitleMapA.CopyAbsoluteBoneTransformsTo(TitleMapATransforms);
+            TitleMapTrial = Content.Load<Model>("Models\\TitleMapTrial");
+            TitleMapTrialTransforms = new Matrix[TitleMapTrial.Bones.Count];
+            TitleMapTrial.CopyAbsoluteBoneTransformsTo(TitleMapTrialTransforms);
 
             GenerateMap = Content.Load<Model>("Models\\GenMap");
             GenerateMapTransforms = new Matrix[GenerateMap.Bones.Count];
@@ -461,7 +461,7 @@ namespace ZennoNor
             //do this at the beginning
             if (LoadHighScore == false && KrudtState == PirateGameState.Main)
             {
-                LoadSeconds = 0;
+                LoadMilliseconds = 0;
                 HighScore.HighScoreStorage.LoadData();
                 LoadHighScore = true;
                 DisplayGame = MasteGameState.loading;
@@ -470,19 +470,18 @@ namespace ZennoNor
 
             if (DisplayGame == MasteGameState.loading)
             {
-                // Although the name says seconds, this accumulates milliseconds. The overlay is
-                // fully opaque up to 700 ms, fades to clear by 1000 ms, and then the state
-                // switches to go.
-                LoadSeconds += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                if (LoadSeconds > 1000)
+                // Accumulates milliseconds. The overlay is fully opaque up to 700 ms, fades to
+                // clear by 1000 ms, and then the state switches to go.
+                LoadMilliseconds += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                if (LoadMilliseconds > 1000)
                 {
                     DisplayGame = MasteGameState.go;
                 }
-                if (LoadSeconds > 700)
+                if (LoadMilliseconds > 700)
                 {
                     // Linear fade over the last 300 ms. For example, at 850 ms the value is
                     // (850-700)/300 = 0.5, which gives about 127.
-                    fade = (byte)MathHelper.Lerp(255, 0, (LoadSeconds-700) / 300);
+                    fade = (byte)MathHelper.Lerp(255, 0, (LoadMilliseconds-700) / 300);
                 }
                 
             }
@@ -615,7 +614,7 @@ namespace ZennoNor
                             // 0.01*i keeps keys unique because SortedList throws on a duplicate
                             // key. For example, two players on 30 give keys -30 and -30.01, and
                             // the later one in Players is listed first.
-                            InGameScore.Add(-((float)p.myShip.score + (float)((float)0.01*i)), new HighScoreElement(p.name, (int)p.myShip.score, p.myShip, "", ""));
+                            InGameScore.Add(-(p.myShip.score + (float)0.01*i), new HighScoreElement(p.name, (int)p.myShip.score, p.myShip, "", ""));
                             i++;
                         }
                         DisplayScores = true;
@@ -633,29 +632,29 @@ namespace ZennoNor
                             // column scoreindex for the highest entry against this player. Both
                             // searches start at index 0 and replace only on a strictly greater
                             // value. Ties and all-zero rows therefore resolve to Players[0].
-                            int BestTargetIndex = 0;
-                            int BestTarget = engine.ScoreMatrix[p.myShip.scoreindex, 0];
-                            int WorstTargetIndex = 0;
-                            int WorstTarget = engine.ScoreMatrix[0, p.myShip.scoreindex];
+                            int FavoriteTargetIndex = 0;
+                            int FavoriteTargetPoints = engine.ScoreMatrix[p.myShip.scoreindex, 0];
+                            int NemesisIndex = 0;
+                            int NemesisPoints = engine.ScoreMatrix[0, p.myShip.scoreindex];
                             // The loop runs over Players.Count and indexes the matrix by loop
                             // position, which assumes scoreindex values line up with positions in
                             // Players.
                             for (int i = 0; i < Players.Count; i++)
                             {
-                                if (BestTarget < engine.ScoreMatrix[p.myShip.scoreindex, i])
+                                if (FavoriteTargetPoints < engine.ScoreMatrix[p.myShip.scoreindex, i])
                                 {
-                                    BestTargetIndex = i;
-                                    BestTarget = engine.ScoreMatrix[p.myShip.scoreindex, i];
+                                    FavoriteTargetIndex = i;
+                                    FavoriteTargetPoints = engine.ScoreMatrix[p.myShip.scoreindex, i];
                                 }
-                                if (WorstTarget < engine.ScoreMatrix[i, p.myShip.scoreindex])
+                                if (NemesisPoints < engine.ScoreMatrix[i, p.myShip.scoreindex])
                                 {
-                                    WorstTargetIndex = i;
-                                    WorstTarget = engine.ScoreMatrix[i, p.myShip.scoreindex];
+                                    NemesisIndex = i;
+                                    NemesisPoints = engine.ScoreMatrix[i, p.myShip.scoreindex];
                                 }
                             }
                             // The names come from Players by the found index, so that index must
                             // be below Players.Count.
-                            Statistics.Add(new HighScoreElement(p.name, (int)p.myShip.score, p.myShip, Players[BestTargetIndex].name, Players[WorstTargetIndex].name));
+                            Statistics.Add(new HighScoreElement(p.name, (int)p.myShip.score, p.myShip, Players[FavoriteTargetIndex].name, Players[NemesisIndex].name));
                         }
                         #endregion
 
@@ -1520,17 +1519,17 @@ namespace ZennoNor
                         {
                             // Each human gets a fixed sail colour per pad, and the hull colour
                             // comes from that pad's menu selection.
-                            PlayerCustomization PX = new PlayerCustomization(PlayerOne, ShipColors[PlayerOneColorIndex], Color.SlateGray, PlayerOneFlagIndex, 0, PlayerOneController);
-                            Player P = new Player(PlayerOne, "Player One", new Ship(Vector3.Zero, 0, 100, PX, Ptxt, R), false);
+                            PlayerCustomization playerOneCustomization = new PlayerCustomization(PlayerOne, ShipColors[PlayerOneColorIndex], Color.SlateGray, PlayerOneFlagIndex, 0, PlayerOneController);
+                            Player P = new Player(PlayerOne, "Player One", new Ship(Vector3.Zero, 0, 100, playerOneCustomization, Ptxt, R), false);
                             if (P.name != null && ActivePlayerOne) Players.Add(P);
-                            PlayerCustomization PY = new PlayerCustomization(PlayerTwo, ShipColors[PlayerTwoColorIndex], Color.Gold, PlayerTwoFlagIndex, 0, PlayerTwoController);
-                            P = new Player(PlayerTwo, "Player Two", new Ship(Vector3.Zero, 0, 100, PY, Ptxt, R), false);
+                            PlayerCustomization playerTwoCustomization = new PlayerCustomization(PlayerTwo, ShipColors[PlayerTwoColorIndex], Color.Gold, PlayerTwoFlagIndex, 0, PlayerTwoController);
+                            P = new Player(PlayerTwo, "Player Two", new Ship(Vector3.Zero, 0, 100, playerTwoCustomization, Ptxt, R), false);
                             if (P.name != null && ActivePlayerTwo) Players.Add(P);
-                            PlayerCustomization PZ = new PlayerCustomization(PlayerThree, ShipColors[PlayerThreeColorIndex], Color.NavajoWhite, PlayerThreeFlagIndex, 0, PlayerThreeController);
-                            P = new Player(PlayerThree, "Player Three", new Ship(Vector3.Zero, 0, 100, PZ, Ptxt, R), false);
+                            PlayerCustomization playerThreeCustomization = new PlayerCustomization(PlayerThree, ShipColors[PlayerThreeColorIndex], Color.NavajoWhite, PlayerThreeFlagIndex, 0, PlayerThreeController);
+                            P = new Player(PlayerThree, "Player Three", new Ship(Vector3.Zero, 0, 100, playerThreeCustomization, Ptxt, R), false);
                             if (P.name != null && ActivePlayerThree) Players.Add(P);
-                            PlayerCustomization PA = new PlayerCustomization(PlayerFour, ShipColors[PlayerFourColorIndex], Color.MintCream, PlayerFourFlagIndex, 0, PlayerFourController);
-                            P = new Player(PlayerFour, "Player Four", new Ship(Vector3.Zero, 0, 100, PA, Ptxt, R), false);
+                            PlayerCustomization playerFourCustomization = new PlayerCustomization(PlayerFour, ShipColors[PlayerFourColorIndex], Color.MintCream, PlayerFourFlagIndex, 0, PlayerFourController);
+                            P = new Player(PlayerFour, "Player Four", new Ship(Vector3.Zero, 0, 100, playerFourCustomization, Ptxt, R), false);
                             if (P.name != null && ActivePlayerFour) Players.Add(P);
                         }
                         else
@@ -1539,29 +1538,29 @@ namespace ZennoNor
                             {
                                 case 1:
                                 {
-                                    PlayerCustomization PX = new PlayerCustomization(PlayerOne, ShipColors[PlayerOneColorIndex], Color.SlateGray, PlayerOneFlagIndex, 0, PlayerOneController);
-                                    Player P = new Player(PlayerOne, "Player One", new Ship(Vector3.Zero, 0, 100, PX, Ptxt, R), false);
+                                    PlayerCustomization playerOneCustomization = new PlayerCustomization(PlayerOne, ShipColors[PlayerOneColorIndex], Color.SlateGray, PlayerOneFlagIndex, 0, PlayerOneController);
+                                    Player P = new Player(PlayerOne, "Player One", new Ship(Vector3.Zero, 0, 100, playerOneCustomization, Ptxt, R), false);
                                     if (P.name != null) Players.Add(P);
                                 }
                                     break;
                                 case 2:
                                 {
-                                    PlayerCustomization PY = new PlayerCustomization(PlayerTwo, ShipColors[PlayerTwoColorIndex], Color.Gold, PlayerTwoFlagIndex, 0, PlayerTwoController);
-                                    Player P = new Player(PlayerTwo, "Player Two", new Ship(Vector3.Zero, 0, 100, PY, Ptxt, R), false);
+                                    PlayerCustomization playerTwoCustomization = new PlayerCustomization(PlayerTwo, ShipColors[PlayerTwoColorIndex], Color.Gold, PlayerTwoFlagIndex, 0, PlayerTwoController);
+                                    Player P = new Player(PlayerTwo, "Player Two", new Ship(Vector3.Zero, 0, 100, playerTwoCustomization, Ptxt, R), false);
                                     if (P.name != null) Players.Add(P);
                                 }
                                     break;
                                 case 3:
                                 {
-                                    PlayerCustomization PZ = new PlayerCustomization(PlayerThree, ShipColors[PlayerThreeColorIndex], Color.NavajoWhite, PlayerThreeFlagIndex, 0, PlayerThreeController);
-                                    Player P = new Player(PlayerThree, "Player Three", new Ship(Vector3.Zero, 0, 100, PZ, Ptxt, R), false);
+                                    PlayerCustomization playerThreeCustomization = new PlayerCustomization(PlayerThree, ShipColors[PlayerThreeColorIndex], Color.NavajoWhite, PlayerThreeFlagIndex, 0, PlayerThreeController);
+                                    Player P = new Player(PlayerThree, "Player Three", new Ship(Vector3.Zero, 0, 100, playerThreeCustomization, Ptxt, R), false);
                                         if (P.name != null) Players.Add(P);
                                 }
                                     break;
                                 case 4:
                                 {
-                                    PlayerCustomization PA = new PlayerCustomization(PlayerFour, ShipColors[PlayerFourColorIndex], Color.MintCream, PlayerFourFlagIndex, 0, PlayerFourController);
-                                    Player P = new Player(PlayerFour, "Player Four", new Ship(Vector3.Zero, 0, 100, PA, Ptxt, R), false);
+                                    PlayerCustomization playerFourCustomization = new PlayerCustomization(PlayerFour, ShipColors[PlayerFourColorIndex], Color.MintCream, PlayerFourFlagIndex, 0, PlayerFourController);
+                                    Player P = new Player(PlayerFour, "Player Four", new Ship(Vector3.Zero, 0, 100, playerFourCustomization, Ptxt, R), false);
                                         if (P.name != null) Players.Add(P);
                                 }
                                     break;
@@ -1609,112 +1608,112 @@ namespace ZennoNor
                         {
                             case 1:
                             {
-                                PlayerCustomization PX = new PlayerCustomization(null, Color.Blue, Color.SlateGray, 2, 0, ControllerStyle.Modern);
-                                Ship ShipBothX = new Ship(Vector3.Zero, 0, 100, PX, Type, R);
+                                PlayerCustomization botCustomization = new PlayerCustomization(null, Color.Blue, Color.SlateGray, 2, 0, ControllerStyle.Modern);
+                                Ship botShip = new Ship(Vector3.Zero, 0, 100, botCustomization, Type, R);
                                 // Ten weights, one per weapon slot. Bot 6 sets none and keeps
                                 // whatever the Ship constructor provides.
-                                ShipBothX.WeaponPreference = new float[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+                                botShip.WeaponPreference = new float[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 
-                                ShipBothX.HealthScared = 40;
-                                ShipBothX.EscapeRange = 4;
-                                ShipBothX.KingEscape = 2;
-                                ShipBothX.AmmoLevel = 10;
-                                ShipBothX.HealthPreparedForCombat = 70;
-                                ShipBothX.AgreesiveRange = 2.5f;
+                                botShip.HealthScared = 40;
+                                botShip.EscapeRange = 4;
+                                botShip.KingEscape = 2;
+                                botShip.AmmoLevel = 10;
+                                botShip.HealthPreparedForCombat = 70;
+                                botShip.AgreesiveRange = 2.5f;
 
                                 
-                                Player Bot1 = new Player(null, "Captain Sally", ShipBothX, true);
-                                if (Bot1.name != null) Players.Add(Bot1);
+                                Player bot = new Player(null, "Captain Sally", botShip, true);
+                                if (bot.name != null) Players.Add(bot);
                                 break;
                             }
                             case 2:
                             {
-                                PlayerCustomization PX = new PlayerCustomization(null, Color.Black, Color.SlateGray, 7, 0, ControllerStyle.Modern);
-                                Ship ShipBothX = new Ship(Vector3.Zero, 0, 100, PX, Type, R);
-                                ShipBothX.WeaponPreference = new float[] { 1, 1, 2, 0.5f, 0.2f, 1, 5, 3, 3, 1 };
+                                PlayerCustomization botCustomization = new PlayerCustomization(null, Color.Black, Color.SlateGray, 7, 0, ControllerStyle.Modern);
+                                Ship botShip = new Ship(Vector3.Zero, 0, 100, botCustomization, Type, R);
+                                botShip.WeaponPreference = new float[] { 1, 1, 2, 0.5f, 0.2f, 1, 5, 3, 3, 1 };
 
-                                ShipBothX.HealthScared = 5;
-                                ShipBothX.EscapeRange = 3;
-                                ShipBothX.KingEscape = 1;
-                                ShipBothX.AmmoLevel = 7;
-                                ShipBothX.HealthPreparedForCombat = 90;
-                                ShipBothX.AgreesiveRange = 10;
+                                botShip.HealthScared = 5;
+                                botShip.EscapeRange = 3;
+                                botShip.KingEscape = 1;
+                                botShip.AmmoLevel = 7;
+                                botShip.HealthPreparedForCombat = 90;
+                                botShip.AgreesiveRange = 10;
 
                                 
 
 
-                                Player Bot1 = new Player(null, "Black Beard", ShipBothX, true);
-                                if (Bot1.name != null) Players.Add(Bot1);
+                                Player bot = new Player(null, "Black Beard", botShip, true);
+                                if (bot.name != null) Players.Add(bot);
                                 break;
                                 
                             }
                             case 3:
                             {
-                                PlayerCustomization PX = new PlayerCustomization(null, Color.Red, Color.SlateGray, 0, 0, ControllerStyle.Modern);
-                                Ship ShipBothX = new Ship(Vector3.Zero, 0, 100, PX, Type, R);
-                                ShipBothX.WeaponPreference = new float[] { 1, 1, 1, 1, 1, 1, 1, 3, 3, 1 };
+                                PlayerCustomization botCustomization = new PlayerCustomization(null, Color.Red, Color.SlateGray, 0, 0, ControllerStyle.Modern);
+                                Ship botShip = new Ship(Vector3.Zero, 0, 100, botCustomization, Type, R);
+                                botShip.WeaponPreference = new float[] { 1, 1, 1, 1, 1, 1, 1, 3, 3, 1 };
 
-                                ShipBothX.HealthScared = 20;
-                                ShipBothX.EscapeRange = 4;
-                                ShipBothX.KingEscape = 2.5f;
-                                ShipBothX.AmmoLevel = 15;
-                                ShipBothX.HealthPreparedForCombat = 70;
-                                ShipBothX.AgreesiveRange = 3.5f;
+                                botShip.HealthScared = 20;
+                                botShip.EscapeRange = 4;
+                                botShip.KingEscape = 2.5f;
+                                botShip.AmmoLevel = 15;
+                                botShip.HealthPreparedForCombat = 70;
+                                botShip.AgreesiveRange = 3.5f;
 
                                 
-                                Player Bot1 = new Player(null, "Captain Claw", ShipBothX, true);
-                                if (Bot1.name != null) Players.Add(Bot1);
+                                Player bot = new Player(null, "Captain Claw", botShip, true);
+                                if (bot.name != null) Players.Add(bot);
                                 break;
                                 
                             }
                             case 4:
                             {
-                                PlayerCustomization PX = new PlayerCustomization(null, Color.WhiteSmoke, Color.SlateGray, 11, 0, ControllerStyle.Modern);
-                                Ship ShipBothX = new Ship(Vector3.Zero, 0, 100, PX, Type, R);
-                                ShipBothX.WeaponPreference = new float[] { 1, 1, 5, 1, 0.1f, 1, 1, 1, 2, 1 };
+                                PlayerCustomization botCustomization = new PlayerCustomization(null, Color.WhiteSmoke, Color.SlateGray, 11, 0, ControllerStyle.Modern);
+                                Ship botShip = new Ship(Vector3.Zero, 0, 100, botCustomization, Type, R);
+                                botShip.WeaponPreference = new float[] { 1, 1, 5, 1, 0.1f, 1, 1, 1, 2, 1 };
 
-                                ShipBothX.HealthScared = 40;
-                                ShipBothX.EscapeRange = 4;
-                                ShipBothX.KingEscape = 3;
-                                ShipBothX.AmmoLevel = 15;
-                                ShipBothX.HealthPreparedForCombat = 70;
-                                ShipBothX.AgreesiveRange = 1.5f;
+                                botShip.HealthScared = 40;
+                                botShip.EscapeRange = 4;
+                                botShip.KingEscape = 3;
+                                botShip.AmmoLevel = 15;
+                                botShip.HealthPreparedForCombat = 70;
+                                botShip.AgreesiveRange = 1.5f;
 
-                                Player Bot1 = new Player(null, "Flying Duchmann", ShipBothX, true);
-                                if (Bot1.name != null) Players.Add(Bot1);
+                                Player bot = new Player(null, "Flying Duchmann", botShip, true);
+                                if (bot.name != null) Players.Add(bot);
                                 break;
                             }
                             case 5:
                             {
-                                PlayerCustomization PX = new PlayerCustomization(null, Color.Yellow, Color.SlateGray, 8, 0, ControllerStyle.Modern);
-                                Ship ShipBothX = new Ship(Vector3.Zero, 0, 100, PX, Type, R);
-                                ShipBothX.WeaponPreference = new float[] { 5, .1f, 1, 1, 0.3f, 1, 5, 1, 1, 1 };
+                                PlayerCustomization botCustomization = new PlayerCustomization(null, Color.Yellow, Color.SlateGray, 8, 0, ControllerStyle.Modern);
+                                Ship botShip = new Ship(Vector3.Zero, 0, 100, botCustomization, Type, R);
+                                botShip.WeaponPreference = new float[] { 5, .1f, 1, 1, 0.3f, 1, 5, 1, 1, 1 };
 
-                                ShipBothX.HealthScared = 80;
-                                ShipBothX.EscapeRange = 5;
-                                ShipBothX.KingEscape = 3;
-                                ShipBothX.AmmoLevel = 5;
-                                ShipBothX.HealthPreparedForCombat = 90;
-                                ShipBothX.AgreesiveRange = 4.5f;
+                                botShip.HealthScared = 80;
+                                botShip.EscapeRange = 5;
+                                botShip.KingEscape = 3;
+                                botShip.AmmoLevel = 5;
+                                botShip.HealthPreparedForCombat = 90;
+                                botShip.AgreesiveRange = 4.5f;
 
-                                Player Bot1 = new Player(null, "Yellow Matey", ShipBothX, true);
-                                if (Bot1.name != null) Players.Add(Bot1);
+                                Player bot = new Player(null, "Yellow Matey", botShip, true);
+                                if (bot.name != null) Players.Add(bot);
                                 break;
                                 
                             }
                             case 6:
                             {
-                                PlayerCustomization PX = new PlayerCustomization(null, Color.Green, Color.SlateGray, 4, 0, ControllerStyle.Modern);
-                                Ship ShipBothX = new Ship(Vector3.Zero, 0, 100, PX, Type, R);
-                                ShipBothX.HealthScared = 50;
-                                ShipBothX.EscapeRange = 5;
-                                ShipBothX.KingEscape = 4.5f;
-                                ShipBothX.AmmoLevel = 2;
-                                ShipBothX.HealthPreparedForCombat = 70;
-                                ShipBothX.AgreesiveRange = 3.5f;
+                                PlayerCustomization botCustomization = new PlayerCustomization(null, Color.Green, Color.SlateGray, 4, 0, ControllerStyle.Modern);
+                                Ship botShip = new Ship(Vector3.Zero, 0, 100, botCustomization, Type, R);
+                                botShip.HealthScared = 50;
+                                botShip.EscapeRange = 5;
+                                botShip.KingEscape = 4.5f;
+                                botShip.AmmoLevel = 2;
+                                botShip.HealthPreparedForCombat = 70;
+                                botShip.AgreesiveRange = 3.5f;
 
-                                Player Bot1 = new Player(null, "Old Half Eye", ShipBothX, true);
-                                if (Bot1.name != null) Players.Add(Bot1);
+                                Player bot = new Player(null, "Old Half Eye", botShip, true);
+                                if (bot.name != null) Players.Add(bot);
                                 break;
                                 
                             }
@@ -1790,12 +1789,12 @@ namespace ZennoNor
             if (AllowZoom != ZoomValues.NoZoom) CameraTarget = this.CenterPosition;
             else CameraTarget = this.CenterPosition - new Vector3(.5f, 0, 0);
             CameraTarget.Y = 0;
-            // The camera sits 50 degrees above the horizontal. b is about (0.643, 0.766, 0), so a
-            // Zoom of 10 places the camera roughly 6.4 units along X and 7.7 units up from the
-            // target.
-            float a = 50 * (PI / 180);
-            Vector3 b = new Vector3((float)Math.Cos(a), (float)Math.Sin(a), 0);
-            Vector3 CameraPosition = CameraTarget + b * Zoom;
+            // The camera sits 50 degrees above the horizontal. cameraDirection is about
+            // (0.643, 0.766, 0), so a Zoom of 10 places the camera roughly 6.4 units along X and
+            // 7.7 units up from the target.
+            float cameraAngle = LevelMoving.ViewAngle * (PI / 180);
+            Vector3 cameraDirection = new Vector3((float)Math.Cos(cameraAngle), (float)Math.Sin(cameraAngle), 0);
+            Vector3 CameraPosition = CameraTarget + cameraDirection * Zoom;
 
             
             if (KrudtState != PirateGameState.Playing)
@@ -1973,7 +1972,7 @@ namespace ZennoNor
             }
             else
             {
-                GameObject.DrawLambert(TitleMapA, TitleMapATransforms,
+                GameObject.DrawLambert(TitleMapTrial, TitleMapTrialTransforms,
                     new Vector3(3.27f, 3.85f, -.05f), new Vector3(MathHelper.ToRadians(90), (float)(.7), 0), 3.2f, 1f,
                     CameraPosition, CameraTarget, aspectRatio);
             }
@@ -1996,36 +1995,36 @@ namespace ZennoNor
                 PX3.Draw(new Vector2(.22f, .75f), (LevelDuration[levelDurationIndex]/60)+" min", true, new Color(new Vector3(.25f, .25f, .25f)));
 
                 int i = 0;
-                PlayerCustomization PX = new PlayerCustomization(PlayerOne, 
+                PlayerCustomization playerOneCustomization = new PlayerCustomization(PlayerOne, 
                     ShipColors[PlayerOneColorIndex], Color.SlateGray, PlayerOneFlagIndex, 0, PlayerOneController);
                 // These players are built only so their names can be listed. A null name hides
                 // that pad's line, and if no line is shown the screen asks for a pad to be
                 // connected.
-                Player P = new Player(PlayerOne, "Player One", new Ship(Vector3.Zero, 0, 100, PX, Ptxt, R), true);
+                Player P = new Player(PlayerOne, "Player One", new Ship(Vector3.Zero, 0, 100, playerOneCustomization, Ptxt, R), true);
                 if (P.name != null)
                 {
                     PX4.Draw(new Vector2(-.25f, .53f + (.1f * i)), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                     i++;
                 } 
-                PlayerCustomization PY = new PlayerCustomization(PlayerTwo, 
+                PlayerCustomization playerTwoCustomization = new PlayerCustomization(PlayerTwo, 
                     ShipColors[PlayerTwoColorIndex], Color.Gold, PlayerTwoFlagIndex, 0, PlayerTwoController);
-                P = new Player(PlayerTwo, "Player Two", new Ship(Vector3.Zero, 0, 100, PY, Ptxt, R), true);
+                P = new Player(PlayerTwo, "Player Two", new Ship(Vector3.Zero, 0, 100, playerTwoCustomization, Ptxt, R), true);
                 if (P.name != null)
                 {
                     PX4.Draw(new Vector2(-.25f, .53f + (.1f * i)), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                     i++;
                 }
-                PlayerCustomization PZ = new PlayerCustomization(PlayerThree, 
+                PlayerCustomization playerThreeCustomization = new PlayerCustomization(PlayerThree, 
                     ShipColors[PlayerThreeColorIndex], Color.NavajoWhite, PlayerThreeFlagIndex, 0, PlayerTwoController);
-                P = new Player(PlayerThree, "Player Three", new Ship(Vector3.Zero, 0, 100, PZ, Ptxt, R), true);
+                P = new Player(PlayerThree, "Player Three", new Ship(Vector3.Zero, 0, 100, playerThreeCustomization, Ptxt, R), true);
                 if (P.name != null)
                 {
                     PX4.Draw(new Vector2(-.25f, .53f + (.1f * i)), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                     i++;
                 }
-                PlayerCustomization PA = new PlayerCustomization(PlayerFour, 
+                PlayerCustomization playerFourCustomization = new PlayerCustomization(PlayerFour, 
                     ShipColors[PlayerFourColorIndex], Color.MintCream, PlayerFourFlagIndex, 0, PlayerThreeController);
-                P = new Player(PlayerFour, "Player Four", new Ship(Vector3.Zero, 0, 100, PA, Ptxt, R), true);
+                P = new Player(PlayerFour, "Player Four", new Ship(Vector3.Zero, 0, 100, playerFourCustomization, Ptxt, R), true);
                 if (P.name != null)
                 {
                     PX4.Draw(new Vector2(-.25f, .53f + (.1f * i)), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
@@ -2083,40 +2082,40 @@ namespace ZennoNor
                         count++;
                         int PlayerColorIndex = PlayerOneColorIndex;
                         int PlayerFlagIndex = PlayerOneFlagIndex;
-                        // Player selects the grid slot. Player/2 picks the column offset and
-                        // Player%2 picks the row offset of 0.415. Slots 0 to 3 map to pads One,
+                        // slot is the grid slot. slot/2 picks the column offset and
+                        // slot%2 picks the row offset of 0.415. Slots 0 to 3 map to pads One,
                         // Three, Two and Four.
-                        int Player = 0;
+                        int slot = 0;
                         Vector3 ShipPosition = new Vector3(3.65f, 4.0f, .6f);
                         ShipPosition = new Vector3(3.65f, 4.3f, .6f);
                         float ShipSize = .45f;
 
-                        global::ZennoNor.Player P = new global::ZennoNor.Player(PlayerOne, "Player One", null, true);
-                        PX3.Draw(new Vector2(-.2f + (.4f * (Player / 2)), -.26f + (.415f * (Player % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
+                        Player P = new Player(PlayerOne, "Player One", null, true);
+                        PX3.Draw(new Vector2(-.2f + (.4f * (slot / 2)), -.26f + (.415f * (slot % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                         switch (PlayerOneController)
                         {
                             case ControllerStyle.Modern:
-                                PX4.Draw(new Vector2(-.35f + (.4f * (Player / 2)), -.1f + (.415f * (Player % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.35f + (.4f * (slot / 2)), -.1f + (.415f * (slot % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Retro:
-                                PX4.Draw(new Vector2(-.35f + (.4f * (Player / 2)), -.1f + (.415f * (Player % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.35f + (.4f * (slot / 2)), -.1f + (.415f * (slot % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Arcade:
-                                PX4.Draw(new Vector2(-.35f + (.4f * (Player / 2)), -.1f + (.415f * (Player % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.35f + (.4f * (slot / 2)), -.1f + (.415f * (slot % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                         }
-                        PlayerCustomization PX = new PlayerCustomization(PlayerOne, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerOneController);
-                        Ship ShipBoth = new Ship(ShipPosition, 1, 100, PX, Ptxt, R);
-                        ShipBoth.yawPitchRoll.X = 1.05f;//tilt along x axis
-                        ShipBoth.yawPitchRoll.Z = 0;
-                        ShipBoth.yawPitchRoll.Y = -.25f;
-                        ShipBoth.scale = ShipSize;
-                        ShipBoth.DirectionToLight = new Vector3(.8f, .2f, .4f);
+                        PlayerCustomization playerCustomization = new PlayerCustomization(PlayerOne, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerOneController);
+                        Ship previewShip = new Ship(ShipPosition, 1, 100, playerCustomization, Ptxt, R);
+                        previewShip.yawPitchRoll.X = 1.05f;//tilt along x axis
+                        previewShip.yawPitchRoll.Z = 0;
+                        previewShip.yawPitchRoll.Y = -.25f;
+                        previewShip.scale = ShipSize;
+                        previewShip.DirectionToLight = new Vector3(.8f, .2f, .4f);
                         // selectSail is enabled only around this Draw call and switched off again
                         // straight after it.
-                        ShipBoth.selectSail = true;
-                        ShipBoth.Draw(CameraPosition, CameraTarget, aspectRatio);
-                        ShipBoth.selectSail = false;
+                        previewShip.selectSail = true;
+                        previewShip.Draw(CameraPosition, CameraTarget, aspectRatio);
+                        previewShip.selectSail = false;
                     }
                 }
                 if (GamePad.GetState(PlayerTwo).IsConnected)
@@ -2127,35 +2126,35 @@ namespace ZennoNor
                         Vector3 ShipPosition = new Vector3(3.65f, 4.0f, -.6f);
                         ShipPosition = new Vector3(3.65f, 4.3f, -.6f);
                         float ShipSize = .45f;
-                        int Player = 2;
+                        int slot = 2;
                         int PlayerColorIndex = PlayerTwoColorIndex;
                         int PlayerFlagIndex = PlayerTwoFlagIndex;
 
-                        global::ZennoNor.Player P = new global::ZennoNor.Player(PlayerTwo, "Player Two", null, true);
-                        PX3.Draw(new Vector2(-.2f + (.4f * (Player / 2)), -.26f + (.415f * (Player % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
+                        Player P = new Player(PlayerTwo, "Player Two", null, true);
+                        PX3.Draw(new Vector2(-.2f + (.4f * (slot / 2)), -.26f + (.415f * (slot % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                         switch (PlayerTwoController)
                         {
                             case ControllerStyle.Modern:
-                                PX4.Draw(new Vector2(-.3f + (.4f * (Player / 2)), -.1f + (.415f * (Player % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.3f + (.4f * (slot / 2)), -.1f + (.415f * (slot % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Retro:
-                                PX4.Draw(new Vector2(-.3f + (.4f * (Player / 2)), -.1f + (.415f * (Player % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.3f + (.4f * (slot / 2)), -.1f + (.415f * (slot % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Arcade:
-                                PX4.Draw(new Vector2(-.3f + (.4f * (Player / 2)), -.1f + (.415f * (Player % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.3f + (.4f * (slot / 2)), -.1f + (.415f * (slot % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                         }
 
-                        PlayerCustomization PX1 = new PlayerCustomization(PlayerTwo, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerTwoController);
-                        Ship ShipBothB = new Ship(ShipPosition, 1, 100, PX1, Ptxt, R);
-                        ShipBothB.yawPitchRoll.X = 1.05f;//adjust the pitch
-                        ShipBothB.yawPitchRoll.Z = 0;
-                        ShipBothB.yawPitchRoll.Y = -.25f;
-                        ShipBothB.scale = ShipSize;
-                        ShipBothB.DirectionToLight = new Vector3(.8f, .2f, .4f);
-                        ShipBothB.selectSail = true;
-                        ShipBothB.Draw(CameraPosition, CameraTarget, aspectRatio);
-                        ShipBothB.selectSail = false;
+                        PlayerCustomization playerCustomization = new PlayerCustomization(PlayerTwo, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerTwoController);
+                        Ship previewShip = new Ship(ShipPosition, 1, 100, playerCustomization, Ptxt, R);
+                        previewShip.yawPitchRoll.X = 1.05f;//adjust the pitch
+                        previewShip.yawPitchRoll.Z = 0;
+                        previewShip.yawPitchRoll.Y = -.25f;
+                        previewShip.scale = ShipSize;
+                        previewShip.DirectionToLight = new Vector3(.8f, .2f, .4f);
+                        previewShip.selectSail = true;
+                        previewShip.Draw(CameraPosition, CameraTarget, aspectRatio);
+                        previewShip.selectSail = false;
                     }
                 }
                 if (GamePad.GetState(PlayerThree).IsConnected)
@@ -2167,35 +2166,35 @@ namespace ZennoNor
                         ShipPosition = new Vector3(4.1f, 3.65f, .6f);
                         float ShipSize = .485f;
 
-                        int Player = 1;
+                        int slot = 1;
                         int PlayerColorIndex = PlayerThreeColorIndex;
                         int PlayerFlagIndex = PlayerThreeFlagIndex;
 
-                        global::ZennoNor.Player P = new global::ZennoNor.Player(PlayerThree, "Player Three", null, true);
-                        PX3.Draw(new Vector2(-.2f + (.4f * (Player / 2)), -.16f + (.415f * (Player % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
+                        Player P = new Player(PlayerThree, "Player Three", null, true);
+                        PX3.Draw(new Vector2(-.2f + (.4f * (slot / 2)), -.16f + (.415f * (slot % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                         switch (PlayerThreeController)
                         {
                             case ControllerStyle.Modern:
-                                PX4.Draw(new Vector2(-.35f + (.4f * (Player / 2)), 0 + (.415f * (Player % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.35f + (.4f * (slot / 2)), 0 + (.415f * (slot % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Retro:
-                                PX4.Draw(new Vector2(-.35f + (.4f * (Player / 2)), 0 + (.415f * (Player % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.35f + (.4f * (slot / 2)), 0 + (.415f * (slot % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Arcade:
-                                PX4.Draw(new Vector2(-.35f + (.4f * (Player / 2)), 0 + (.415f * (Player % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.35f + (.4f * (slot / 2)), 0 + (.415f * (slot % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                         }
 
-                        PlayerCustomization PX = new PlayerCustomization(PlayerThree, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerThreeController);
-                        Ship ShipBoth = new Ship(ShipPosition, 1, 100, PX, Ptxt, R);
-                        ShipBoth.yawPitchRoll.X = 1.05f;//tilt along x axis
-                        ShipBoth.yawPitchRoll.Z = 0;
-                        ShipBoth.yawPitchRoll.Y = -.25f;
-                        ShipBoth.scale = ShipSize;
-                        ShipBoth.DirectionToLight = new Vector3(.8f, .2f, .4f);
-                        ShipBoth.selectSail = true;
-                        ShipBoth.Draw(CameraPosition, CameraTarget, aspectRatio);
-                        ShipBoth.selectSail = false;
+                        PlayerCustomization playerCustomization = new PlayerCustomization(PlayerThree, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerThreeController);
+                        Ship previewShip = new Ship(ShipPosition, 1, 100, playerCustomization, Ptxt, R);
+                        previewShip.yawPitchRoll.X = 1.05f;//tilt along x axis
+                        previewShip.yawPitchRoll.Z = 0;
+                        previewShip.yawPitchRoll.Y = -.25f;
+                        previewShip.scale = ShipSize;
+                        previewShip.DirectionToLight = new Vector3(.8f, .2f, .4f);
+                        previewShip.selectSail = true;
+                        previewShip.Draw(CameraPosition, CameraTarget, aspectRatio);
+                        previewShip.selectSail = false;
                     }
                 }
                 if (GamePad.GetState(PlayerFour).IsConnected)
@@ -2207,35 +2206,35 @@ namespace ZennoNor
                         ShipPosition = new Vector3(4.1f, 3.65f, -.6f);
                         float ShipSize = .485f;
 
-                        int Player = 3;
+                        int slot = 3;
                         int PlayerColorIndex = PlayerFourColorIndex;
                         int PlayerFlagIndex = PlayerFourFlagIndex;
 
-                        global::ZennoNor.Player P = new global::ZennoNor.Player(PlayerFour, "Player Four", null, true);
-                        PX3.Draw(new Vector2(-.2f + (.4f * (Player / 2)), -.16f + (.415f * (Player % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
+                        Player P = new Player(PlayerFour, "Player Four", null, true);
+                        PX3.Draw(new Vector2(-.2f + (.4f * (slot / 2)), -.16f + (.415f * (slot % 2))), P.name, true, new Color(new Vector3(.25f, .25f, .25f)));
                         switch (PlayerFourController)
                         {
                             case ControllerStyle.Modern:
-                                PX4.Draw(new Vector2(-.3f + (.4f * (Player / 2)), 0 + (.415f * (Player % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.3f + (.4f * (slot / 2)), 0 + (.415f * (slot % 2))), "Modern", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Retro:
-                                PX4.Draw(new Vector2(-.3f + (.4f * (Player / 2)), 0 + (.415f * (Player % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.3f + (.4f * (slot / 2)), 0 + (.415f * (slot % 2))), "Retro", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                             case ControllerStyle.Arcade:
-                                PX4.Draw(new Vector2(-.3f + (.4f * (Player / 2)), 0 + (.415f * (Player % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
+                                PX4.Draw(new Vector2(-.3f + (.4f * (slot / 2)), 0 + (.415f * (slot % 2))), "Arcade", true, new Color(new Vector3(.25f, .25f, .25f)));
                                 break;
                         }
 
-                        PlayerCustomization PX1 = new PlayerCustomization(PlayerFour, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerFourController);
-                        Ship ShipBothB = new Ship(ShipPosition, 1, 100, PX1, Ptxt, R);
-                        ShipBothB.yawPitchRoll.X = 1.05f;//adjust the pitch
-                        ShipBothB.yawPitchRoll.Z = 0;
-                        ShipBothB.yawPitchRoll.Y = -.25f;
-                        ShipBothB.scale = ShipSize;
-                        ShipBothB.DirectionToLight = new Vector3(.8f, .2f, .4f);
-                        ShipBothB.selectSail = true;
-                        ShipBothB.Draw(CameraPosition, CameraTarget, aspectRatio);
-                        ShipBothB.selectSail = false;
+                        PlayerCustomization playerCustomization = new PlayerCustomization(PlayerFour, ShipColors[PlayerColorIndex], Color.SlateGray, PlayerFlagIndex, 0, PlayerFourController);
+                        Ship previewShip = new Ship(ShipPosition, 1, 100, playerCustomization, Ptxt, R);
+                        previewShip.yawPitchRoll.X = 1.05f;//adjust the pitch
+                        previewShip.yawPitchRoll.Z = 0;
+                        previewShip.yawPitchRoll.Y = -.25f;
+                        previewShip.scale = ShipSize;
+                        previewShip.DirectionToLight = new Vector3(.8f, .2f, .4f);
+                        previewShip.selectSail = true;
+                        previewShip.Draw(CameraPosition, CameraTarget, aspectRatio);
+                        previewShip.selectSail = false;
                     }
                 }
                 if (count == 0)
@@ -2330,27 +2329,27 @@ namespace ZennoNor
                 {
                     if (i < Bots.Count)
                     {
-                        string difficulty = "";
+                        string label = "";
                         int id = Bots[i].id;
                         switch (id)
                         {
                             case 1:
-                                difficulty = "Captain Sally";
+                                label = "Captain Sally";
                                 break;
                             case 2:
-                                difficulty = "Black Beard";
+                                label = "Black Beard";
                                 break;
                             case 3:
-                                difficulty = "Captain Claw";
+                                label = "Captain Claw";
                                 break;
                             case 4:
-                                difficulty = "Flying Duchmann";
+                                label = "Flying Duchmann";
                                 break;
                             case 5:
-                                difficulty = "Yellow Matey";
+                                label = "Yellow Matey";
                                 break;
                             case 6:
-                                difficulty = "Old Half Eye";
+                                label = "Old Half Eye";
                                 break;
                         }
                         
@@ -2359,36 +2358,36 @@ namespace ZennoNor
                         // apart starting at y = 0.07.
                         if (i == Bot_Selector-4)
                         {
-                            PX2.Draw(new Vector2(-.2f, (i) * .105f - .12f + .19f), difficulty, true, new Color(new Vector3(.55f, .25f, .15f)));
+                            PX2.Draw(new Vector2(-.2f, (i) * .105f - .12f + .19f), label, true, new Color(new Vector3(.55f, .25f, .15f)));
                         }
                         else
                         {
-                            PX3.Draw(new Vector2(-.2f, (i) * .105f - .12f + .19f), difficulty, true, new Color(new Vector3(.25f, .25f, .25f)));
+                            PX3.Draw(new Vector2(-.2f, (i) * .105f - .12f + .19f), label, true, new Color(new Vector3(.25f, .25f, .25f)));
                         }
 
                         switch (Bots[i].ai)
                         {
                             case AIType.easy:
-                                difficulty = "Easy";
+                                label = "Easy";
                                 break;
                             case AIType.medium:
-                                difficulty = "Medium";
+                                label = "Medium";
                                 break;
                             case AIType.hard:
-                                difficulty = "Hard";
+                                label = "Hard";
                                 break;
                             default:
-                                difficulty = "";
+                                label = "";
                                 break;
                         }
 
                         if (i == Bot_Selector - 4)
                         {
-                            PX2.Draw(new Vector2(.3f, (i) * .105f - .12f + .19f), difficulty, true, new Color(new Vector3(.55f, .25f, .15f)));
+                            PX2.Draw(new Vector2(.3f, (i) * .105f - .12f + .19f), label, true, new Color(new Vector3(.55f, .25f, .15f)));
                         }
                         else
                         {
-                            PX3.Draw(new Vector2(.3f, (i) * .105f - .12f + .19f), difficulty, true, new Color(new Vector3(.25f, .25f, .25f)));
+                            PX3.Draw(new Vector2(.3f, (i) * .105f - .12f + .19f), label, true, new Color(new Vector3(.25f, .25f, .25f)));
                         }
                     }
                 }
@@ -2396,8 +2395,8 @@ namespace ZennoNor
             }
             if (KrudtState == PirateGameState.GameBots)
             {
-                int xA = 0;
-                int yA = 0;
+                int markerX = 0;
+                int markerY = 0;
                 // Pixel positions for the cutlass cursor on a 1280x720 back buffer. The mode row
                 // shifts with the label width, and bot rows step 37 pixels down. For example,
                 // Bot_Selector 5 gives y = 427.
@@ -2407,41 +2406,41 @@ namespace ZennoNor
                         switch (KrudtMode)
                         {
                             case GamePlayMode.OpenSea:
-                                xA = 450;
-                                yA = 145;
+                                markerX = 450;
+                                markerY = 145;
                                 break;
                             case GamePlayMode.PirateLord:
-                                xA = 447;
-                                yA = 145;
+                                markerX = 447;
+                                markerY = 145;
                                 break;
                             case GamePlayMode.TheMark:
-                                xA = 332;
-                                yA = 145;
+                                markerX = 332;
+                                markerY = 145;
                                 break;
                         }
                         break;
                     case 1:
-                        xA = 600;
-                        yA = 220;
+                        markerX = 600;
+                        markerY = 220;
                         break;
                     case 2:
-                        xA = 600;
-                        yA = 265;
+                        markerX = 600;
+                        markerY = 265;
                         break;
                     case 3:
-                        xA = (int)322;
-                        yA = (int)325;
+                        markerX = 322;
+                        markerY = 325;
                         break;
                     default:
-                        xA = (int)685;
-                        yA = (int)390 + (Bot_Selector - 4) * 37;
+                        markerX = 685;
+                        markerY = 390 + (Bot_Selector - 4) * 37;
                         break;
                 }
                                                                                                                                                             
 
                 spriteBatch.Begin();
-                // The sprite is centred vertically on yA.
-                spriteBatch.Draw(CutlasMarker, new Vector2(xA, yA - CutlasMarker.Height / 2f), new Color((byte)255, (byte)255, (byte)255, (byte)250));
+                // The sprite is centred vertically on markerY.
+                spriteBatch.Draw(CutlasMarker, new Vector2(markerX, markerY - CutlasMarker.Height / 2f), new Color((byte)255, (byte)255, (byte)255, (byte)250));
                 // SpriteBatch changes device render states. They are set back to what the 3D
                 // drawing expects.
                 GraphicsDevice.DepthStencilState = DepthStencilState.Default;
