@@ -85,8 +85,8 @@ namespace ZennoNor
         /// </summary>
         public static Vector3 SetYawPitchRoll(Vector3 Direction) //Used to get the angle values from a velocity vector
         {
-            Vector2 A = new Vector2(Direction.X, Direction.Z);
-            float vs_angle = (float)Math.Asin((double)(Direction.Y / (A.Length())));
+            Vector2 horizontal = new Vector2(Direction.X, Direction.Z);
+            float vs_angle = (float)Math.Asin((double)(Direction.Y / (horizontal.Length())));
 
             // Atan only covers -pi/2..pi/2, so a half turn is added when Z is positive to tell
             // apart directions that point the opposite way. For example, (1,0,-1) gives -pi/4 +
@@ -598,7 +598,7 @@ namespace ZennoNor
                 // Adds to roll each frame without resetting first, but roll was set back to
                 // VS_angle above, so this is the wave tilt for this frame only. The tilt phase
                 // runs 1.25 times slower than the bob phase.
-                yawPitchRoll.Z += level.Wave_height * (float)Math.Sin(level.Wave_frequency * (current_time / (2 * Math.PI * 1.25f) - level.Wave_length * (float)position.X));
+                yawPitchRoll.Z += level.Wave_height * (float)Math.Sin(level.Wave_frequency * (current_time / (2 * Math.PI * 1.25f) - level.Wave_length * position.X));
                 // The 0.05 lift keeps the chest above the water line. Yoffset carries the sinking
                 // on top of the wave bob.
                 position.Y = 0.05f + Yoffset + level.Wave_height * 0.7f * (float)Math.Sin(level.Wave_frequency * (current_time / (2 * Math.PI) - level.Wave_length * position.X)); //y-axis

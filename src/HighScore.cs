@@ -195,12 +195,12 @@ namespace ZennoNor
                     if (n == 0 && round_player_number > 1 )    // there is only one winner that are the first in the list, because the it has been sorted previously
                         ++wins;
                     //update score 
-                    int score2 = accumulate.Score + score.Score;
+                    int totalScore = accumulate.Score + score.Score;
                     // score is a struct copy, so the TotalWins and TotalScore set here reach the
                     // display only through the SList added below, not PlayerScores.
-                    CountedStatistics.Add(score.PlayerName, new Accumulate(wins, score2));
+                    CountedStatistics.Add(score.PlayerName, new Accumulate(wins, totalScore));
                     score.TotalWins = wins;
-                    score.TotalScore = score2;
+                    score.TotalScore = totalScore;
                 }
                 else if (n == 0 && round_player_number > 1)
                 {

@@ -246,21 +246,21 @@ namespace ZennoNor
             // Both angles are kept within [0, 2pi] so the difference below stays meaningful.
             if (TargetWindAngle > 2 * MathHelper.Pi)
             {
-                TargetWindAngle = TargetWindAngle - (float)(2 * MathHelper.Pi);
+                TargetWindAngle = TargetWindAngle - MathHelper.TwoPi;
             }
             if (TargetWindAngle < 0.0f)
             {
-                TargetWindAngle = TargetWindAngle + (float)(2 * MathHelper.Pi);
+                TargetWindAngle = TargetWindAngle + MathHelper.TwoPi;
             }
 
 
             if (WindAngle > 2 * MathHelper.Pi)
             {
-                WindAngle = WindAngle - (float)(2 * MathHelper.Pi);
+                WindAngle = WindAngle - MathHelper.TwoPi;
             }
             if (WindAngle < 0.0f)
             {
-                WindAngle = WindAngle + (float)(2 * MathHelper.Pi);
+                WindAngle = WindAngle + MathHelper.TwoPi;
             }
 
             // The shortest angular distance, so 0.1 and 6.2 count as about 0.18 apart, not 6.1.
@@ -296,7 +296,7 @@ namespace ZennoNor
                 // Strength rises 1E-07 per millisecond, so reaching 0.1 takes about 1000 seconds.
                 WindStrength += 0.01f*scaling*ms;
             }
-            WindStrength = (float)MathHelper.Clamp(WindStrength, 0.0f, WindStrengthMaximum);
+            WindStrength = MathHelper.Clamp(WindStrength, 0.0f, WindStrengthMaximum);
 
             // The indicator shows the target angle, so it can point ahead of the actual wind.
             WindIndicator.yawPitchRoll = new Vector3(TargetWindAngle, 0.0f, 0.0f);

@@ -32,28 +32,28 @@ namespace ZennoNor
             Boundary = new BoundingBox(new Vector3(-5, -1f, -5.5f), new Vector3(3, 1f, 5.5f));
 
             Model Island_model = Content.Load<Model>("Models\\Island1");
-            Model Island_model_conside = Content.Load<Model>("Models\\Island0_small_collision");
+            Model Island_collision_model = Content.Load<Model>("Models\\Island0_small_collision");
 
             // One model and one collision model are shared by islands A to C. Each island has its
             // own position and yaw.
-            GameCollisionObject Island = new GameCollisionObject(Island_model, Island_model_conside, new Vector3(-2.1f, 0, 4.5f), Vector3.Zero, 0.1f);
+            GameCollisionObject Island = new GameCollisionObject(Island_model, Island_collision_model, new Vector3(-2.1f, 0, 4.5f), Vector3.Zero, 0.1f);
             Level.Islands.Add("A", Island);
 
-            Island = new GameCollisionObject(Island_model, Island_model_conside, new Vector3(-1.6f, 0, 4.8f), Vector3.Zero, 0.1f);
+            Island = new GameCollisionObject(Island_model, Island_collision_model, new Vector3(-1.6f, 0, 4.8f), Vector3.Zero, 0.1f);
             // Keys must be unique because SortedList.Add throws on a duplicate.
             Level.Islands.Add("A1", Island);
 
 
-            Island = new GameCollisionObject(Island_model, Island_model_conside, new Vector3(1.5f, 0, 2.5f), new Vector3(1.5f, 0, 0), 0.1f);
+            Island = new GameCollisionObject(Island_model, Island_collision_model, new Vector3(1.5f, 0, 2.5f), new Vector3(1.5f, 0, 0), 0.1f);
             Level.Islands.Add("B", Island);
 
-            Island = new GameCollisionObject(Island_model, Island_model_conside, new Vector3(-0.5f, 0, -3f), new Vector3(-1.5f, 0, 0), 0.1f);
+            Island = new GameCollisionObject(Island_model, Island_collision_model, new Vector3(-0.5f, 0, -3f), new Vector3(-1.5f, 0, 0), 0.1f);
             Level.Islands.Add("C", Island);
 
             Model Island_model2 = Content.Load<Model>("Models\\Island4");
-            Model Island_model2_conside = Content.Load<Model>("Models\\Island4_collision");
+            Model Island_model2_collision_model = Content.Load<Model>("Models\\Island4_collision");
             // Raised 0.01 in Y.
-            Island = new GameCollisionObject(Island_model2, Island_model2_conside, new Vector3(0.5f, 0.01f, -2.5f), new Vector3(-1.1f, 0, 0), 0.1f);
+            Island = new GameCollisionObject(Island_model2, Island_model2_collision_model, new Vector3(0.5f, 0.01f, -2.5f), new Vector3(-1.1f, 0, 0), 0.1f);
             
 
             Level.Islands.Add("D", Island);

@@ -36,10 +36,10 @@ namespace ZennoNor
             Boundary = new BoundingBox(new Vector3(-5, -1f, -5.5f), new Vector3(3, 1f, 5.5f));
             
             Model Island_model = Content.Load<Model>("Models\\IslandLevel1_A");
-            Model Island_model_conside = Content.Load<Model>("Models\\IslandA_collision");
+            Model Island_collision_model = Content.Load<Model>("Models\\IslandA_collision");
             // Every island here sits at the origin with no rotation, so its place in the level
             // comes from the model itself. Only the last argument changes between islands.
-            GameCollisionObject Island = new GameCollisionObject(Island_model, Island_model_conside, Vector3.Zero , Vector3.Zero, 1);
+            GameCollisionObject Island = new GameCollisionObject(Island_model, Island_collision_model, Vector3.Zero , Vector3.Zero, 1);
             
 
             // Keys must be unique because SortedList.Add throws on a duplicate.
@@ -47,28 +47,28 @@ namespace ZennoNor
 
 
             Island_model = Content.Load<Model>("Models\\IslandLevel1_B");
-            Island_model_conside = Content.Load<Model>("Models\\IslandB_collision");
-            Island = new GameCollisionObject(Island_model, Island_model_conside, Vector3.Zero, Vector3.Zero, 0.5f);
+            Island_collision_model = Content.Load<Model>("Models\\IslandB_collision");
+            Island = new GameCollisionObject(Island_model, Island_collision_model, Vector3.Zero, Vector3.Zero, 0.5f);
             Level.Islands.Add("B", Island);
 
             Island_model = Content.Load<Model>("Models\\IslandLevel1_C");
-            Island_model_conside = Content.Load<Model>("Models\\IslandC_collision");
-            Island = new GameCollisionObject(Island_model, Island_model_conside, Vector3.Zero, Vector3.Zero, 0.1f);
+            Island_collision_model = Content.Load<Model>("Models\\IslandC_collision");
+            Island = new GameCollisionObject(Island_model, Island_collision_model, Vector3.Zero, Vector3.Zero, 0.1f);
             Level.Islands.Add("C", Island);
 
             Island_model = Content.Load<Model>("Models\\IslandLevel1_D");
-            Island_model_conside = Content.Load<Model>("Models\\IslandD_collision");
-            Island = new GameCollisionObject(Island_model, Island_model_conside, Vector3.Zero, Vector3.Zero, 0.1f);
+            Island_collision_model = Content.Load<Model>("Models\\IslandD_collision");
+            Island = new GameCollisionObject(Island_model, Island_collision_model, Vector3.Zero, Vector3.Zero, 0.1f);
             Level.Islands.Add("D", Island);
 
             Island_model = Content.Load<Model>("Models\\IslandLevel1_E");
-            Island_model_conside = Content.Load<Model>("Models\\IslandE_collision");
-            Island = new GameCollisionObject(Island_model, Island_model_conside, Vector3.Zero, Vector3.Zero, 0.1f);
+            Island_collision_model = Content.Load<Model>("Models\\IslandE_collision");
+            Island = new GameCollisionObject(Island_model, Island_collision_model, Vector3.Zero, Vector3.Zero, 0.1f);
             Level.Islands.Add("E", Island);
 
             Island_model = Content.Load<Model>("Models\\IslandLevel1_F");
-            Island_model_conside = Content.Load<Model>("Models\\IslandF_collision");
-            Island = new GameCollisionObject(Island_model, Island_model_conside, Vector3.Zero , Vector3.Zero, 0.1f);
+            Island_collision_model = Content.Load<Model>("Models\\IslandF_collision");
+            Island = new GameCollisionObject(Island_model, Island_collision_model, Vector3.Zero , Vector3.Zero, 0.1f);
             Level.Islands.Add("F", Island);
 
 

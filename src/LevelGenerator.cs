@@ -155,13 +155,12 @@ namespace ZennoNor
         /// </summary>
         private bool Isblocked(BoundingSphere TestSphere)
         {
-            bool Blocked5 = false;
+            bool isBlocked = false;
             foreach (BoundingSphere BS in Blocked.Values)
             {
-                ContainmentType T = TestSphere.Contains(BS);
-                if (T != ContainmentType.Disjoint) { Blocked5 = true; }
+                if (TestSphere.Contains(BS) != ContainmentType.Disjoint) { isBlocked = true; }
             }
-            return Blocked5;
+            return isBlocked;
         }
         
         /// <summary>
@@ -211,42 +210,42 @@ namespace ZennoNor
 
             int IslandCount = 8;
             float IslandRadius = 0.5f;
-            int maxRetries5 = 20;
+            int maxRetries = 20;
 
-            List<int> IslandType = new List<int>();
+            List<int> usedIslandTypes = new List<int>();
             for (int i = 0; i < IslandCount; i++)
             {
                 int j = 0;
-                bool parse = false;
+                bool unusedTemplate = false;
                 // Draws template indices until one is unused, so no template appears twice. This
                 // only ends if LoadedIslands holds at least IslandCount templates; it holds 15
                 // against 8.
-                while (!parse && IslandType.Count < IslandCount)
+                while (!unusedTemplate && usedIslandTypes.Count < IslandCount)
                 {
                     j = R.Next(0, LoadedIslands.Count);
-                    parse = !IslandType.Contains(j);
+                    unusedTemplate = !usedIslandTypes.Contains(j);
                 }
-                IslandType.Add(j);
+                usedIslandTypes.Add(j);
                 Vector3 Orient = new Vector3((float)R.Next(-180, 180) / 360f, 0, 0);
 
-                int Retries5 = 0;
-                bool Blocked5 = false;
+                int retries = 0;
+                bool isBlocked = false;
 
                 // Up to 20 random tries per island. If every try is blocked, the island is skipped
                 // and the level has fewer than 8. Its template index stays recorded as used.
                 do
                 {
-                    Retries5 += 1;
+                    retries += 1;
                     int Factor = 100;
                     float PositionX = (float)R.Next(-mapSizeX * Factor, mapSizeX * Factor) / Factor;
                     float PositionZ = (float)R.Next(-mapSizeZ * Factor, mapSizeZ * Factor) / Factor;
                     float PositionY = 0f;
                     // The template's collision radius plus a 0.5 margin keeps islands apart.
                     BoundingSphere BS = new BoundingSphere(new Vector3(PositionX, PositionY, PositionZ), LoadedIslands.Values[j].CollisionSphere.Radius + IslandRadius);
-                    Blocked5 = Isblocked(BS);
+                    isBlocked = Isblocked(BS);
                     
                     // are there no collisions => add to level
-                    if (!Blocked5)
+                    if (!isBlocked)
                     {
                         Blocked.Add(string.Format("Island" + i), BS);
 
@@ -254,24 +253,24 @@ namespace ZennoNor
                         Model CollisionModel = LoadedIslands.Values[j].Collisionmodel;
                         // Offsets by the template's collision sphere centre, so that centre lands
                         // on the chosen point.
-                        Vector3 PositionScaled = new Vector3(PositionX - LoadedIslands.Values[j].CollisionSphere.Center.X, PositionY, PositionZ - LoadedIslands.Values[j].CollisionSphere.Center.Z);
-                        GameCollisionObject Island = new GameCollisionObject(model, CollisionModel, PositionScaled, Vector3.Zero, 1f);
+                        Vector3 islandPosition = new Vector3(PositionX - LoadedIslands.Values[j].CollisionSphere.Center.X, PositionY, PositionZ - LoadedIslands.Values[j].CollisionSphere.Center.Z);
+                        GameCollisionObject Island = new GameCollisionObject(model, CollisionModel, islandPosition, Vector3.Zero, 1f);
                         // The key is the template letter plus the loop index, e.g. "C3".
                         Level.Islands.Add(string.Format(LoadedIslands.Keys[j] + i), Island);
                     }
-                } while (Blocked5 && Retries5 < maxRetries5);
+                } while (isBlocked && retries < maxRetries);
                 
             }
 
             // Ocean zones only kept islands out. Removing them lets treasures and sharks use that
             // open water.
-            SortedList<string, BoundingSphere> Blocked2 = new SortedList<string, BoundingSphere>(); 
+            SortedList<string, BoundingSphere> keptBlockers = new SortedList<string, BoundingSphere>(); 
             for (int i = 0; i < Blocked.Count; i++)
             {
                 if (!Blocked.Keys[i].StartsWith("Ocean"))
-                    Blocked2.Add(Blocked.Keys[i], Blocked.Values[i]);
+                    keptBlockers.Add(Blocked.Keys[i], Blocked.Values[i]);
             }
-            Blocked = Blocked2;
+            Blocked = keptBlockers;
 
 
             int TreasureCount = 10;
@@ -280,21 +279,21 @@ namespace ZennoNor
             
             for (int i = 0; i < TreasureCount; i++)
             {
-                int Retries5 = 0;
-                bool Blocked5 = false;
+                int retries = 0;
+                bool isBlocked = false;
 
                 do
                 {
-                    Retries5 += 1;
+                    retries += 1;
                     int Factor = 100;
                     float PositionX = (float)R.Next(-mapSizeX * Factor, mapSizeX * Factor) / Factor;
                     float PositionZ = (float)R.Next(-mapSizeZ * Factor, mapSizeZ * Factor) / Factor;
                     float PositionY = 0f;
                     BoundingSphere BS = new BoundingSphere(new Vector3(PositionX, PositionY, PositionZ), TreasureRadius);
-                    Blocked5 = Isblocked(BS);
+                    isBlocked = Isblocked(BS);
                     
                     // are there no collisions => add to level
-                    if (!Blocked5)
+                    if (!isBlocked)
                     {
                         // The 4-unit separator keeps later treasures and sharks away from this
                         // treasure. Only the 0.5 treasure sphere stays blocked for ships.
@@ -303,7 +302,7 @@ namespace ZennoNor
                         Blocked.Add(string.Format("Treasure" + i), BS);
                         TreasureSpawnPoints.Add(new Vector2(PositionX, PositionZ));
                     }
-                } while (Blocked5 && Retries5 < maxRetries5);
+                } while (isBlocked && retries < maxRetries);
                 
             }
 
@@ -314,7 +313,7 @@ namespace ZennoNor
             for (int i = 0; i < SharkCount; i++)
             {
                 int Retries = 0;
-                bool Blocked2b = false;
+                bool isBlocked = false;
                 do
                 {
                     Retries += 1;
@@ -324,8 +323,8 @@ namespace ZennoNor
                     
                     BoundingSphere BS = new BoundingSphere(new Vector3(PositionX, 0f, PositionZ), SharkRadius);
 
-                    Blocked2b = Isblocked(BS);
-                    if (!Blocked2b)
+                    isBlocked = Isblocked(BS);
+                    if (!isBlocked)
                     {
                         // Sharks get a 6-unit separator (4 × 1.5).
                         BoundingSphere BS2 = new BoundingSphere(new Vector3(PositionX, 0f, PositionZ), SeperatorRadius*1.5f);
@@ -336,47 +335,47 @@ namespace ZennoNor
                         SharkSpawnPoints.Add(new Vector2(PositionX, PositionZ));
                     }
                 }
-                while (Blocked2b && Retries < maxRetries5);
+                while (isBlocked && Retries < maxRetries);
             }
             
             // Separators are removed so that ship spawn cells only avoid the actual islands,
             // treasures and sharks.
-            Blocked2 = new SortedList<string, BoundingSphere>();
+            keptBlockers = new SortedList<string, BoundingSphere>();
             for (int i = 0; i < Blocked.Count; i++)
             {
                 if (!Blocked.Keys[i].StartsWith( "Seperator"))
-                    Blocked2.Add(Blocked.Keys[i], Blocked.Values[i]);
+                    keptBlockers.Add(Blocked.Keys[i], Blocked.Values[i]);
             }
-            Blocked = Blocked2;
+            Blocked = keptBlockers;
 
 
-            int ShipCount = 20;
+            int spawnGridSize = 20;
             float ShipRadius = 0.5f;
-            float ShipRadius5 = 1.5f;
+            float shipSeparatorRadius = 1.5f;
 
             // A 20×20 grid over the full boundary, not the reduced map size. For example, SizeX 10
             // gives spacing 1.
-            float ShipSpacingX = 2f * SizeX / ShipCount;
-            float ShipSpacingZ = 2f * SizeZ / ShipCount;
+            float ShipSpacingX = 2f * SizeX / spawnGridSize;
+            float ShipSpacingZ = 2f * SizeZ / spawnGridSize;
 
             int ShipSpawnCount = 0;
 
-            for (int i = 1; i <= ShipCount; i++)
+            for (int i = 1; i <= spawnGridSize; i++)
             {
-                for (int j = 1; j <= ShipCount; j++)
+                for (int j = 1; j <= spawnGridSize; j++)
                 {
-                    bool Blocked3 = false;
+                    bool isBlocked = false;
 
                     // Cell centres: for SizeX 10, i = 1 gives -9.5 and i = 20 gives 9.5.
                     float PositionX = i * ShipSpacingX - SizeX - 0.5f * ShipSpacingX;
                     float PositionZ = j * ShipSpacingZ - SizeZ - 0.5f * ShipSpacingZ;
                     BoundingSphere BS = new BoundingSphere(new Vector3(PositionX, 0f, PositionZ), ShipRadius);
 
-                    Blocked3 = Isblocked(BS);
+                    isBlocked = Isblocked(BS);
                     // are there no collisions => add to level
-                    if (!Blocked3)
+                    if (!isBlocked)
                     {
-                        BoundingSphere BS2 = new BoundingSphere(new Vector3(PositionX, 0f, PositionZ), ShipRadius5);
+                        BoundingSphere BS2 = new BoundingSphere(new Vector3(PositionX, 0f, PositionZ), shipSeparatorRadius);
                          ShipSpawnCount += 1;
                         ShipSpawnPoints.Add(new Vector2(PositionX, PositionZ));
                     }
@@ -423,9 +422,9 @@ namespace ZennoNor
                         effect.Parameters["WorldStatic"].SetValue(WorldStatic);
                         effect.Parameters["WorldCameraViewProjection"].SetValue(World * View * Projection);
                         effect.Parameters["CameraPosition"].SetValue(cameraPosition);
-                        Vector3 lightPosition = new Vector3(0.1f, 0.5f, 0.5f);
+                        Vector3 directionToLight = new Vector3(0.1f, 0.5f, 0.5f);
 
-                        effect.Parameters["directionToLight"].SetValue(lightPosition);
+                        effect.Parameters["directionToLight"].SetValue(directionToLight);
                         effect.Parameters["ambientLightColor"].SetValue(new Vector4(0.35f, 0.35f, 0.4f, 1.0f));
                         effect.Parameters["diffuseLightColor"].SetValue(new Vector4(0.65f, 0.65f, 0.6f, 1.0f));
                         effect.Parameters["specularLightColor"].SetValue(new Vector4(0.05f, 0.01f, 0.01f, 1.0f));

@@ -16,10 +16,10 @@ namespace ZennoNor
         private const float FOV = MathHelper.PiOver4;               // Field of view view wherin the players are visible 
         public const float ViewAngle = 50f;                         // The viewing angle from the Z-axis
         /// <summary>
-        /// 50 degrees in radians is about 0.873. It matches ViewAngle and the cos(50°) used in the
-        /// zoom calculation, so change all of them together.
+        /// 50 degrees in radians is about 0.873. It is derived from ViewAngle and also feeds the
+        /// cos(50°) used in the zoom calculation.
         /// </summary>
-        public const float Theta = MathHelper.Pi *50/180;           // Converted value of the viewing angle that is used in calculations
+        public const float Theta = MathHelper.Pi * ViewAngle / 180; // Converted value of the viewing angle that is used in calculations
         private const float ThetaX = MathHelper.Pi * 5f / 180;      // Amount that is being subtracted from ViewAngle for the angle between position and the X-axis
         private const float ThetaY = MathHelper.Pi * 85 / 180;      // Amount that is being subtracted from ViewAngle for the angle between position and the Y-axis
                                                 
@@ -65,57 +65,57 @@ namespace ZennoNor
             //It no players are alive then it goes to the Mark.
 
             float PlayerMinRange = 3f; //Distance tolerance between players, used to calculate the TargetZoom
-            // Despite its name, AIShip first counts the non-AI ships that are alive or are in a
-            // kraken Attack or Arrived state.
-            int AIShip = 0;
+            // humanShip first counts the non-AI ships that are alive or are in a kraken Attack or
+            // Arrived state.
+            int humanShip = 0;
 
             if (Ships.Count > 0)
                 for (int i = 0; i < Ships.Count; i++)
                 {
                     // A ship in a kraken Attack or Arrived state counts even when it is invalid or
                     // has no health left. This keeps it in the framing.
-                    bool aiShipPushForZoom = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
-                    if ((Ships[i].valid && Ships[i].health > 0) || aiShipPushForZoom)
+                    bool inKrakenAttack = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
+                    if ((Ships[i].valid && Ships[i].health > 0) || inKrakenAttack)
                         if (!Ships[i].AI)
                         {
-                            AIShip++;
+                            humanShip++;
                         }
                 }
 
-            // In TheMark mode with no such ship, AIShip becomes the index of the last valid,
+            // In TheMark mode with no such ship, humanShip becomes the index of the last valid,
             // living ship, so that ship is framed even if it is AI. In all other cases it is -1,
             // so no index matches it.
-            if (KrudtMode == GamePlayMode.TheMark && AIShip==0)
+            if (KrudtMode == GamePlayMode.TheMark && humanShip==0)
             {
                 if (Ships.Count > 0)
                     for (int i = 0; i < Ships.Count; i++)
                     {
                         if (Ships[i].valid && Ships[i].health > 0)
-                            AIShip = i;
+                            humanShip = i;
                     }
             }
             else
-                AIShip = -1;
+                humanShip = -1;
 
-            // rect starts as a radius-1 sphere at the camera, but the first ship that qualifies
-            // replaces it. Each ship adds a sphere of radius PlayerMinRange, so a single ship
-            // still produces a frame 3 units wide.
-            BoundingSphere rect = new BoundingSphere(CurrentCameraPosition, 1);
+            // shipsSphere starts as a radius-1 sphere at the camera, but the first ship that
+            // qualifies replaces it. Each ship adds a sphere of radius PlayerMinRange, so a single
+            // ship still produces a frame 3 units wide.
+            BoundingSphere shipsSphere = new BoundingSphere(CurrentCameraPosition, 1);
             bool start = false;
             int NumShips = 0;
 
             if (Ships.Count > 0)
                 for (int i = 0; i < Ships.Count; i++)
                 {
-                    bool hackAIShipWithFullPushForZoom = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
-                    if ((Ships[i].valid && Ships[i].health > 0) || hackAIShipWithFullPushForZoom)
-                        if ((!Ships[i].AI) || i == AIShip || ZennoNor.AllowZoom==ZoomValues.ZoomAll)
+                    bool inKrakenAttack = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
+                    if ((Ships[i].valid && Ships[i].health > 0) || inKrakenAttack)
+                        if ((!Ships[i].AI) || i == humanShip || ZennoNor.AllowZoom==ZoomValues.ZoomAll)
                         {
-                            BoundingSphere newRect = new BoundingSphere(Ships[i].position, PlayerMinRange);
+                            BoundingSphere shipSphere = new BoundingSphere(Ships[i].position, PlayerMinRange);
                             if (!start)
-                                rect = newRect;
+                                shipsSphere = shipSphere;
                             else
-                                rect = BoundingSphere.CreateMerged(rect, newRect);
+                                shipsSphere = BoundingSphere.CreateMerged(shipsSphere, shipSphere);
                             start = true;
                             NumShips++;
                         }
@@ -129,18 +129,18 @@ namespace ZennoNor
 
             // The extents start at the sphere centre rather than at a ship. Comparisons that allow
             // equality still let the first ship overwrite them.
-            float minx = rect.Center.X;
-            float maxx = rect.Center.X;
-            float minz = rect.Center.Z;
-            float maxz = rect.Center.Z;
+            float minx = shipsSphere.Center.X;
+            float maxx = shipsSphere.Center.X;
+            float minz = shipsSphere.Center.Z;
+            float maxz = shipsSphere.Center.Z;
 
             if (Ships.Count > 0)
                 for (int i = 0; i < Ships.Count; i++)
                 {
-                    bool hackAIShipWithFullPushForZoom = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
-                    if ((Ships[i].valid && Ships[i].health > 0) || hackAIShipWithFullPushForZoom)
+                    bool inKrakenAttack = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
+                    if ((Ships[i].valid && Ships[i].health > 0) || inKrakenAttack)
                     {
-                        if ((!Ships[i].AI) || i == AIShip || ZennoNor.AllowZoom==ZoomValues.ZoomAll)
+                        if ((!Ships[i].AI) || i == humanShip || ZennoNor.AllowZoom==ZoomValues.ZoomAll)
                         {
                             if (Ships[i].position.X <= minx)
                                 minx = Ships[i].position.X;
@@ -154,17 +154,17 @@ namespace ZennoNor
                     }
                 }
 
-            float maxbz = rect.Center.Z;
-            float minbz = rect.Center.Z;
+            float maxbz = shipsSphere.Center.Z;
+            float minbz = shipsSphere.Center.Z;
 
             float phi = MathHelper.Pi/10;
             if (Ships.Count > 0)
                 for (int i = 0; i < Ships.Count; i++)
                 {
-                    bool hackAIShipWithFullPushForZoom = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
-                    if ((Ships[i].valid && Ships[i].health > 0) || hackAIShipWithFullPushForZoom)
+                    bool inKrakenAttack = Ships[i].KrackenMark == KrackenState.Attack || Ships[i].KrackenMark == KrackenState.Arrived;
+                    if ((Ships[i].valid && Ships[i].health > 0) || inKrakenAttack)
                     {
-                        if ((!Ships[i].AI) || i == AIShip || ZennoNor.AllowZoom==ZoomValues.ZoomAll)
+                        if ((!Ships[i].AI) || i == humanShip || ZennoNor.AllowZoom==ZoomValues.ZoomAll)
                         {
                             
                             float bz = 0;
@@ -173,17 +173,17 @@ namespace ZennoNor
                             // phi (pi/10) times the ship's X distance from maxx, and it stops at
                             // the centre. Example: a ship at Z = -4 that is 5 units left of maxx,
                             // with the centre at 0, gets bz = -4 + 0.314 * 5 ≈ -2.43.
-                            if (Ships[i].position.Z < rect.Center.Z)
+                            if (Ships[i].position.Z < shipsSphere.Center.Z)
                             {
                                 bz = Ships[i].position.Z + phi * System.Math.Abs(maxx - Ships[i].position.X);
-                                if (bz>rect.Center.Z)
-                                    bz = rect.Center.Z;
+                                if (bz>shipsSphere.Center.Z)
+                                    bz = shipsSphere.Center.Z;
                             }
                             else
                             {
                                 bz = Ships[i].position.Z - phi * System.Math.Abs(maxx - Ships[i].position.X);
-                                if(bz<rect.Center.Z)
-                                    bz = rect.Center.Z;
+                                if(bz<shipsSphere.Center.Z)
+                                    bz = shipsSphere.Center.Z;
                             }
 
                             // bz is clamped to [minz, maxz], so the Z centre computed from maxbz
@@ -203,20 +203,20 @@ namespace ZennoNor
 
             // DF reaches twice the sphere's radius from its centre on each side;
             // DetectZoomBoundary later pads this frame by 3.5 units in X and 3 in Z on each side.
-            DF = new Frame(new Vector3(rect.Center.X - 2 * rect.Radius, 0, rect.Center.Z - 2 * rect.Radius), new Vector3(rect.Center.X + 2 * rect.Radius, 0, rect.Center.Z + 2 * rect.Radius));
+            DF = new Frame(new Vector3(shipsSphere.Center.X - 2 * shipsSphere.Radius, 0, shipsSphere.Center.Z - 2 * shipsSphere.Radius), new Vector3(shipsSphere.Center.X + 2 * shipsSphere.Radius, 0, shipsSphere.Center.Z + 2 * shipsSphere.Radius));
 
-            // z1 comes from the Z spread and z2 from the X spread, scaled by cos(50°), which is
-            // about 0.643. Each has 4 added, so even one ship gives a base of 4, and that is then
-            // raised to the 8.5 floor. Example: an X spread of 10 gives z2 = 10 * 0.643 * 1.75 + 4
-            // ≈ 15.25.
-            float z1 = (float)Math.Abs(maxz - minz) * 0.75f + 4;
-            float z2 = (float)Math.Abs(maxx - minx) * (float)Math.Cos(MathHelper.Pi * (50.0f) / 180.0f) * 1.75f + 4;
-            Vector3 center = rect.Center;
+            // zoomForZSpread comes from the Z spread and zoomForXSpread from the X spread, scaled
+            // by cos(50°), which is about 0.643. Each has 4 added, so even one ship gives a base of
+            // 4, and that is then raised to the 8.5 floor. Example: an X spread of 10 gives
+            // zoomForXSpread = 10 * 0.643 * 1.75 + 4 ≈ 15.25.
+            float zoomForZSpread = Math.Abs(maxz - minz) * 0.75f + 4;
+            float zoomForXSpread = Math.Abs(maxx - minx) * (float)Math.Cos(Theta) * 1.75f + 4;
+            Vector3 center = shipsSphere.Center;
             center.Z = (maxbz + minbz) / 2;
-            // The X centre is moved left by 5% of z2, so wider X spreads shift the framing
-            // further.
-            center.X = ((maxx + minx) / 2) - 0.05f * z2;
-            TargetZoom = (float)Math.Max(z2, z1);
+            // The X centre is moved left by 5% of zoomForXSpread, so wider X spreads shift the
+            // framing further.
+            center.X = ((maxx + minx) / 2) - 0.05f * zoomForXSpread;
+            TargetZoom = Math.Max(zoomForXSpread, zoomForZSpread);
 
             // TargetZoom is clamped to [8.5, 25]. Because of the 8.5 floor, the check against 5
             // below is always true, so the UnitX offset always applies. For example, a zoom of 25
@@ -241,9 +241,9 @@ namespace ZennoNor
                 //Calculate the position between the current position of the camera and the target position
                 Vector3 d = Vector3.Subtract(TargetCamera, CurrentCameraPosition);
                 float dz = TargetZoom - CurrentZoom;
-                Vector4 vv = new Vector4(d, dz);
-                float dv = vv.Length();
-                float t = dv / CameraSpeed;
+                Vector4 cameraZoomDelta = new Vector4(d, dz);
+                float cameraZoomDeltaLength = cameraZoomDelta.Length();
+                float t = cameraZoomDeltaLength / CameraSpeed;
                     t *= 0.5f;
 
                 if (t > 1)
@@ -285,7 +285,7 @@ namespace ZennoNor
                 //Calculates an average point of the players' positions. If one player is alive it takes that players position.
                 //It no players are alive then it goes to the Mark.
                 int numofalive = 0;
-                int numofdead = 0;
+                int numNotDead = 0;
                 foreach (Ship ship in Ships)
                 {
                     if (ship.valid && ship.Visible() && !ship.AI)
@@ -303,10 +303,10 @@ namespace ZennoNor
                             DF.MaxRight.Z = ship.position.Z;
                         numofalive++;
                     }
-                    // numofdead actually counts valid non-AI ships that are not in the Dead kraken
+                    // numNotDead counts valid non-AI ships that are not in the Dead kraken
                     // state. The camera goes to the mark only when this count is 0.
                     if (!ship.AI && ship.valid && ship.KrackenMark!=KrackenState.Dead)
-                        numofdead++;
+                        numNotDead++;
                 }
 
 
@@ -315,7 +315,7 @@ namespace ZennoNor
                 if (numofalive == 0)
                 {
                     //Targets the mark incase all players are dead.
-                    if (KrudtMode == GamePlayMode.TheMark && numofdead==0)
+                    if (KrudtMode == GamePlayMode.TheMark && numNotDead==0)
                     {
                         foreach (Ship ship in Ships)
                         {
@@ -365,7 +365,7 @@ namespace ZennoNor
             //It no players are alive then it goes to the Mark.
             Vector3 AveragePosition = Vector3.Zero;
             int numofalive = 0;
-            int numofdead = 0;
+            int numNotDead = 0;
             foreach (Ship ship in Ships)
             {
                 if (ship.valid && ship.Visible() )
@@ -387,7 +387,7 @@ namespace ZennoNor
                     }
                 }
                 if (!ship.AI && ship.valid && ship.KrackenMark != KrackenState.Dead)
-                    numofdead++;
+                    numNotDead++;
             }
 
 
@@ -422,7 +422,7 @@ namespace ZennoNor
             if (numofalive == 0)
             {
                 //Targets the mark incase all players are dead.
-                if (KrudtMode == GamePlayMode.TheMark && numofdead==0)
+                if (KrudtMode == GamePlayMode.TheMark && numNotDead==0)
                 {
                     foreach (Ship ship in Ships)
                     {
@@ -510,7 +510,7 @@ namespace ZennoNor
                         }
                         ZennoNor.txt.Update("  alpha -Max Y = " + alphaMaxY);
 
-                        MaxZoom = (float)(Math.Max(Math.Max(alphaMaxX, alphaMaxY), MaxZoom));
+                        MaxZoom = Math.Max(Math.Max(alphaMaxX, alphaMaxY), MaxZoom);
 
 
                         alphaMaxX = 1;
@@ -539,7 +539,7 @@ namespace ZennoNor
                             alphaMaxY = (TransformedPoint.Y - ScreenHeightHalf) / ScreenHeightHalf;
                         }
                         ZennoNor.txt.Update("  alpha -Min Y = " + alphaMaxY);
-                        MaxZoom = (float)(Math.Max(Math.Max(alphaMaxX, alphaMaxY), MaxZoom));
+                        MaxZoom = Math.Max(Math.Max(alphaMaxX, alphaMaxY), MaxZoom);
                     }
                 }
             }
@@ -550,7 +550,7 @@ namespace ZennoNor
             {
                 float scale = MaxZoom / z;
                 // Per frame, zoom can shrink by at most 10% and grow by at most 5%.
-                scale = (float)MathHelper.Clamp(scale, 0.9f, 1.05f);
+                scale = MathHelper.Clamp(scale, 0.9f, 1.05f);
                 z *= scale;
             }
             ZennoNor.txt.Update("  Zoom = " + z);
