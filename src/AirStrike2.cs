@@ -87,10 +87,10 @@ namespace ZennoNor
 
                 // R.Next(-10, 10) gives -10..9, so the wobble is -0.10..0.09 radians, drawn again
                 // every frame.
+                float yaw = (R.Next(-10, 10) / 100.0f);
                 float pitch = (R.Next(-10, 10) / 100.0f);
-                float roll = (R.Next(-10, 10) / 100.0f);
                 // A fixed -Pi/2 in the last component points the model nose-down.
-                yawPitchRoll = new Vector3(pitch, roll, -MathHelper.PiOver2);
+                yawPitchRoll = new Vector3(yaw, pitch, -MathHelper.PiOver2);
 
                 // Start sinking when approaching the sea's surface.
                 if (position.Y < -0.05f)

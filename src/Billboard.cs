@@ -87,8 +87,8 @@ namespace ZennoNor
             BillboardEffect.Parameters["ViewDirection"].SetValue(-cameraDirection);
             BillboardEffect.Parameters["Image"].SetValue(BillboardTexture);
             // A 0.7 to 1 height-to-width ratio. Scale 2 gives a 1.4 by 2 card.
-            BillboardEffect.Parameters["Height"].SetValue((float)0.7f * scale); //Given value..
-            BillboardEffect.Parameters["Width"].SetValue((float)1.0f * scale);
+            BillboardEffect.Parameters["Height"].SetValue(0.7f * scale); //Given value..
+            BillboardEffect.Parameters["Width"].SetValue(1.0f * scale);
 
             foreach (EffectPass pass in BillboardEffect.CurrentTechnique.Passes)
             {
@@ -96,8 +96,7 @@ namespace ZennoNor
                 pass.Apply();
                 device.SetVertexBuffer(VertexBuffer);
                 // Six vertices make two triangles.
-                int size = VertexBuffer.VertexCount;
-                int Faces = size / 3;
+                int Faces = VertexBuffer.VertexCount / 3;
                 device.DrawPrimitives(PrimitiveType.TriangleList, 0, Faces);
 
             }

@@ -83,7 +83,7 @@ public class BouncingBomb : CannonBall
 {
     if (status != BallStatus.dead)
     {
-        Vector3 initialPositionSame = position;
+        Vector3 previousPosition = position;
         float milliSeconds = (float)t.ElapsedGameTime.TotalMilliseconds;
         // Simulation time runs at 0.003 per real ms, 3 units per second.
         time += milliSeconds * .003f;
@@ -97,7 +97,7 @@ public class BouncingBomb : CannonBall
                 if (NumberOfBounces > 0)
                 {
                     // Restart from last frame's position, which was still above the surface.
-                    initialPosition = initialPositionSame;
+                    initialPosition = previousPosition;
                     time = 0;
                     NumberOfBounces--;
 

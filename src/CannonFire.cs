@@ -15,7 +15,7 @@ namespace ZennoNor
         List<FixedPoints> Mypath;
         FixedPoints MyFPoint;
         public static MemoryManager<CannonFire> MEM;
-        public static List<frame> Explotion_frames;
+        public static List<frame> Flash_frames;
         public static float ts = 40.0f;
 
         /// <summary>
@@ -24,11 +24,11 @@ namespace ZennoNor
         public static void LoadContent(ContentManager Content)
         {
             //hardcode
-            Explotion_frames = new List<frame>();
-            Explotion_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire0"), ts * .3f, Vector3.Zero, Vector3.Zero));
-            Explotion_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire1"), ts * .5f, Vector3.Zero, Vector3.Zero));
-            Explotion_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire2"), ts * .25f, Vector3.Zero, Vector3.Zero));
-            Explotion_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire3"), ts * .1f, Vector3.Zero, Vector3.Zero));
+            Flash_frames = new List<frame>();
+            Flash_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire0"), ts * .3f, Vector3.Zero, Vector3.Zero));
+            Flash_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire1"), ts * .5f, Vector3.Zero, Vector3.Zero));
+            Flash_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire2"), ts * .25f, Vector3.Zero, Vector3.Zero));
+            Flash_frames.Add(new frame(Content.Load<Model>(@"Models\CannonFire\CannonFire3"), ts * .1f, Vector3.Zero, Vector3.Zero));
         }
         
         //hard-coded sequence
@@ -43,7 +43,7 @@ namespace ZennoNor
         public void Init(Vector3 StartPosition, Vector3 Direction, GameTime StartTime)
         {
             //sending the ship direction
-            frames = Explotion_frames;
+            frames = Flash_frames;
             //set the orientation
             MyFPoint.Orientation = new Vector3(Direction.X + MathHelper.PiOver2, Direction.Y - .31415927f , Direction.Z);
             // Lifetime is 36 units, which is ts*0.9. It is reassigned each Init because MyFPoint

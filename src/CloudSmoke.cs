@@ -22,7 +22,7 @@ public class CloudSmoke : GameObject
     
     float maxScale = 1.5f;
     float minScale = 0.0f;
-    float expansion;
+    float shrinkRate;
 
     float overallscale;
 
@@ -38,7 +38,7 @@ public class CloudSmoke : GameObject
     }
 
     /// <summary>
-    /// maxTime must be above zero, since expansion divides by it.
+    /// maxTime must be above zero, since shrinkRate divides by it.
     /// </summary>
     public void Init(Vector3 StartPosition, GameTime StartTime, float OverAllScale, float maxTime)
 {
@@ -63,13 +63,12 @@ public class CloudSmoke : GameObject
     alpha = 1;
 
     // Shrink per ms, e.g. 1.5 over a 1500 ms life is 0.001.
-    expansion = (maxScale - minScale) / MaxTime;
+    shrinkRate = (maxScale - minScale) / MaxTime;
 
     }
 public override void Update(GameTime t)
     {
 
-    float elapsedTimeMs = (float)t.ElapsedGameTime.TotalMilliseconds;
     float totalMs = AnimationObject.GetTime(t);
 
 
@@ -77,7 +76,7 @@ public override void Update(GameTime t)
     {
         base.Update(t);
         // Scale falls linearly from maxScale toward minScale as age nears MaxTime.
-        scale = (maxScale - expansion * (totalMs - time)) * overallscale;
+        scale = (maxScale - shrinkRate * (totalMs - time)) * overallscale;
     }
     else
     {

@@ -75,8 +75,8 @@ namespace ZennoNor
             {
                 // How fast are we going?
 
-                float time1 = (float)t.ElapsedGameTime.TotalMilliseconds;
-                time += time1 * 0.003f;
+                float dt = (float)t.ElapsedGameTime.TotalMilliseconds;
+                time += dt * 0.003f;
 
                 if (time < launch_time)
                 {

@@ -63,11 +63,11 @@ namespace ZennoNor
             distance_vector.X = CenterA.X - CenterB.X;
             distance_vector.Y = CenterA.Y - CenterB.Y;
             distance_vector.Z = CenterA.Z - CenterB.Z;
-            float tmp = distance_vector.Length();
+            float centerDistance = distance_vector.Length();
 
             // The coarse test pads the summed radii by 0.2, so the detailed sphere test also runs
             // for objects slightly apart.
-            overlap = tmp < BoundingSphereA.Radius + BoundingSphereB.Radius + .2f;
+            overlap = centerDistance < BoundingSphereA.Radius + BoundingSphereB.Radius + .2f;
 
             //Special case 1: Collision (no spheres)
             collision = false;

@@ -17,7 +17,7 @@ namespace ZennoNor
 
         public DisplayNumber()
         {
-            for (int i = 0; i < 100000; i++)
+            for (int i = 0; i < disp_number.Length; i++)
             {
                 // Entry i holds the text of i - 10000.
                 disp_number[i] = string.Format("" + (i - 10000));
@@ -28,7 +28,7 @@ namespace ZennoNor
         {
             index += 10000;
             // Values outside -10000..89999 give an empty string instead of throwing.
-            if (index >= 100000 || index < 0)
+            if (index >= disp_number.Length || index < 0)
                 return "";
             return disp_number[index];
         }

@@ -25,10 +25,10 @@ public struct Frame
         MinLeft = First;
         MaxRight = Second;
 
-        float minx = (float)Math.Min(MinLeft.X, MaxRight.X);
-        float maxx = (float)Math.Max(MinLeft.X, MaxRight.X);
-        float minz = (float)Math.Min(MinLeft.Z, MaxRight.Z);
-        float maxz = (float)Math.Max(MinLeft.Z, MaxRight.Z);
+        float minx = Math.Min(MinLeft.X, MaxRight.X);
+        float maxx = Math.Max(MinLeft.X, MaxRight.X);
+        float minz = Math.Min(MinLeft.Z, MaxRight.Z);
+        float maxz = Math.Max(MinLeft.Z, MaxRight.Z);
         MinLeft.X = minx;
         MinLeft.Z = minz;
         MaxRight.X = maxx;
@@ -40,10 +40,7 @@ public struct Frame
     {
         get
         {
-            Vector3 l = Vector3.Zero;
-            Vector3 r = Vector3.Zero;
-
-            return new Frame(l, r);
+            return new Frame(Vector3.Zero, Vector3.Zero);
         }
     }
 
@@ -52,8 +49,8 @@ public struct Frame
     /// </summary>
     public Vector3 Size()
     {
-        float width = (float)Math.Abs(MinLeft.X - MaxRight.X);
-        float tall = (float)Math.Abs(MinLeft.Z - MaxRight.Z);
+        float width = Math.Abs(MinLeft.X - MaxRight.X);
+        float tall = Math.Abs(MinLeft.Z - MaxRight.Z);
         Vector3 output = Vector3.Zero;
         output.X = width;
         output.Y = 0;
@@ -66,13 +63,11 @@ public struct Frame
     /// </summary>
     public Vector3 CameraCenter()
     {
-        float minx = (float)Math.Min(MinLeft.X, MaxRight.X);
-        float width = (float)Math.Abs(MinLeft.X - MaxRight.X);
-        float minz = (MinLeft.Z + MaxRight.Z)/2;
+        float centerZ = (MinLeft.Z + MaxRight.Z)/2;
         Vector3 output = Vector3.Zero;
         output.X = (MinLeft.X + MaxRight.X) / 2 + .5f;
         output.Y = 0;
-        output.Z = minz;
+        output.Z = centerZ;
 
         return output;
 

@@ -120,14 +120,14 @@ namespace ZennoNor
 
             if (CurrentShip.AI || CurrentShip.ControllerConnected)
             {//show playername
-                Vector2 SpriteSize = font.MeasureString(CurrentShip.name) / 2;
-                spriteBatch.DrawString(font, CurrentShip.name, screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, SpriteSize, 1, SpriteEffects.None, 0.5f);
+                Vector2 textOrigin = font.MeasureString(CurrentShip.name) / 2;
+                spriteBatch.DrawString(font, CurrentShip.name, screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, textOrigin, 1, SpriteEffects.None, 0.5f);
             }
             else
             {
                 String AlertText = CurrentShip.name + " please reconnect controller";
-                Vector2 SpriteSize = font.MeasureString(AlertText) / 2;
-                spriteBatch.DrawString(font, AlertText, screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, SpriteSize, 1, SpriteEffects.None, 0.5f);
+                Vector2 textOrigin = font.MeasureString(AlertText) / 2;
+                spriteBatch.DrawString(font, AlertText, screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, textOrigin, 1, SpriteEffects.None, 0.5f);
             }
 
             txtLocY -= TxtH*0.8f;
@@ -159,13 +159,13 @@ namespace ZennoNor
                 {
                     // The origin is the full text width, so the number ends at the ship's centre
                     // and the icon, drawn from the centre, sits to its right.
-                    Vector2 SpriteSize = new Vector2(font.MeasureString(DN.Get(weaponNum)).X, TxtH / 2);
-                    spriteBatch.DrawString(font, DN.Get(weaponNum), screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, SpriteSize, 1, SpriteEffects.None, 0.5f);
+                    Vector2 textOrigin = new Vector2(font.MeasureString(DN.Get(weaponNum)).X, TxtH / 2);
+                    spriteBatch.DrawString(font, DN.Get(weaponNum), screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, textOrigin, 1, SpriteEffects.None, 0.5f);
                 }
                 else
                 {
-                    Vector2 SpriteSize = new Vector2(font.MeasureString("inf").X, TxtH / 2);
-                    spriteBatch.DrawString(font, "inf", screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, SpriteSize, 1, SpriteEffects.None, 0.5f);
+                    Vector2 textOrigin = new Vector2(font.MeasureString("inf").X, TxtH / 2);
+                    spriteBatch.DrawString(font, "inf", screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, textOrigin, 1, SpriteEffects.None, 0.5f);
                 }
 
                 // draw weapon icon
@@ -181,8 +181,8 @@ namespace ZennoNor
             // the countdown bar in its place.
             if (CurrentShip.ScoresInfo&&!CurrentShip.PirateKing&&!CurrentShip.KrackenMarked())
             {
-                Vector2 SpriteSize = new Vector2(font.MeasureString(DN.Get((int)CurrentShip.score)).X, TxtH / 2);
-                spriteBatch.DrawString(font, DN.Get((int)CurrentShip.score), screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, SpriteSize, 1, SpriteEffects.None, 0.5f);
+                Vector2 textOrigin = new Vector2(font.MeasureString(DN.Get((int)CurrentShip.score)).X, TxtH / 2);
+                spriteBatch.DrawString(font, DN.Get((int)CurrentShip.score), screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, textOrigin, 1, SpriteEffects.None, 0.5f);
                 spriteBatch.Draw(Coin, screenPos2d + new Vector2(0, txtLocY - Coin.Height / 2f), new Color(255, 255, 255, 250));
                 txtLocY -= Coin.Height*0.8f;
             }
@@ -190,8 +190,8 @@ namespace ZennoNor
             {
                 // The extra pixel leaves a gap between the score and the crown drawn at the
                 // centre.
-                Vector2 SpriteSize = new Vector2(font.MeasureString(DN.Get((int)CurrentShip.score)).X+1, TxtH / 2);
-                spriteBatch.DrawString(font, DN.Get((int)CurrentShip.score), screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, SpriteSize, 1, SpriteEffects.None, 0.5f);
+                Vector2 textOrigin = new Vector2(font.MeasureString(DN.Get((int)CurrentShip.score)).X+1, TxtH / 2);
+                spriteBatch.DrawString(font, DN.Get((int)CurrentShip.score), screenPos2d + new Vector2(0, txtLocY), Color.WhiteSmoke, 0, textOrigin, 1, SpriteEffects.None, 0.5f);
                
                 //fit image to screen                
                 int width = (int)Math.Floor(75f*0.85f);

@@ -45,10 +45,10 @@ namespace ZennoNor
            Vector2 CrownScreenPosition = new Vector2(crownPosition.X, crownPosition.Y);
            float crownelevation = -20;
         // Crown size in pixels, 63 by 52 after flooring.
-        int X = (int)Math.Floor(63.75);
-        int Y = (int)Math.Floor(52.5);
-        spriteBatch.Draw(PirateCrown, new Rectangle((int)Math.Floor(CrownScreenPosition.X - X / 2f),
-                                                 (int)Math.Floor(CrownScreenPosition.Y + crownelevation - Y / 2f), X, Y), new Color(255, 255, 255, 250));
+        int crownWidth = (int)Math.Floor(63.75);
+        int crownHeight = (int)Math.Floor(52.5);
+        spriteBatch.Draw(PirateCrown, new Rectangle((int)Math.Floor(CrownScreenPosition.X - crownWidth / 2f),
+                                                 (int)Math.Floor(CrownScreenPosition.Y + crownelevation - crownHeight / 2f), crownWidth, crownHeight), new Color(255, 255, 255, 250));
            spriteBatch.End();
        }
 

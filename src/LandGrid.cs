@@ -46,7 +46,7 @@ namespace ZennoNor
                 for (int j = 0; j < resolution; j++)
                 {
                     float tPosx = (i + 0.5f) * delta - resolution / 2 * delta;
-                    float tPosy = (j + 0.5f) * delta - resolution / 2 * delta;
+                    float tPosz = (j + 0.5f) * delta - resolution / 2 * delta;
                     GameCollisionObject closestIsland = null;
                     double distance = Double.PositiveInfinity;
 
@@ -60,14 +60,14 @@ namespace ZennoNor
                         {
                             throw new InvalidOperationException("Island.Tag is not set correctly. Make sure the model was built using the custom CollisionProcessor.");
                         }
-                        BoundingSphere centerPos = (BoundingSphere)modelInformation["BoundingSphere"];
-                        Vector3 pientity = Vector3.Add(island.position, centerPos.Center);
+                        BoundingSphere islandSphere = (BoundingSphere)modelInformation["BoundingSphere"];
+                        Vector3 islandCenter = Vector3.Add(island.position, islandSphere.Center);
 
                         double temp_distance;
                         Vector3 tVec = Vector3.Zero;
-                        tVec.X = pientity.X - tPosx;
-                        tVec.Y = pientity.Y;
-                        tVec.Z = pientity.Z - tPosy;
+                        tVec.X = islandCenter.X - tPosx;
+                        tVec.Y = islandCenter.Y;
+                        tVec.Z = islandCenter.Z - tPosz;
                         temp_distance = tVec.Length();
 
                         if (temp_distance < distance)

@@ -55,9 +55,9 @@ namespace ZennoNor
 
             //Speed
             
-            float MotionSpeed = R.Next(-100, 100) * 0.06f; 
-            float WindDirection = R.Next(-100, 100) * 0.06f; 
-            float Skewness = R.Next(-100,100) * 0.0002f;
+            float startYaw = R.Next(-100, 100) * 0.06f; 
+            float heading = R.Next(-100, 100) * 0.06f; 
+            float spinRate = R.Next(-100,100) * 0.0002f;
 
             // Upper bound is exclusive, so the duration multiplier is 2 to 9 times ts.
             float PlayTimeX = (float)R.Next(2, 10); //How long should it take
@@ -79,7 +79,7 @@ namespace ZennoNor
 
 
             var v = new Vector3(0, 0, 1);
-            var m = Matrix.CreateFromYawPitchRoll(WindDirection, 0, 0);
+            var m = Matrix.CreateFromYawPitchRoll(heading, 0, 0);
             var direction = Vector3.Transform(v, m);
 
 
@@ -87,12 +87,12 @@ namespace ZennoNor
             // giving each piece an upward component.
             direction = Vector3.Multiply(direction, 0.002f);
 
-            Vector3 speed = new Vector3((float)MotionSpeed, 0, 0);
-            Vector3 skew = new Vector3((float)Skewness, 0, 0);
+            Vector3 orientation = new Vector3(startYaw, 0, 0);
+            Vector3 spin = new Vector3(spinRate, 0, 0);
             direction.Y = 0.003f;
 
             //Velocity
-            path.Add(new FixedPoints(direction, speed, skew, ts * PlayTimeX));
+            path.Add(new FixedPoints(direction, orientation, spin, ts * PlayTimeX));
 
 
 

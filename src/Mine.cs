@@ -175,7 +175,7 @@ namespace ZennoNor
                     yawPitchRoll.Z = VS_angle;
                     yawPitchRoll.Y = 0;
 
-                    Vector3 normWind = level.Wind;
+                    Vector3 wind = level.Wind;
                     float speed = velocity.Length();
 
 
@@ -197,8 +197,8 @@ namespace ZennoNor
                                 collision.Y = Math.Sign(collision.Y) * max_acceleration;
                             }
                         
-                        velocity.X = collision.X + 0.3f * normWind.X * speed;
-                        velocity.Z = collision.Y + 0.3f * normWind.Z * speed;
+                        velocity.X = collision.X + 0.3f * wind.X * speed;
+                        velocity.Z = collision.Y + 0.3f * wind.Z * speed;
                         collision = Vector2.Zero;
                     }
                     else
@@ -206,8 +206,8 @@ namespace ZennoNor
                         HS_angle += HS_rotation * delta;
                         // Low-pass blend of old velocity with wind, keeping 75 percent each frame;
                         // the pull toward wind is 0.25/1.5*0.75 = 0.125 times the wind.
-                        velocity.X = (_Filter * velocity.X) + (((1 - _Filter) * normWind.X) / 1.5f) * _Filter;
-                        velocity.Z = _Filter * velocity.Z + (((1 - _Filter) * normWind.Z) / 1.5f) * _Filter;
+                        velocity.X = (_Filter * velocity.X) + (((1 - _Filter) * wind.X) / 1.5f) * _Filter;
+                        velocity.Z = _Filter * velocity.Z + (((1 - _Filter) * wind.Z) / 1.5f) * _Filter;
                     }
                     // The mine stays on the water surface, so vertical speed is always zero here.
                     velocity.Y = 0;

@@ -164,16 +164,16 @@ namespace ZennoNor
         /// </summary>
         public void Draw(Vector3 cameraPosition, Vector3 cameraDirection, float aspectRatio, int number, int mindigit, Vector3 Position, Vector3 Orientaion)
         {
-            int _testpos = 0;
-            bool _fillzeros = false;
+            int digitsDrawn = 0;
+            bool lastDigitDrawn = false;
             Vector3 pos = Position;
 
-            // With number at 0 this still runs once and draws a single 0, because _fillzeros is
-            // only set after the first digit. A negative number skips the loop and gets only the
+            // With number at 0 this still runs once and draws a single 0, because lastDigitDrawn
+            // is only set after the first digit. A negative number skips the loop and gets only the
             // padding zeros.
-            while (number >= 0 && !_fillzeros)
+            while (number >= 0 && !lastDigitDrawn)
             {
-                _testpos++;
+                digitsDrawn++;
                 Model Tal_model = Tal_0;
 
                 int digit = number % 10;
@@ -213,16 +213,16 @@ namespace ZennoNor
 
                 if (number == 0)
                 {
-                    _fillzeros = true;
+                    lastDigitDrawn = true;
                 }
             }
 
 
-            // _testpos counts the digits drawn so far, and zeros are added after them until there
-            // are mindigit of them.
-            while (_testpos < mindigit)
+            // digitsDrawn counts the digits drawn so far, and zeros are added after them until
+            // there are mindigit of them.
+            while (digitsDrawn < mindigit)
             {
-                _testpos++;
+                digitsDrawn++;
                 NumberDraw(Tal_0, cameraPosition, cameraDirection, aspectRatio,
                     pos, Orientaion);
                 pos.Z += TextSize;

@@ -73,10 +73,7 @@ namespace ZennoNor
         {
            
 
-            Vector2 FontPos, orgin;
-
-            FontPos = new Vector2(ScreenPosition.X ,
-            ScreenPosition.Y);
+            Vector2 orgin;
 
             spriteBatch.Begin();
 
@@ -91,7 +88,7 @@ namespace ZennoNor
                 {
                     orgin = Vector2.Zero;
                 }
-                spriteBatch.DrawString(font, text, FontPos,
+                spriteBatch.DrawString(font, text, ScreenPosition,
                     TextColor, 0, orgin, 1.0f, SpriteEffects.None, 0.5f);
             }
 
@@ -119,22 +116,17 @@ namespace ZennoNor
         /// </summary>
         public void Draw(Vector3 ScenePosition, string text, bool centralized, Color TextColor, Vector3 cameraPosition, Vector3 cameraDirection, float aspectRatio)
         {
-            Matrix Viewport = Matrix.Identity;
-            // The variable names are swapped. projection holds the look-at matrix and view holds
-            // the perspective one, so they are passed to Project in its projection, view order.
-            Matrix projection = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-            Matrix view = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio,
+            Matrix world = Matrix.Identity;
+            Matrix view = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
+            Matrix projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio,
                             1.0f, 10000.0f);
-            Vector3 ScreenPosition3 = graphics.GraphicsDevice.Viewport.Project(ScenePosition, view,projection,Viewport);
+            Vector3 ScreenPosition3 = graphics.GraphicsDevice.Viewport.Project(ScenePosition, projection,view,world);
             // A projected depth outside 0..1 means the point is behind the camera or beyond the
             // near/far range; no text is drawn for it below.
             Vector2 ScreenPosition = new Vector2(ScreenPosition3.X, ScreenPosition3.Y);
             
 
-            Vector2 FontPos, orgin;
-
-            FontPos = new Vector2(ScreenPosition.X,
-            ScreenPosition.Y);
+            Vector2 orgin;
 
             spriteBatch.Begin();
 
@@ -149,7 +141,7 @@ namespace ZennoNor
                 {
                     orgin = Vector2.Zero;
                 }
-                spriteBatch.DrawString(font, text, FontPos,
+                spriteBatch.DrawString(font, text, ScreenPosition,
                     TextColor, 0, orgin, 1.0f, SpriteEffects.None, 0.5f);
             }
             // SpriteBatch changes render state, so depth, blending and culling are set again here

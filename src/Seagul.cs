@@ -74,8 +74,8 @@ namespace ZennoNor
             LifeTime = AnimationObject.GetTime(StartTime) + R.Next(5000, 10000);
             valid = true;
 
-            float c = AnimationObject.GetTime(StartTime);
-            shreektime = c + R.Next(2500, 10000);
+            float startTime = AnimationObject.GetTime(StartTime);
+            shreektime = startTime + R.Next(2500, 10000);
             velocity = Vector3.Zero;
             rotation = Vector3.Zero;
             scale = 1f;

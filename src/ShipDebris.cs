@@ -52,14 +52,14 @@ namespace ZennoNor
             // -0.3 to 0.297 for the position offsets.
             float rotation_value = R.Next(-100, 100)*0.06f;
             float direction_value = R.Next(-100, 100)*0.06f;
-            float man_x = R.Next(-100, 100)*2.0E-06f;
+            float spinX = R.Next(-100, 100)*2.0E-06f;
             float position_x = R.Next(-100, 100)*0.003f;
             float position_z = R.Next(-100, 100)*0.003f;
-            float speed = R.Next(4, 10);
+            float lifetimeFactor = R.Next(4, 10);
 
             // ========= Frame definition - see interpolate.cs ===============
-            int Num = R.Next(0, 6);
-            switch (Num)
+            int shapeIndex = R.Next(0, 6);
+            switch (shapeIndex)
             {
                 // The single frame lasts ts * 100 = 50000 time units, so the model does not change
                 // while the piece drifts.
@@ -77,12 +77,13 @@ namespace ZennoNor
             Vector3 transformed_direction = Vector3.Transform(direction, rotation_matrix);
             // Drift is along the random yaw; e.g. a yaw of 0 gives (0, 0, 4E-05), straight along
             // +Z.
-            Vector3 man=Vector3.Multiply(transformed_direction,4.0E-05f); // the acceleration
+            Vector3 drift=Vector3.Multiply(transformed_direction,4.0E-05f); // the drift velocity
             Vector3 vec_rotation_value = new Vector3(rotation_value, 0.0f, 0.0f);
-            Vector3 vec_man_x = new Vector3(man_x, 0.0f, 0.0f);
+            Vector3 spin = new Vector3(spinX, 0.0f, 0.0f);
 
-            // The key duration is ts * speed, with speed 4 to 9, so 2000 to 4500 time units.
-            path.Add(new FixedPoints(man, vec_rotation_value, vec_man_x, ts * speed));
+            // The key duration is ts * lifetimeFactor, with lifetimeFactor 4 to 9, so 2000 to 4500
+            // time units.
+            path.Add(new FixedPoints(drift, vec_rotation_value, spin, ts * lifetimeFactor));
 
             // ========= Misc. ===============
             AnimationPosition = new Vector3(StartPosition.X+position_x, -0.2f, StartPosition.Z+position_z); // its real position

@@ -50,26 +50,26 @@ namespace ZennoNor
                 {
                     float tPosx = (i + 0.5f) * delta - resolution / 2 * delta;
                     float tPosy = (j + 0.5f) * delta - resolution / 2 * delta;
-                    Vector2? globalpoint = null;
+                    Vector2? closestPoint = null;
                     double distance = Double.PositiveInfinity;
 
                     for (int idx = 0; idx < Points.Count; idx++)
                     {
                         double temp_distance;
-                        Vector2 tVec = Points[idx];
-                        Vector2 tVec2 = Vector2.Zero;
-                        tVec2.X = tVec.X - tPosx;
-                        tVec2.Y = tVec.Y - tPosy;
+                        Vector2 point = Points[idx];
+                        Vector2 offset = Vector2.Zero;
+                        offset.X = point.X - tPosx;
+                        offset.Y = point.Y - tPosy;
 
-                        temp_distance = tVec2.Length();
+                        temp_distance = offset.Length();
 
                         if (temp_distance < distance)
                         {
-                            globalpoint = tVec;
+                            closestPoint = point;
                             distance = temp_distance;
                         }
                     }
-                    GridPoints[i, j] = globalpoint;
+                    GridPoints[i, j] = closestPoint;
                 }
             }
         }

@@ -73,7 +73,7 @@ namespace ZennoNor
             // Draw if model visible
             if (valid)
             {
-                DrawWater(model, transforms, new Vector3(position.X, position.Y, position.Z), Vector3.Zero, scale, 1f, cameraPosition, cameraDirection, aspectRatio);
+                DrawWater(model, transforms, position, Vector3.Zero, scale, 1f, cameraPosition, cameraDirection, aspectRatio);
             }
         }
     }

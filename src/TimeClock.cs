@@ -12,7 +12,7 @@ namespace ZennoNor
         static private string[] time = new string[3600];
         public TimeClock()
         {
-            for (int index = 0; index < 3600; index++)
+            for (int index = 0; index < time.Length; index++)
                 time[index] = string.Format("{0}:{1}{2}", index / 60, (index % 60) / 10, index % 10);
         }
         public string GetTimeClock(float t)
@@ -20,7 +20,7 @@ namespace ZennoNor
             int index = (int)Math.Floor(t); 
             // Anything of an hour or more gives an empty string. A negative t gives a negative
             // index and throws.
-            if (index >= 3600)
+            if (index >= time.Length)
                 return "";
             return time[index]; 
         }

@@ -84,15 +84,14 @@ namespace ZennoNor
 
             // The projection here must match the 45° and 1 to 10000 range used for drawing, or the
             // clip plane lands in the wrong place.
-            Matrix complTempMatrix = currentViewMatrix * (Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), aspectRatio, 1.0f, 10000.0f));
-            Matrix invClipMatrix = Matrix.Invert(complTempMatrix);
+            Matrix viewProjection = currentViewMatrix * (Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), aspectRatio, 1.0f, 10000.0f));
+            Matrix invClipMatrix = Matrix.Invert(viewProjection);
             // Clip planes are given in clip space. A plane moves between spaces by the inverse
             // transpose of the point transform.
             invClipMatrix = Matrix.Transpose(invClipMatrix);
             planeCoeffs = Vector4.Transform(planeCoeffs, invClipMatrix);
 
-            Plane finalPlane = new Plane(planeCoeffs);
-            return finalPlane;
+            return new Plane(planeCoeffs);
 
         }
 

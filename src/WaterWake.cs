@@ -79,7 +79,7 @@ namespace ZennoNor
         public override void Draw(Vector3 cameraPosition, Vector3 cameraDirection, float aspectRatio)
         {
             if (valid)
-                DrawWater(wakeModel, transforms, new Vector3(position.X, position.Y, position.Z), Vector3.Zero, scale, 1.0f, cameraPosition, cameraDirection, aspectRatio);
+                DrawWater(wakeModel, transforms, position, Vector3.Zero, scale, 1.0f, cameraPosition, cameraDirection, aspectRatio);
         }
     }
 }

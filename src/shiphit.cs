@@ -47,15 +47,15 @@ namespace ZennoNor
             // Ranges from R.Next(-100, 100): angles -6.0 to 5.94 and side pushes -0.02 to 0.0198.
             float direction_value = R.Next(-100, 100)*0.06f;
             float rotation_value = R.Next(-100, 100)*0.06f;
-            float man_x = R.Next(-100, 100)*0.0002f;
-            float man_z = R.Next(-100, 100)*0.0002f;
-            // R.Next(2, 10) gives 2 to 9, so speed is about 0.33 to 1.5 and the key lasts about
-            // 233 to 1050 units.
-            float speed = R.Next(2,10)/6f;
+            float spinX = R.Next(-100, 100)*0.0002f;
+            float spinY = R.Next(-100, 100)*0.0002f;
+            // R.Next(2, 10) gives 2 to 9, so lifetimeFactor is about 0.33 to 1.5 and the key lasts
+            // about 233 to 1050 units.
+            float lifetimeFactor = R.Next(2,10)/6f;
 
             // ========= Frame definition - see interpolate.cs ===============
-            int Num = R.Next(0, 6);
-            switch (Num)
+            int shapeIndex = R.Next(0, 6);
+            switch (shapeIndex)
             {
                 case 0: frames.Add(new frame(M0, ts * 100.0f, Vector3.Zero, Vector3.Zero)); break;
                 case 1: frames.Add(new frame(M1, ts * 100.0f, Vector3.Zero, Vector3.Zero)); break;
@@ -69,13 +69,13 @@ namespace ZennoNor
             Vector3 direction=new Vector3(0.0f, 0.0f, 1.0f);
             Matrix rotation_matrix = Matrix.CreateFromYawPitchRoll(direction_value, 0.0f, 0.0f);
             Vector3 transformed_direction = Vector3.Transform(direction, rotation_matrix);
-            Vector3 man=Vector3.Multiply(transformed_direction,2E-03f); // the acceleration
+            Vector3 drift=Vector3.Multiply(transformed_direction,2E-03f); // the drift velocity
             // A fixed upward component makes every splinter rise, whatever the yaw.
-            man.Y = 1.0E-03f;
+            drift.Y = 1.0E-03f;
             Vector3 vec_rotation_value = new Vector3(rotation_value, 0.0f, 0.0f);
-            Vector3 vec_man_x = new Vector3(man_x, man_z, 0.0f);
+            Vector3 spin = new Vector3(spinX, spinY, 0.0f);
 
-            path.Add(new FixedPoints(man, vec_rotation_value, vec_man_x, ts * speed));
+            path.Add(new FixedPoints(drift, vec_rotation_value, spin, ts * lifetimeFactor));
 
             // ========= Misc. ===============
             AnimationPosition = StartPosition; // its real position
