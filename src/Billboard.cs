@@ -75,9 +75,9 @@ namespace ZennoNor
 
             //View
             var View = Matrix.CreateLookAt(cameraPosition, cameraTarget, Vector3.Up);
-            // The field of view comes from ZoomAdjustment, unlike the fixed 45° used for water and
+            // The field of view comes from FieldOfView, unlike the fixed 45° used for water and
             // sky, so cards follow the zoom.
-            var Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+            var Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
 
 
             //Effect Parameters

@@ -144,7 +144,7 @@ namespace ZennoNor
                     effect.View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
                     // The near plane is 1 and the far plane 10000. Anything closer than 1 unit to
                     // the camera is clipped away.
-                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
                 }
                 mesh.Draw();
             }
@@ -182,7 +182,7 @@ namespace ZennoNor
                         * Matrix.CreateFromYawPitchRoll(yawPitchRoll2.X, yawPitchRoll2.Y, yawPitchRoll2.Z) * Matrix.CreateTranslation(position);
 
                     effect.View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
                 }
                 mesh.Draw();
             }
@@ -225,7 +225,7 @@ namespace ZennoNor
                         * Matrix.CreateFromYawPitchRoll(yawPitchRoll.X, yawPitchRoll.Y, yawPitchRoll.Z) * Matrix.CreateTranslation(position);
 
                     effect.View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
                 }
                 mesh.Draw();
             }
@@ -251,7 +251,7 @@ namespace ZennoNor
                     effect.World = transforms[mesh.ParentBone.Index] * Matrix.CreateScale(scale) //order of matrix creation is vital
                         * Matrix.CreateFromYawPitchRoll(yawPitchRoll.X, yawPitchRoll.Y, yawPitchRoll.Z) * Matrix.CreateTranslation(position);
                     effect.View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
                 }
                 mesh.Draw();
             }
@@ -352,7 +352,7 @@ namespace ZennoNor
                             * Matrix.CreateFromYawPitchRoll(yawPitchRoll.X, yawPitchRoll.Y, yawPitchRoll.Z) * Matrix.CreateTranslation(position);
 
                         effect.View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-                        effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+                        effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
                     }
                     mesh.Draw();
                 }

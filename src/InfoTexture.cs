@@ -109,7 +109,7 @@ namespace ZennoNor
             view = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
             // The near plane of 1 and far plane of 10000 must match the scene camera, or the
             // projected labels drift off their ships.
-            projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1f, 10000);
+            projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1f, 10000);
 
             // Project gives pixel coordinates with Y growing downward, so subtracting from txtLocY
             // stacks items upward above the ship.

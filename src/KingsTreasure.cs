@@ -39,7 +39,7 @@ namespace ZennoNor
            spriteBatch.Begin();
            Matrix worldMatrix = Matrix.Identity;
            Matrix viewMatrix = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-           Matrix projectionMatrix = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1.0f, 10000.0f);
+           Matrix projectionMatrix = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1.0f, 10000.0f);
            Vector3 crownPosition = device.Viewport.Project(ScenePosition, projectionMatrix, viewMatrix,
               worldMatrix);
            Vector2 CrownScreenPosition = new Vector2(crownPosition.X, crownPosition.Y);

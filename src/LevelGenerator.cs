@@ -398,7 +398,7 @@ namespace ZennoNor
             // CreateLookAt takes a target point as its second argument, so cameraDirection is used
             // as the point looked at.
             Matrix View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.UnitY);
-            Matrix Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1, 10000);
+            Matrix Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1, 10000);
 
             for (int i = 0; i < Level.Islands.Values.Count; i++)
             {

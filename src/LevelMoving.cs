@@ -470,7 +470,7 @@ namespace ZennoNor
                 Matrix view = Matrix.CreateLookAt(newCameraPosition, CurrentCameraPosition,
                                         Vector3.Up);
                 Matrix projection = Matrix.CreatePerspectiveFieldOfView(
-                                               ZennoNor.ZoomAdjustment,
+                                               ZennoNor.FieldOfView,
                                             1,
                                             1.0f, 10000.0f);
                 {

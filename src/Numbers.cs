@@ -86,7 +86,7 @@ namespace ZennoNor
                     effect.View = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
                     // The near plane is 1.0, so a digit closer than 1 unit to the camera is
                     // clipped.
-                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio,
+                    effect.Projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio,
                         1.0f, 10000.0f);
                 }
                 mesh.Draw();

@@ -118,7 +118,7 @@ namespace ZennoNor
         {
             Matrix world = Matrix.Identity;
             Matrix view = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-            Matrix projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio,
+            Matrix projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio,
                             1.0f, 10000.0f);
             Vector3 ScreenPosition3 = graphics.GraphicsDevice.Viewport.Project(ScenePosition, projection,view,world);
             // A projected depth outside 0..1 means the point is behind the camera or beyond the

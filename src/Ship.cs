@@ -4183,7 +4183,7 @@ namespace ZennoNor
 
                 Model modell = ShipModel;
                 Matrix view = Matrix.CreateLookAt(cameraPosition, cameraDirection, Vector3.Up);
-                Matrix projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.ZoomAdjustment, aspectRatio, 1f, 10000);
+                Matrix projection = Matrix.CreatePerspectiveFieldOfView(ZennoNor.FieldOfView, aspectRatio, 1f, 10000);
                 foreach (ModelMesh mesh in modell.Meshes)
                 {
                     // world places the mesh in the scene; worldStatic leaves out the translation

@@ -210,7 +210,7 @@ namespace ZennoNor
 
         float lowFPS = 65;
         public static ZoomValues AllowZoom;
-        public static float ZoomAdjustment;
+        public static float FieldOfView;
         
         private bool DisplayScores = true;
 
@@ -423,7 +423,7 @@ namespace ZennoNor
             AllowZoom = ZoomValues.ZoomPlayers;
 
             // 45 degrees expressed in radians.
-            ZoomAdjustment = MathHelper.ToRadians(45);
+            FieldOfView = MathHelper.ToRadians(45);
 
             Showcase = GamePlayMode.OpenSea;
             CurrentGameStatistics = false;
