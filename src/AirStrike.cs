@@ -134,7 +134,7 @@ namespace ZennoNor
                             position.Y = initialPosition.Y + time * initialDirection.Y + time * time * Gravity;
 
                             // Update yaw, pitch and roll
-                            yawPitchRoll = SetYawPitchRoll(initialDirection);
+                            yawPitchRoll = GetYawPitchRoll(initialDirection);
                         }
                         else
                         {
@@ -154,7 +154,7 @@ namespace ZennoNor
                     case AirStrikeStatus.strike:
                         // Rocket flying
                         position += initialDirection * RocketSpeed * dt;
-                        yawPitchRoll = SetYawPitchRoll(initialDirection);
+                        yawPitchRoll = GetYawPitchRoll(initialDirection);
 
                         // Start sinking when approaching the sea's surface.
                         if (position.Y < -0.28f)

@@ -83,7 +83,7 @@ namespace ZennoNor
         /// is zero and the asin and atan inputs become NaN or infinite, so a purely vertical
         /// direction gives no usable angle.
         /// </summary>
-        public static Vector3 SetYawPitchRoll(Vector3 Direction) //Used to get the angle values from a velocity vector
+        public static Vector3 GetYawPitchRoll(Vector3 Direction) //Used to get the angle values from a velocity vector
         {
             Vector2 horizontal = new Vector2(Direction.X, Direction.Z);
             float vs_angle = (float)Math.Asin((double)(Direction.Y / (horizontal.Length())));

@@ -2036,8 +2036,8 @@ namespace ZennoNor
                             Vector3 diff = king - s.position;
                             if (kingfound && diff.Length() > 0.01f)
                                 {
-                                Vector3 DIR = GameObject.SetYawPitchRoll(diff);
-                                // Adding π turns the yaw from SetYawPitchRoll to face the target.
+                                Vector3 DIR = GameObject.GetYawPitchRoll(diff);
+                                // Adding π turns the yaw from GetYawPitchRoll to face the target.
                                 NavDir = DIR.X + (float)Math.PI;
                                 }
                             }

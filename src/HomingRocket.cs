@@ -148,7 +148,7 @@ namespace ZennoNor
                             if (Direction.Length() > 0.00001f)
                             {
                                 velocity = Vector3.Multiply(Direction, SpeedModifier / Direction.Length());
-                                yawPitchRoll = SetYawPitchRoll(velocity);
+                                yawPitchRoll = GetYawPitchRoll(velocity);
                             }
                             else
                             {

@@ -230,10 +230,10 @@ namespace ZennoNor
                                     targetDirectionNormal.Z = (targetDirectionNormal.Z + CourseCorrection.Z);
                         targetDirectionNormal = Vector3.Normalize(targetDirectionNormal);
 
-                                    // The added quarter turn lines up the yaw from SetYawPitchRoll
+                                    // The added quarter turn lines up the yaw from GetYawPitchRoll
                                     // with the UnitZ forward used below.
                                     if (targetDirectionNormal.Length() > 0)
-                                    TargetHeading = GameObject.SetYawPitchRoll(targetDirectionNormal).X + (float)Math.PI / 2;
+                                    TargetHeading = GameObject.GetYawPitchRoll(targetDirectionNormal).X + (float)Math.PI / 2;
 
                         if (TimeCourseCorrection < totalMs)
                         {

@@ -3278,7 +3278,7 @@ namespace ZennoNor
 
                                 // The Pi/2 offset converts the direction's yaw into the ship
                                 // heading convention.
-                                float heading = GameObject.SetYawPitchRoll(derivative).X + MathHelper.PiOver2;
+                                float heading = GameObject.GetYawPitchRoll(derivative).X + MathHelper.PiOver2;
 
                                 if (heading > MathHelper.TwoPi)
                                 {
@@ -3419,7 +3419,7 @@ namespace ZennoNor
                                 float heading = Ships_heading;
                                 if (result_vector.Length() > 0)
                                 {
-                                    heading = GameObject.SetYawPitchRoll(result_vector).X + MathHelper.PiOver2;
+                                    heading = GameObject.GetYawPitchRoll(result_vector).X + MathHelper.PiOver2;
                                 }
 
                                 if (heading > MathHelper.TwoPi)
@@ -3521,7 +3521,7 @@ namespace ZennoNor
                                     && distance_ship < current_weapon_range + current_weapon_discrepancy - modeRangePenalty || FireFireFire)
                                 {
                                     FireFireFire = true;
-                                    var angle_calc = GameObject.SetYawPitchRoll(result_vector).X;
+                                    var angle_calc = GameObject.GetYawPitchRoll(result_vector).X;
                                     switch (AIlevel)
                                     {
                                         case AIType.easy:
@@ -3690,7 +3690,7 @@ namespace ZennoNor
                                     position_result = Vector3.Add(position_result, AIMemoryInterference(ModelASphere, position, result_vector));
                                     result_vector = Vector3.Add(result_vector, position_result);
 
-                                    float heading2 = GameObject.SetYawPitchRoll(result_vector).X + MathHelper.PiOver2;
+                                    float heading2 = GameObject.GetYawPitchRoll(result_vector).X + MathHelper.PiOver2;
                                     if (heading2 > MathHelper.TwoPi)
                                     {
                                         heading2 -= MathHelper.TwoPi;

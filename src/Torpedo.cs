@@ -104,7 +104,7 @@ namespace ZennoNor
                     position.Y = initialPosition.Y + time * initialDirection.Y + time * time * Gravity;
 
                     // Update yaw, pitch and roll
-                    yawPitchRoll = SetYawPitchRoll(initialDirection);
+                    yawPitchRoll = GetYawPitchRoll(initialDirection);
 
                     // When approaching the surface of the sea, start cruising
                     if (position.Y < -0.28f)
@@ -126,7 +126,7 @@ namespace ZennoNor
                     position.Z += torpedospeed * initialDirection.Z * dt;
 
                     // Update rotation
-                    yawPitchRoll = SetYawPitchRoll(new Vector3(initialDirection.X, 0, initialDirection.Z));
+                    yawPitchRoll = GetYawPitchRoll(new Vector3(initialDirection.X, 0, initialDirection.Z));
 
                     // Propeller spin
                     angle += (propelspeed * dt);
