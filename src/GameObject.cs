@@ -86,12 +86,12 @@ namespace ZennoNor
         public static Vector3 GetYawPitchRoll(Vector3 Direction) //Used to get the angle values from a velocity vector
         {
             Vector2 horizontal = new Vector2(Direction.X, Direction.Z);
-            float vs_angle = (float)Math.Asin((double)(Direction.Y / (horizontal.Length())));
+            float vs_angle = (float)Math.Asin(Direction.Y / horizontal.Length());
 
             // Atan only covers -pi/2..pi/2, so a half turn is added when Z is positive to tell
             // apart directions that point the opposite way. For example, (1,0,-1) gives -pi/4 +
             // pi/2 = pi/4, and (-1,0,1) gives the same atan plus pi, which is 5pi/4.
-            float hs_angle = (float)Math.Atan((double)(Direction.X / Direction.Z)) + (float)(Math.PI / 2);
+            float hs_angle = (float)Math.Atan(Direction.X / Direction.Z) + (float)(Math.PI / 2);
             if (Direction.Z > 0)
                 hs_angle += (float)Math.PI; //Arc tan is only in frame {-pi/2,,,pi/2
 

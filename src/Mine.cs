@@ -221,7 +221,7 @@ namespace ZennoNor
 
                     // Same wave formula as at landing, lowered by 0.25 so the mine rides partly
                     // submerged.
-                    position.Y = -0.25f + level.Wave_height * 0.7f * (float)Math.Sin(level.Wave_frequency * ((double)(elapsedTime) / (2.0 * Math.PI) - level.Wave_length * position.X));
+                    position.Y = -0.25f + level.Wave_height * 0.7f * (float)Math.Sin(level.Wave_frequency * (elapsedTime / (2.0 * Math.PI) - level.Wave_length * position.X));
                 }
             }
         }
