@@ -217,7 +217,7 @@ namespace ZennoNor
 
                     // The whole game time in milliseconds drives the wave phase.
                     float elapsedTime = (float)t.TotalGameTime.TotalMilliseconds;
-                    yawPitchRoll.Z += level.Wave_height * (float)(Math.Sin(level.Wave_frequency * (elapsedTime / 7.853981633974483 - level.Wave_length * position.X)));
+                    yawPitchRoll.Z += level.Wave_height * (float)(Math.Sin(level.Wave_frequency * (elapsedTime / (2 * Math.PI * 1.25f) - level.Wave_length * position.X)));
 
                     // Same wave formula as at landing, lowered by 0.25 so the mine rides partly
                     // submerged.

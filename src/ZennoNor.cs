@@ -160,7 +160,7 @@ namespace ZennoNor
 
         Billboard Tool;
 
-        const float PI = 3.1415926535897932384554628695989f;
+        const float PI = MathHelper.Pi;
         
         PrintRelative PX, PX2, PX3 ,PX4;
 
