@@ -3030,20 +3030,20 @@ namespace ZennoNor
             }
 
             var awayFromShip = Vector3.Subtract(position, GCO.position);
-            float enemyposition_length = awayFromShip.Length() + 0.1f;
+            float awayFromShip_length = awayFromShip.Length() + 0.1f;
             if (awayFromShip != Vector3.Zero)
             {
                 awayFromShip = Vector3.Normalize(awayFromShip);
             }
             float shipspheredistance = A.Radius + ModelBSphere.Radius + 0.01f;
-            if (shipspheredistance + 0.1f > enemyposition_length)
+            if (shipspheredistance + 0.1f > awayFromShip_length)
             {
                 Vector3 otherHeading = Vector3.Zero;
                 if (GCO.velocity.Length() > 0.0001f)
                 {
                     otherHeading = Vector3.Normalize(GCO.velocity);
                 }
-                var CSinusTetha = 0.5f * ((shipspheredistance * shipspheredistance) / (enemyposition_length * enemyposition_length))
+                var CSinusTetha = 0.5f * ((shipspheredistance * shipspheredistance) / (awayFromShip_length * awayFromShip_length))
                     * (Vector3.Dot(-direction, awayFromShip) - Vector3.Dot(direction, otherHeading));
                 if (CSinusTetha > 0)
                 {
@@ -3073,10 +3073,10 @@ namespace ZennoNor
             }
 
             var awayFromShip = Vector3.Subtract(position, GCO.position);
-            float enemyposition_length = awayFromShip.Length() + 0.1f;
+            float awayFromShip_length = awayFromShip.Length() + 0.1f;
             // Zero offset means the ship is compared with itself or an exact overlap; no direction
             // exists, so no push.
-            if (enemyposition_length == 0.1f)
+            if (awayFromShip_length == 0.1f)
             {
                 return Vector3.Zero;
             }
@@ -3085,9 +3085,9 @@ namespace ZennoNor
                 awayFromShip = Vector3.Normalize(awayFromShip);
             }
             float shipspheredistance = A.Radius + ModelBSphere.Radius + 0.01f;
-            if (shipspheredistance + 0.1f > enemyposition_length)
+            if (shipspheredistance + 0.1f > awayFromShip_length)
             {
-                var CSinusTetha = 0.5f * ((shipspheredistance * shipspheredistance) / (enemyposition_length * enemyposition_length))
+                var CSinusTetha = 0.5f * ((shipspheredistance * shipspheredistance) / (awayFromShip_length * awayFromShip_length))
                     * (Vector3.Dot(-direction, awayFromShip));
                 if (CSinusTetha > 0)
                 {
